@@ -1,0 +1,46 @@
+using ALTEVEL.Client.Services.Interface.IntegrationServices.ExternalAPIService;
+using ALTEVEL.Domain.Models.ExternalApiModels;
+using GalneZo.Domain.Models.ExternalApiModels;
+using GalneZo.Client.Helper;
+using GalneZo.Client.Services.Interface.IntegrationServices.ExternalAPIService;
+using GalneZo.Client.Services.Interface.ProcessService;
+using GalneZo.Domain.Constant;
+using GalneZo.Domain.Dtos.ServiceDtos;
+using GalneZo.Domain.Models.BaseModels;
+using GalneZo.Domain.Models.ServiceModels.ControllerServices.TransactionServiceModels;
+using GalneZo.Domain.ViewModels.HelperViewModels;
+using Newtonsoft.Json;
+using System.Net.Http.Headers;
+
+namespace ALTEVEL.Client.Services.Implementation.IntegrationService.ExternalAPIService
+{
+    internal class CurrencyExchange : ICurrencyExchange
+    {
+        private readonly IAppSettingGeneratorService _appsettingGenerator;
+        private readonly ISecureStorageService _secureStorage;
+        private HttpClientHelper _httpClient = new HttpClientHelper();
+        public CurrencyExchange(IAppSettingGeneratorService appsettingGenerator, ISecureStorageService secureStorage)
+        {
+            _appsettingGenerator = appsettingGenerator;
+            _secureStorage = secureStorage;
+        }
+
+        public async Task<FlutterwaveResponseModelData?> GetPaymentlink(FlutterwaveRequestModel flutterwaveRequestModel)
+        {
+            FlutterwaveResponseModelData response = new FlutterwaveResponseModelData();
+            
+            return response;
+        }
+
+
+        public async Task<ExchangeRateApiResponseModel?> GetCurrentUSDExchangeRate()
+        {
+            ExchangeRateApiResponseModel response = new ExchangeRateApiResponseModel();
+
+            _appsettingGenerator.GenerateAppSetting();
+
+            return response;
+        }
+
+    }
+}

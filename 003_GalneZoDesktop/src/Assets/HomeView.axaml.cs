@@ -1,0 +1,8 @@
+using Avalonia.Data;
+using Avalonia.Data.Converters;
+using GalneZo.AppCore.ViewModels;
+using GalneZo.Assets;
+using GalneZo.Domain.Exam;
+using GalneZo.Resources;
+
+namespace GalneZo.Desktop.Assets;

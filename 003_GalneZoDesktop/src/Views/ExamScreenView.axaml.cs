@@ -1,0 +1,253 @@
+using System;
+using System.ComponentModel;
+using System.Globalization;
+using System.Net;
+using System.Threading.Tasks;
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Interactivity;
+using Avalonia.Markup.Xaml;
+using Avalonia.Threading;
+using Microsoft.Extensions.DependencyInjection;
+using GalneZo.AppCore.Abstractions;
+using GalneZo.AppCore.Localization;
+using GalneZo.AppCore.ViewModels;
+
+namespace GalneZo.Desktop.Views;
+
+public partial class ExamScreenView : UserControl
+{
+    private ExamScreenViewModel? _vm;
+    private DispatcherTimer? _editorPoll;
+    private int _editorVersion;
+
+    public ExamScreenView()
+    {
+        InitializeComponent();
+        // Only ShowEditor starts the timer again, so reattaching does not resume polling.
+        DetachedFromVisualTree += (_, _) => _editorPoll?.Stop();
+        DataContextChanged += (_, _) =>
+        {
+            // Detach from the previous view model so its changes no longer rebuild this view.
+            if (_vm is not null) _vm.PropertyChanged -= OnViewModelChanged;
+            _vm = DataContext as ExamScreenViewModel;
+            if (_vm is not null)
+            {
+                _vm.PropertyChanged += OnViewModelChanged;
+                // Render once for the new view model, because change events only cover later
+                // updates.
+                ShowRichHtml();
+                ShowMedia();
+                ShowEditor();
+            }
+        };
+    }
+
+    private void OnViewModelChanged(object? sender, PropertyChangedEventArgs e)
+    {
+        // Posting queues each rebuild onto the UI thread, so controls are only touched there
+        // whatever thread raised the change.
+        if (e.PropertyName is nameof(ExamScreenViewModel.MediaUrl)
+            or nameof(ExamScreenViewModel.IsVideoQuestion))
+            Dispatcher.UIThread.Post(ShowMedia);
+        if (e.PropertyName is nameof(ExamScreenViewModel.QuestionHtml)
+            or nameof(ExamScreenViewModel.IsRichHtml))
+            Dispatcher.UIThread.Post(ShowRichHtml);
+        // Re-mount the editor when the page changes.
+        if (e.PropertyName == nameof(ExamScreenViewModel.EditorPage))
+            Dispatcher.UIThread.Post(ShowEditor);
+    }
+
+    /// <summary>
+    /// Mounts the rich-text essay editor in a native WebView when available;
+    /// otherwise the plain long-text field is shown.
+    /// </summary>
+    private void ShowEditor()
+    {
+        // Stop the previous timer first, or its closure would keep polling the discarded web view
+        // and writing into the view model.
+        _editorPoll?.Stop();
+        EditorHost.Content = null;
+
+        var vm = _vm;
+        var rich = UseWebView && vm?.IsRichText == true;
+        EditorFrame.IsVisible = rich;
+        // When neither flag holds, both editor surfaces stay hidden.
+        LongTextField.IsVisible = vm?.IsLongText == true && !rich;
+
+        if (!rich) return;
+
+        var dark = (Application.Current?.ActualThemeVariant
+                    ?? Avalonia.Styling.ThemeVariant.Light)
+                   == Avalonia.Styling.ThemeVariant.Dark;
+        try
+        {
+            var web = new NativeWebView { MinHeight = 320, Height = 360 };
+            EditorHost.Content = web;
+            web.NavigateToString(vm!.EditorHtml(dark), null);
+
+            // The counter resets for the new editor. A page that never sets editorVersion reports
+            // 0 and is never pushed.
+            _editorVersion = 0;
+            _editorPoll = new DispatcherTimer
+            {
+                Interval = TimeSpan.FromSeconds(1),
+            };
+            _editorPoll.Tick += async (_, _) =>
+            {
+                try
+                {
+                    var raw = await web.InvokeScript(
+                        "(function(){var v=window.editorVersion||0,"
+                        + "p=document.body.querySelectorAll('p'),h='',"
+                        + "o=window.editorMouseOut||0;"
+                        + "for(var i=0;i<p.length;i++)h+=p[i].innerHTML;"
+                        + "return v+'|'+o+'|'+h.length;})()");
+                    if (string.IsNullOrEmpty(raw)) return;
+                    var bar = raw.IndexOf('|');
+                    var sep = raw.IndexOf('|', bar + 1);
+                    // The script returns "version|mouseOut|length". For "3|0|42", bar=1 and sep=3,
+                    // so v=3, mouseOut=0 and h=42. With no '|' or a leading '|', every part reads
+                    // as 0.
+                    var v = bar > 0 ? int.Parse(raw.Substring(0, bar),
+                        System.Globalization.CultureInfo.InvariantCulture) : 0;
+                    var mouseOut = bar > 0 && sep > 0
+                        ? int.Parse(raw.Substring(bar + 1, sep - bar - 1),
+                            System.Globalization.CultureInfo.InvariantCulture) : 0;
+                    var h = sep > 0
+                        ? int.Parse(raw.Substring(sep + 1),
+                            System.Globalization.CultureInfo.InvariantCulture) : 0;
+                    // Only push when the editor reports a new version.
+                    if (v == _editorVersion) return;
+                    _editorVersion = v;
+                    vm!.RichHeight = h;
+                    vm!.LiveAnswer = bar > 0 ? raw.Substring(bar + 1) : string.Empty;
+                }
+                catch (Exception) { }
+            };
+            _editorPoll.Start();
+        }
+        catch (Exception)
+        {
+            // If the web view cannot be created, the plain field takes over and no poll starts.
+            EditorFrame.IsVisible = false;
+            LongTextField.IsVisible = true;
+        }
+    }
+
+    private void ShowMedia()
+    {
+        MediaHost.Content = null;
+        var url = _vm?.MediaUrl;
+        if (string.IsNullOrEmpty(url)) return;
+
+        // Audio/video are played in place through the native WebView.
+        if (UseWebView)
+        {
+            try
+            {
+                var dark = (Application.Current?.ActualThemeVariant
+                            ?? Avalonia.Styling.ThemeVariant.Light)
+                           == Avalonia.Styling.ThemeVariant.Dark;
+                var bg = dark ? "#15120B" : "#F8F5EC";
+                // Encoding keeps quotes in the URL from ending the src attribute.
+                var src = WebUtility.HtmlEncode(url);
+                var media = _vm!.IsVideoQuestion
+                    ? $"<video controls preload=\"metadata\" src=\"{src}\" "
+                      + "style=\"width:100%;max-height:360px;border-radius:12px\"></video>"
+                    : $"<audio controls preload=\"metadata\" src=\"{src}\" "
+                      + "style=\"width:100%\"></audio>";
+                // The 380 height leaves room for the video's 360px max-height plus controls.
+                var player = new NativeWebView { Height = _vm.IsVideoQuestion ? 380 : 64 };
+                MediaHost.Content = player;
+                player.NavigateToString(
+                    $"<html><body style=\"margin:0;background:{bg}\">{media}</body></html>", null);
+                // Return only once the player is mounted. Any exception falls through to the
+                // open-in-browser button.
+                return;
+            }
+            catch (Exception) { }
+        }
+
+        // No playable surface on this platform — fall back to opening the
+        // original so the candidate is never stuck.
+        var play = new Button
+        {
+            Content = _vm!.IsVideoQuestion
+                ? Loc.T("Watch the video")
+                : Loc.T("Play the recording"),
+            Classes = { "OutlineStrong" },
+            HorizontalAlignment = Avalonia.Layout.HorizontalAlignment.Left,
+        };
+        play.Click += async (_, _) =>
+            await App.Services.GetRequiredService<IPlatformInfo>()
+                .OpenBrowserAsync(new Uri(url));
+        MediaHost.Content = play;
+    }
+
+    private void ShowRichHtml()
+    {
+        RichHost.Content = null;
+        if (_vm is not { IsRichHtml: true }) return;
+
+        // Dark mode gets a dark document surface so the text lands light
+        // on dark instead of black on dark.
+        var dark = (Application.Current?.ActualThemeVariant
+                    ?? Avalonia.Styling.ThemeVariant.Light)
+                   == Avalonia.Styling.ThemeVariant.Dark;
+        var inkClr = dark ? "#F3EDDC" : "#241E0C";
+        var sheet = dark ? "#15120B" : "#F8F5EC";
+        var edge = dark ? "#3A3322" : "#E6DFCC";
+        // Scrolling is hidden because FitAsync grows the control to the document height instead.
+        var html = $"<html><head><meta charset=\"utf-8\">\n<style>\n"
+                   + $"  html, body {{ margin:0; padding:2px; background:{sheet}; color:{inkClr}; font: 16px/1.45 \"Plus Jakarta Sans\", \"Segoe UI\", sans-serif; overflow:hidden; }}\n"
+                   + "  table { border-collapse: collapse; width: 100%; margin: 8px 0; }\n"
+                   + $"  td, th {{ border: 1px solid {edge}; padding: 6px 8px; text-align: left; vertical-align: top; }}\n"
+                   + "  img, svg { max-width: 100%; height: auto; }\n"
+                   + $"</style></head><body>{_vm.QuestionHtml}</body></html>";
+
+        if (!UseWebView)
+        {
+            RichHost.Content = new Controls.HtmlText { Html = _vm.QuestionHtml };
+            return;
+        }
+
+        try
+        {
+            var web = new NativeWebView { Height = 160 };
+            web.NavigationCompleted += async (_, _) =>
+            {
+                await FitAsync(web);
+                // A second measure after 600 ms picks up content that grows after the first fit.
+                await Task.Delay(600); await FitAsync(web);
+            };
+            RichHost.Content = web;
+            web.NavigateToString(html, null);
+        }
+        catch (Exception)
+        {
+            RichHost.Content = new Controls.HtmlText { Html = _vm.QuestionHtml };
+        }
+    }
+
+    /// <summary>Grow the in-tree WebView to its document's real height.</summary>
+    private static async Task FitAsync(NativeWebView web)
+    {
+        try
+        {
+            var raw = await web.InvokeScript(
+                "Math.ceil(document.body.getBoundingClientRect().height)");
+            // Keep the fallback height unless the page reports a real one.
+            if (double.TryParse(raw?.Trim('"'), NumberStyles.Float,
+                    CultureInfo.InvariantCulture, out var h) && h > 0)
+                web.Height = Math.Clamp(h + 8, 60, 6000);
+        }
+        catch (Exception) { /* keep the generous fallback height */ }
+    }
+
+    /// <summary>
+    /// Whether rich content, media and the essay editor are hosted in the
+    /// native WebView.
+    /// </summary>
+    public static bool UseWebView { get; set; } = true;
+}

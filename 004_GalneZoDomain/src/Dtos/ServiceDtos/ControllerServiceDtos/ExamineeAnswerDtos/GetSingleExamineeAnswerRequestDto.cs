@@ -1,0 +1,11 @@
+using GalneZo.Domain.Models.BaseModels;
+
+namespace GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.ExamineeAnswerDtos;
+
+/// <summary>
+/// Lookup uses IDPayload only and adds no members.
+/// </summary>
+public class GetSingleExamineeAnswerRequestDto: BaseRequestDto<IDPayload>
+{
+    
+}

@@ -1,0 +1,17 @@
+using GalneZo.Domain.Models.DatabaseModels;
+using GalneZo.Domain.Repositories;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+
+namespace GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.QuestionAnswerDto
+{
+    /// <summary>
+    /// Update sends the full QuestionAnswer entity, just as add does.
+    /// </summary>
+    public class UpdateQuestionAnswerRequestDto : BaseRequestDto<QuestionAnswer>
+    {
+    }
+   
+
+  
+}

@@ -1,0 +1,11 @@
+using GalneZo.Domain.Models.BaseModels;
+
+namespace GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.QuestionTypeDtos
+{
+    /// <summary>
+    /// The result comes back as a BoolPayload inside the shared response envelope.
+    /// </summary>
+    public class DeleteQuestionTypeResponseDto : BaseResponseDto<BoolPayload>
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using GalneZo.Domain.Models.BaseModels;
+using GalneZo.Domain.Models.DatabaseModels;
+
+namespace GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.QuestionTypeDtos
+{
+    /// <summary>
+    /// The result comes back as a BoolPayload inside the shared response envelope.
+    /// </summary>
+    public class UpdateQuestionTypeResponseDto : BaseResponseDto<BoolPayload>
+    {
+    }
+}
