@@ -29,7 +29,7 @@ public interface IReminders
 
     /// <summary>Records what the reminder says. Always safe to call, even when the
     /// platform shows nothing, so a caller need not ask whether it did.</summary>
-    void SetMessage(string title, string text, string link) { }
+    void SetMessage(string? title, string? text = null, string? link = null) { }
 }
 
 /// <summary>Where the capability is absent, or has not been made yet.</summary>

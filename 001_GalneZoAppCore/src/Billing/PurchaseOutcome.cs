@@ -1,23 +1,5 @@
 namespace GalneZo.AppCore.Billing;
 
-/// <summary>How a store purchase ended, reduced to what the UI is allowed to show.</summary>
-public enum PurchaseOutcomeKind
-{
-    Completed,
-    Pending,
-    /// <summary>
-    /// The only kind ShouldTell suppresses; any kind added later is shown unless ShouldTell
-    /// changes.
-    /// </summary>
-    Cancelled,
-    Unavailable,
-    Rejected,
-    Failed,
-    Unauthorized,
-    Restored,
-    Refunded,
-}
-
 /// <summary>
 /// The result of a store purchase together with the title and message shown to the learner.
 /// </summary>

@@ -571,7 +571,5 @@ public sealed class ExamEngine
     private static string? NullIfBlank(string? s) => string.IsNullOrWhiteSpace(s) ? null : s;
 }
 
-/// <summary>How a submission turned out.</summary>
-public enum SubmitOutcome { Marked, StillMarking, Reviewed, NoAnswers, Failed }
-
-public sealed record SubmitResult(SubmitOutcome Outcome, int Percentage, string? Headline, string? Message);
+/// <summary>A paper that can't be started; the message says why, in words the learner can read.</summary>
+public sealed class ExamUnavailableException(string message) : Exception(message);

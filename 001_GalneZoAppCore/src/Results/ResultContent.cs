@@ -66,7 +66,8 @@ public static partial class ResultContent
                 AnswerText(yours),
                 correct,
                 Text(fields.GetValueOrDefault("Answer Description")),
-                Judge(Text(yours), correct)));
+                Judge(Text(yours), correct),
+                fields.TryGetValue("Suggested Mark", out var mark) ? Text(mark) : null));
         }
 
         // Question blocks are removed first, so their labelled lines can't turn up again as

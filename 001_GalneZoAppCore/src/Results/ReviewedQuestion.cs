@@ -8,7 +8,7 @@ public sealed record SectionScore(string Name, string? Score, double? Value);
 
 /// <summary>
 /// One reviewed question: the question, the student's answer, the correct answer,
-/// an explanation and whether the answer was correct, if known.
+/// an explanation, whether the answer was correct, if known, and the mark suggested for it.
 /// </summary>
 public sealed record ReviewedQuestion(
     int Number,
@@ -16,4 +16,5 @@ public sealed record ReviewedQuestion(
     string YourAnswer,
     string CorrectAnswer,
     string Explanation,
-    bool? IsCorrect);
+    bool? IsCorrect,
+    string? SuggestedMark = null);

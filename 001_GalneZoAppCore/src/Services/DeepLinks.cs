@@ -54,14 +54,14 @@ public static class DeepLinks
             "exams" => segments.Length > 1 ? ExamBody(null, segments[1], Id(query, "paper")) : new(LinkTarget.Exams),
             "paper" => Id(query) is { } paper ? new(LinkTarget.Paper, PaperId: paper) : new(LinkTarget.Exams),
             "results" => new(LinkTarget.Results),
-            "resultdetails" => Id(query) is { } result ? new(LinkTarget.ResultDetail, Id: result) : new(LinkTarget.Results),
-            "subscription" or "subscriptionhistory" => new(LinkTarget.Membership),
-            "profile" => new(LinkTarget.Profile),
+            "resultdetails" => Id(query) is { } result ? new(LinkTarget.Result, Id: result) : new(LinkTarget.Results),
+            "subscription" or "subscriptionhistory" => new(LinkTarget.Plans),
+            "profile" => new(LinkTarget.Me),
             "communityposts" => new(LinkTarget.Community),
-            "communitypost" => Id(query) is { } post ? new(LinkTarget.CommunityPost, Id: post) : new(LinkTarget.Community),
+            "communitypost" => Id(query) is { } post ? new(LinkTarget.Post, Id: post) : new(LinkTarget.Community),
             "competitions" => new(LinkTarget.Competitions),
             "competitiondetail" => Id(query) is { } competition ? new(LinkTarget.Competition, Id: competition) : new(LinkTarget.Competitions),
-            "competitionranking" => Id(query) is { } ranking ? new(LinkTarget.CompetitionRanking, Id: ranking) : new(LinkTarget.Competitions),
+            "competitionranking" => Id(query) is { } ranking ? new(LinkTarget.Ranking, Id: ranking) : new(LinkTarget.Competitions),
             _ => new(LinkTarget.Home),
         };
     }
@@ -118,4 +118,3 @@ public static class DeepLinks
 /// </summary>
 public sealed record DeepLink(LinkTarget Target, long? Id = null, string? ExamSlug = null, long? PaperId = null);
 
-public enum LinkTarget { Home, Exams, ExamBody, Paper, Results, ResultDetail, Membership, Profile, Community, CommunityPost, Competitions, Competition, CompetitionRanking }

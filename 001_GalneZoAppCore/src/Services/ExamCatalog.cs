@@ -212,7 +212,7 @@ public sealed record ScoreOption(string Label, int Stored);
 /// How a stored score reads back: the <see cref="Headline"/> value, an optional
 /// <see cref="Detail"/> line, and whether the score passed, when known.
 /// </summary>
-public sealed record ScoreView(string Headline, string? Detail, bool? Passed)
+public sealed record ScoreView(string Headline, string? Detail = null, bool? Passed = null)
 {
 	/// <summary>Whether the card has a wording line of its own to show.</summary>
 	public bool HasDetail => !string.IsNullOrEmpty(Detail);

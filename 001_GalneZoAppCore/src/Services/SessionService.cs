@@ -9,7 +9,7 @@ using GalneZo.AppCore.Abstractions;
 using GalneZo.Domain.Dtos.ServiceDtos.UserManaagementService;
 using GalneZo.Domain.Models.BaseModels;
 using GalneZo.AppCore.Localization;
-using static GalneZo.Client.ClientConstants;
+using GalneZo.Client.ClientConstants;
 
 namespace GalneZo.AppCore.Services;
 

@@ -148,7 +148,7 @@ public sealed partial class CompetitionsViewModel : ViewModelBase
     private Task OpenAsync(CompetitionItem? item)
     {
         if (item is null) return Task.CompletedTask;
-        return _nav.GoToAsync("competition", new() { ["competitionId"] = item.Id });
+        return _nav.GoToAsync("competition", new Dictionary<string, object> { ["competitionId"] = item.Id });
     }
 
     /// <summary>
@@ -158,7 +158,7 @@ public sealed partial class CompetitionsViewModel : ViewModelBase
     private Task OpenRankingAsync(CompetitionItem? item)
     {
         if (item is null) return Task.CompletedTask;
-        return _nav.GoToAsync("ranking", new() { ["competitionId"] = item.Id });
+        return _nav.GoToAsync("ranking", new Dictionary<string, object> { ["competitionId"] = item.Id });
     }
 
     /// <summary>
@@ -167,7 +167,7 @@ public sealed partial class CompetitionsViewModel : ViewModelBase
     /// </summary>
     [RelayCommand]
     private Task SignInAsync() =>
-        _nav.ShowModalAsync("signin", new() { ["returnRoute"] = "competitions" });
+        _nav.ShowModalAsync("signin", new Dictionary<string, object> { ["returnRoute"] = "competitions" });
 
     [RelayCommand]
     private Task BackAsync() => _nav.GoBackAsync();

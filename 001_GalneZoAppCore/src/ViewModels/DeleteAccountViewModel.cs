@@ -99,7 +99,7 @@ public sealed partial class DeleteAccountViewModel : ViewModelBase
 
         await _dialogs.AlertAsync(Loc.T("Account deleted"), Loc.T("Your account and everything in it has been deleted. Thank you for practising with Minovo - you're welcome back any time."), "OK");
         await _nav.GoToTabAsync("home");
-    }, fallbackMessage: Loc.T("We couldn't reach Minovo. Check your connection and try again."));
+    }, failureMessage: Loc.T("We couldn't reach Minovo. Check your connection and try again."));
 
     [RelayCommand]
     private Task CancelAsync() => _nav.CloseModalsAsync();

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using GalneZo.AppCore.Abstractions;
-using GalneZo.AppCore.ComponentModel;
 using GalneZo.AppCore.Localization;
 using GalneZo.AppCore.Services;
 using GalneZo.Client.Services.Interface.IntegrationServices.CoreApiService;
@@ -318,21 +317,21 @@ public sealed partial class ExamBodyViewModel : ViewModelBase
         }
 
         return  new  PaperItem  (
-            id  :  e  .  Id  ,
-            name  :  e  .  Name  ?.  Trim  () ?? Loc  .  T  (  "Paper"  ),
-            summary  :  (  questions  == 1  ? Loc  .  T  (  "1 question"  ) : Loc  .  F  (  "{0} questions"  ,  questions  ))
+            Id  :  e  .  Id  ,
+            Name  :  e  .  Name  ?.  Trim  () ?? Loc  .  T  (  "Paper"  ),
+            Meta  :  (  questions  == 1  ? Loc  .  T  (  "1 question"  ) : Loc  .  F  (  "{0} questions"  ,  questions  ))
                 + " · " + FormatTime  (  e  .  Examtime  ),
-            meta  :  plan  is  null  ? Loc  .  T  (  FreeChip  )
+            LevelText  :  plan  is  null  ? Loc  .  T  (  FreeChip  )
                 :  e  .  ExaminationTeirId  ==  ExaminationTeirConstant  .  AdvancedExam
                     ? Loc  .  F  (  "Advanced · {0} plan"  ,  plan  )
                     : Loc  .  F  (  "{0} plan"  ,  plan  ),
-            requiredPlan  :  plan  ,
-            isFree  :  plan  ==  null  ,
-            locked  :  !  PlanService  .  Covers  (  CurrentPlan  ,  plan  ),
-            competition  :  competition  ,
-            examinationTeirId  :  e  .  ExaminationTeirId  ,
-            numberOfQuestions  :  questions  ,
-            time  :  e  .  Examtime  );
+            RequiredPlan  :  plan  ,
+            IsFree  :  plan  ==  null  ,
+            IsLocked  :  !  PlanService  .  Covers  (  CurrentPlan  ,  plan  ),
+            CompetitionText  :  competition  ,
+            ExaminationTeirId  :  e  .  ExaminationTeirId  ,
+            Questions  :  questions  ,
+            Time  :  e  .  Examtime  );
     }
 
     internal  static  string FormatTime  (  TimeSpan  t  )

@@ -502,7 +502,7 @@ public sealed partial class ExamScreenViewModel : ViewModelBase, IDisposable
             // Flagged outranks Answered, so a flagged answered question shows as flagged.
             cell.State = saved?.Flagged == true ? MapCellState.Flagged
                 : saved?.HasAnswer == true ? MapCellState.Answered
-                : MapCellState.Empty;
+                : MapCellState.NotAnswered;
             cell.IsCurrent = cell.Index == _attempt.CurrentIndex;
         }
 
@@ -666,7 +666,7 @@ public sealed partial class ExamScreenViewModel : ViewModelBase, IDisposable
                 await _reminders.PaperLeftAsync(new PaperProgress(
                     _attempt.ExaminationId, _attempt.PaperName,
                     _attempt.AnsweredCount, _attempt.AnswerableCount,
-                    DueSoon: timeLeft < TimeSpan.FromDays(1)), _dialogs);
+                    TimeRunsOutBeforeTomorrow: timeLeft < TimeSpan.FromDays(1)), _dialogs);
             }
         }
 
@@ -794,7 +794,7 @@ public sealed partial class ExamScreenViewModel : ViewModelBase, IDisposable
 
                     // Practice results never ask for a review. When a review is asked for, the
                     // reminder step runs without dialogs, so only one prompt shows at a time.
-                    var happy = !IsPractice && ReviewPrompts.IsGoodResult(result.Percentage);
+                    var happy = !IsPractice && ReviewPrompts.IsGoodResult(result.Percentage, null);
                     if (happy)
                     {
                         await HappyMomentAsync();

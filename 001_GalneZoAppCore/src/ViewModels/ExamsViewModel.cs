@@ -52,7 +52,7 @@ public sealed partial class ExamsViewModel : ViewModelBase
         // An unknown or missing saved id leaves MyExam null, which hides the pinned strip.
         MyExam = _all.FirstOrDefault(b => b.Id == myId);
         ApplyFilter();
-    }, error: Loc.T("We couldn't load the exams. Check your connection and try again."));
+    }, failureMessage: Loc.T("We couldn't load the exams. Check your connection and try again."));
 
     [RelayCommand]
     private void PickCategory(CategoryChip chip)
@@ -68,7 +68,7 @@ public sealed partial class ExamsViewModel : ViewModelBase
         new Dictionary<string, object?> { ["examBodyId"] = body.Id, ["examBodyName"] = body.Name });
 
     [RelayCommand]
-    private Task RefreshAsync() => RunAsync(async () => { _all = await _catalog.GetBodiesAsync(forceNetwork: true); ApplyFilter(); });
+    private Task RefreshAsync() => RunAsync(async () => { _all = await _catalog.GetBodiesAsync(refresh: true); ApplyFilter(); });
 
     /// <summary>
     /// HasMyExam reads Query but isn't raised by the generated Query notification, so it is raised

@@ -182,7 +182,7 @@ public sealed partial class MeViewModel : ViewModelBase
             {
                 // Only bodies returned with includeAll false are matched. A saved id outside them
                 // keeps the fallback.
-                var body = (await _catalog.GetBodiesAsync(includeAll: false)).FirstOrDefault(b => b.Id == saved.Value);
+                var body = (await _catalog.GetBodiesAsync(false)).FirstOrDefault(b => b.Id == saved.Value);
                 if (body is not null) MyExamText = body.Name;
             }
         }

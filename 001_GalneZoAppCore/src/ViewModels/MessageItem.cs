@@ -2,7 +2,6 @@ using GalneZo.AppCore.Abstractions;
 using GalneZo.AppCore.Services;
 using GalneZo.Client;
 using GalneZo.Domain.Constant;
-using GalneZo.Domain.Message;
 using CommunityToolkit.Mvvm.Input;
 using static GalneZo.AppCore.Localization.Loc;
 

@@ -291,12 +291,12 @@ public sealed partial class PlansViewModel : ViewModelBase
             // "not confirmed yet" isn't one yet - its confirmation does the
             // recording when it lands, so recording it here too would
             // double-count the same sale.
-            if (outcome.Kind is PurchaseOutcomeKind.Purchased or PurchaseOutcomeKind.Scheduled)
+            if (outcome.Kind is PurchaseOutcomeKind.Active or PurchaseOutcomeKind.Scheduled)
                 await RecordSourceAsync(card.Name);
 
             // "Not confirmed yet" still reloads, in case the plan has already landed on the
             // server.
-            if (outcome.Kind is PurchaseOutcomeKind.Purchased or PurchaseOutcomeKind.Scheduled
+            if (outcome.Kind is PurchaseOutcomeKind.Active or PurchaseOutcomeKind.Scheduled
                 || outcome.Kind == PurchaseOutcomeKind.NotConfirmedYet)
                 await ReloadAsync();
         }, Loc.T("Something went wrong and you weren't charged. Please try again."));
@@ -327,7 +327,7 @@ public sealed partial class PlansViewModel : ViewModelBase
         var outcome = await _billing.RestoreAsync();
         await _dialogs.AlertAsync(outcome.Title, outcome.Message, "OK");
         // Only a restored purchase changes the plan, so only that triggers a reload.
-        if (outcome.Kind == PurchaseOutcomeKind.Purchased) await ReloadAsync();
+        if (outcome.Kind == PurchaseOutcomeKind.Active) await ReloadAsync();
     });
 
     [RelayCommand]

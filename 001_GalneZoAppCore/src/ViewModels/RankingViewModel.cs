@@ -20,7 +20,7 @@ public sealed partial class RankingViewModel(
 
     public ObservableCollection<RankRow> Rows { get; } = [];
     [ObservableProperty] public partial string YourPlaceText { get; set; } = string.Empty;
-    [ObservableProperty(NotifyPropertyChangedFor = nameof(HasRows))] public partial bool IsEmpty { get; set; } = true;
+    [ObservableProperty, NotifyPropertyChangedFor(nameof(HasRows))] public partial bool IsEmpty { get; set; } = true;
     public bool HasRows => !IsEmpty;
 
     public override void ApplyParameters(IReadOnlyDictionary<string, object> parameters)

@@ -6,6 +6,7 @@ using GalneZo.AppCore.Localization;
 using GalneZo.AppCore.Services;
 using GalneZo.Client.Services.Interface.IntegrationServices.CoreApiService;
 using GalneZo.Domain.Dtos.ServiceDtos;
+using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
 using GalneZo.Domain.Models.DatabaseModels.ReadinessModels;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -97,6 +98,39 @@ public sealed partial class ReadinessViewModel : ViewModelBase
         // IsLoaded is set last, so it stays false if the check or Show throws.
         IsLoaded = true;
     }, Loc.T("We couldn't work out your readiness. Check your connection and try again."));
+
+    private void Show(ReadinessModel r, ExamProfileModel profile)
+    {
+        HasPrediction = r.Predicted is not null;
+        HasNoPrediction = !HasPrediction;
+        var score = r.Predicted is { } predicted ? ExamProfiles.Predicted(profile, predicted) : null;
+        Headline = score is null ? ReadinessText.Summary(r, profile) : score.Headline;
+        Detail = score?.Detail ?? string.Empty;
+        HasDetail = Detail.Length > 0;
+        ConfidenceText = ReadinessText.Confidence(r);
+        PassText = ReadinessText.Pass(r, profile) ?? string.Empty;
+        HasPassText = PassText.Length > 0;
+        IsBelowPass = r.PointsFromPass < 0;
+
+        Recent.Clear();
+        foreach (var s in r.Recent)
+            Recent.Add(new ReadinessScoreItem(s.PaperName, s.Date.ToLocalTime().ToString("d MMM"),
+                ExamProfiles.Predicted(profile, s.Percentage).Headline));
+        HasRecent = Recent.Count > 0;
+
+        HasHarder = r.HarderAverage is not null;
+        HarderText = r.HarderAverage is { } harder
+            ? Loc.F("{0} harder papers · average {1}", r.HarderCount, ExamProfiles.Predicted(profile, harder).Headline)
+            : string.Empty;
+
+        Fill(Weakest, r.Weakest);
+        Fill(Strongest, r.Strongest);
+        HasWeakest = Weakest.Count > 0;
+        HasStrongest = Strongest.Count > 0;
+        ShowDrill = HasWeakest;
+        HasCoverage = r.TopicsTotal > 0;
+        CoverageText = HasCoverage ? Loc.F("{0} of {1} topics practised", r.TopicsPractised, r.TopicsTotal) : string.Empty;
+    }
 
     private static void Fill(ObservableCollection<ReadinessTopicItem> list, IEnumerable<ReadinessTopic> topics)
     {

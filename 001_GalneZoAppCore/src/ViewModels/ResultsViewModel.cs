@@ -89,12 +89,12 @@ public sealed partial class ResultsViewModel : ViewModelBase
     }
 
     [RelayCommand]
-    private Task OpenAsync(ResultListItem item) => _nav.GoToAsync("result", new() { ["resultId"] = item.Id });
+    private Task OpenAsync(ResultListItem item) => _nav.GoToAsync("result", new Dictionary<string, object> { ["resultId"] = item.Id });
 
     /// <summary>Jump to the exam catalog to start a new practice.</summary>
     [RelayCommand]
     private Task FindPaperAsync() => _nav.GoToTabAsync("exams");
 
     [RelayCommand]
-    private Task SignInAsync() => _nav.ShowModalAsync("signin", new() { ["returnRoute"] = "results" });
+    private Task SignInAsync() => _nav.ShowModalAsync("signin", new Dictionary<string, object> { ["returnRoute"] = "results" });
 }

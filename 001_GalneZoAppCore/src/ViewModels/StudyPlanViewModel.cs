@@ -4,6 +4,7 @@ using GalneZo.AppCore.Localization;
 using GalneZo.AppCore.Services;
 using GalneZo.Client.Services.Interface.IntegrationServices.CoreApiService;
 using GalneZo.Domain.Models.DatabaseModels;
+using StudyPlanModels = GalneZo.Domain.Models.DatabaseModels.StudyPlanModels;
 using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -78,6 +79,35 @@ public sealed partial class StudyPlanViewModel : ViewModelBase
             throw new InvalidOperationException();
         }
         return response.Response;
+    }
+
+    /// <summary>
+    /// Puts a plan from the server on screen. The target picker is refilled under _showing, so
+    /// selecting the saved target here does not save it again.
+    /// </summary>
+    private void Show(StudyPlanModels.StudyPlanModel plan)
+    {
+        _showing = true;
+        try
+        {
+            Items.Clear();
+            foreach (var item in plan.Items)
+                Items.Add(new PlanItemView(item.Key, item.Title, item.Detail, item.Done, item.Action));
+            ScoreOptions.Clear();
+            foreach (var option in ExamProfiles.Options(_profile))
+                ScoreOptions.Add(option);
+            SelectedTarget = ScoreOptions.FirstOrDefault(o => o.Stored == plan.Target);
+            SummaryText = StudyPlanText.Summary(plan);
+            TargetText = StudyPlanText.Target(plan, _profile) ?? string.Empty;
+            HasTarget = plan.Target is not null;
+            AskOutcome = plan.AskOutcome && !IsOutcomeFormOpen;
+            CanTellOutcome = !plan.AskOutcome && !IsOutcomeFormOpen;
+            IsLoaded = true;
+        }
+        finally
+        {
+            _showing = false;
+        }
     }
 
     [ObservableProperty] public partial ScoreOption? SelectedTarget { get; set; }

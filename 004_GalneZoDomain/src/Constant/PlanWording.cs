@@ -17,6 +17,11 @@ public static class PlanWording
             || examinationTeirId == ExaminationTeirConstant.ProExam ? "Pro"
         : null;
 
+    /// <summary>The plan a payment record names when it carries a store product id, or null.</summary>
+    public static string PlanForPlatform(string paymentPlatform) =>
+        paymentPlatform is not null && GooglePlaySubscriptionCatalog.ProductIdToTierName.TryGetValue(paymentPlatform, out var plan)
+            ? plan : null;
+
     /// <summary>The level a tier's papers belong to, names following the plan that unlocks them.</summary>
     public static string LevelForTier(long examinationTeirId) =>
         examinationTeirId == ExaminationTeirConstant.PupilExam ? "Starter"

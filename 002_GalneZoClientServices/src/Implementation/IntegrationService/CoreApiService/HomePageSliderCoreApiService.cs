@@ -8,7 +8,7 @@ using GalneZo.Domain.Models.ServiceModels.ControllerServices.HomepageSliderModel
 using GalneZo.Domain.ViewModels.HelperViewModels;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
-using static GalneZo.Client.ClientConstants;
+using GalneZo.Client.ClientConstants;
 namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiService;
 
 /// <summary>

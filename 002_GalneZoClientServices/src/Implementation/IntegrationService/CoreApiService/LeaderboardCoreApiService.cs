@@ -5,7 +5,7 @@ using GalneZo.Domain.Dtos.ServiceDtos;
 using GalneZo.Domain.Models.DatabaseModels.LeaderboardModels;
 using GalneZo.Domain.ViewModels.HelperViewModels;
 using Newtonsoft.Json;
-using static GalneZo.Client.ClientConstants;
+using GalneZo.Client.ClientConstants;
 
 namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiService;
 

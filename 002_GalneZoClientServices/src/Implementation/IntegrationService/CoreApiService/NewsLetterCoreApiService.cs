@@ -5,7 +5,7 @@ using GalneZo.Domain.Dtos.ServiceDtos.EmailService;
 using GalneZo.Domain.Models.BaseModels;
 using GalneZo.Domain.ViewModels.HelperViewModels;
 using Newtonsoft.Json;
-using static GalneZo.Client.ClientConstants;
+using GalneZo.Client.ClientConstants;
 namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiService;
 
 public class NewsLetterCoreApiService(IAppSettingGeneratorService appsettingGenerator, ISecureStorageService secureStorage) : INewsLetterCoreApiService

@@ -3,9 +3,10 @@ using GalneZo.Client.Services.Interface.IntegrationServices.CoreApiService;
 using GalneZo.Client.Services.Interface.ProcessService;
 using GalneZo.Domain.Dtos.ServiceDtos;
 using GalneZo.Domain.Models.ServiceModels.ControllerServices.OnboardingServiceModels;
+using PlanFeedbackModel = GalneZo.Domain.Models.DatabaseModels.PlanFeedbackModels.PlanFeedback;
 using GalneZo.Domain.ViewModels.HelperViewModels;
 using Newtonsoft.Json;
-using static GalneZo.Client.ClientConstants;
+using GalneZo.Client.ClientConstants;
 
 namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiService;
 

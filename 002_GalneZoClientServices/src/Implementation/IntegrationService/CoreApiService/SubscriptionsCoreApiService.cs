@@ -8,7 +8,7 @@ using GalneZo.Client.Helper;
 using Newtonsoft.Json;
 using GalneZo.Client.ClientConstants;
 using GalneZo.Domain.Dtos.ServiceDtos;
-using AE.Domain.Models.ExternalApiModels;
+using GalneZo.Domain.Models.ExternalApiModels;
 using GalneZo.Domain.Models.DatabaseModels;
 
 namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiService;

@@ -7,7 +7,7 @@ using GalneZo.Client.Helper;
 using GalneZo.Domain.ViewModels.HelperViewModels;
 using Newtonsoft.Json;
 using GalneZo.Domain.Dtos.ServiceDtos.UserManaagementService;
-using static GalneZo.Client.ClientConstants;
+using GalneZo.Client.ClientConstants;
 using System.Threading.Tasks;
 
 namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiService

@@ -4,9 +4,7 @@ using GalneZo.Client.Services.Implementation.ProcessService;
 using GalneZo.Client.Services.Interface.IntegrationServices.CoreApiService;
 using GalneZo.Client.Services.Interface.ProcessService;
 using GalneZo.Domain.Dtos.ServiceDtos;
-using GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.WalletDtos;
 using GalneZo.Domain.Models.DatabaseModels;
-using GalneZo.Domain.Models.ServiceModels.ControllerServices.WalletServiceModels;
 using GalneZo.Domain.ViewModels.HelperViewModels;
 using Newtonsoft.Json;
 

@@ -1,7 +1,7 @@
 using GalneZo.Domain.Dtos.ServiceDtos;
 using GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.CommunityPostDto;
 using GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.SubsciptionDto;
-using AE.Domain.Models.ExternalApiModels;
+using GalneZo.Domain.Models.ExternalApiModels;
 using GalneZo.Domain.Models.BaseModels;
 
 namespace GalneZo.Client.Services.Interface.IntegrationServices.CoreApiService

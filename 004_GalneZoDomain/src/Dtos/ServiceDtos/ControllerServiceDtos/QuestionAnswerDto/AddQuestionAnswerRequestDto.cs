@@ -1,5 +1,4 @@
 using GalneZo.Domain.Models.DatabaseModels;
-using GalneZo.Domain.Repositories;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 

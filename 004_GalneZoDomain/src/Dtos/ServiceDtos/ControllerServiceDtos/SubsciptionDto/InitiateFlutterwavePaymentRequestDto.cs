@@ -1,4 +1,4 @@
-using AE.Domain.Models.ExternalApiModels;
+using GalneZo.Domain.Models.ExternalApiModels;
 using System.Text.Json;
 
 namespace GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.SubsciptionDto

@@ -1,4 +1,4 @@
-using AE.Domain.Models.ExternalApiModels;
+using GalneZo.Domain.Models.ExternalApiModels;
 
 namespace GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.SubsciptionDto
 {

@@ -1,5 +1,4 @@
 using ALTEVEL.Client.Services.Interface.IntegrationServices.ExternalAPIService;
-using ALTEVEL.Domain.Models.ExternalApiModels;
 using GalneZo.Domain.Models.ExternalApiModels;
 using GalneZo.Client.Helper;
 using GalneZo.Client.Services.Interface.IntegrationServices.ExternalAPIService;
@@ -7,7 +6,6 @@ using GalneZo.Client.Services.Interface.ProcessService;
 using GalneZo.Domain.Constant;
 using GalneZo.Domain.Dtos.ServiceDtos;
 using GalneZo.Domain.Models.BaseModels;
-using GalneZo.Domain.Models.ServiceModels.ControllerServices.TransactionServiceModels;
 using GalneZo.Domain.ViewModels.HelperViewModels;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;

@@ -1,4 +1,4 @@
-using ALTEVEL.Domain.Models.ExternalApiModels;
+using GalneZo.Domain.Models.ExternalApiModels;
 
 namespace ALTEVEL.Client.Services.Interface.IntegrationServices.ExternalAPIService
 {

@@ -1,0 +1,5 @@
+namespace GalneZo.Domain.Models.ServiceModels.ControllerServices.QuestionAnswerControllerServiceModels;
+
+public class QuestionAnswerImageUploadRequest { }
+
+public class QuestionAnswerImageUploadResponse { }

@@ -1,0 +1,5 @@
+namespace GalneZo.Domain.Models.ServiceModels.ControllerServices.QuestionTypeControllerService;
+
+public class QuestionTypeControllerRequestModel { }
+
+public class QuestionTypeControllerResponseModel { }

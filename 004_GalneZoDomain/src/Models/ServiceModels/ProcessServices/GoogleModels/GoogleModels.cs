@@ -1,0 +1,3 @@
+namespace GalneZo.Domain.Models.ServiceModels.ProcessServices.GoogleModels;
+
+public class GooglePubSubDecompiledMessage { }

@@ -1,0 +1,5 @@
+namespace GalneZo.Domain.ViewModels.AIModels;
+
+public class AIInstructionViewModel { }
+
+public class AIResultViewModel { }
