@@ -17,8 +17,12 @@ public sealed class AppSettingsProvider : IAppSettingGeneratorService
 
     /// <summary>
     /// Init-only, so it is fixed at construction and copied into the settings on the first build.
+    /// A non-empty MINOVO_API_URL replaces the default; an empty value is ignored.
     /// </summary>
-    public string ApiBaseUrl { get; init; } = "https://api.exampractice.example";
+    public string ApiBaseUrl { get; init; } = Environment.GetEnvironmentVariable("MINOVO_API_URL")
+        is { Length: > 0 } env
+        ? env
+        : "https://api.exampractice.example";
 
     private ClientAppsAppsetting? _cached;
 
