@@ -1,0 +1,63 @@
+// Stand-in for the app's Core API server: builds and starts it on loopback, in this process.
+using GalneZo.Stubs.CoreApi.Endpoints;
+
+namespace GalneZo.Stubs.CoreApi;
+
+/// <summary>
+/// The running server. Tests start it with the default port 0 and read the bound address from
+/// <see cref="BaseUrl"/>. A new endpoint group is a MapXxx extension in Endpoints/, added to
+/// the list in <see cref="StartAsync"/>.
+/// </summary>
+public sealed class CoreApiServer : IAsyncDisposable
+{
+    private readonly WebApplication _app;
+
+    private CoreApiServer(WebApplication app, Store store)
+    {
+        _app = app;
+        Store = store;
+        BaseUrl = app.Urls.First();
+    }
+
+    public string BaseUrl { get; }
+    public Store Store { get; }
+
+    public static string DefaultSeedPath => Path.Combine(AppContext.BaseDirectory, "seed.json");
+
+    public static async Task<CoreApiServer> StartAsync(string url = "http://127.0.0.1:0", string? seedPath = null)
+    {
+        var store = Store.Load(seedPath ?? DefaultSeedPath);
+        var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions
+        {
+            ApplicationName = typeof(CoreApiServer).Assembly.GetName().Name,
+            ContentRootPath = AppContext.BaseDirectory
+        });
+        builder.WebHost.UseUrls(url);
+        builder.Logging.SetMinimumLevel(LogLevel.Warning);
+        builder.Services.AddSingleton(store);
+        // Property names as the Domain declares them; reading stays case-insensitive.
+        builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
+
+        var app = builder.Build();
+        // One request at a time, so the store's plain collections need no other locking.
+        app.Use(async (http, next) =>
+        {
+            await store.Gate.WaitAsync();
+            try { await next(http); }
+            finally { store.Gate.Release(); }
+        });
+        app.MapAccounts();
+        app.MapCatalog();
+        app.MapExamEngine();
+        app.MapResults();
+
+        await app.StartAsync();
+        return new CoreApiServer(app, store);
+    }
+
+    public Task WaitForShutdownAsync() => _app.WaitForShutdownAsync();
+
+    public Task StopAsync() => _app.StopAsync();
+
+    public ValueTask DisposeAsync() => _app.DisposeAsync();
+}

@@ -1,0 +1,109 @@
+// Stand-in for the app's Core API server: the rows it keeps in memory, as seed.json spells them.
+using System.Text.Json;
+using GalneZo.Domain.Models.DatabaseModels;
+using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
+using GalneZo.Domain.Models.DatabaseModels.FeatureModels;
+
+namespace GalneZo.Stubs.CoreApi;
+
+/// <summary>The whole of seed.json.</summary>
+public sealed class Seed
+{
+    public List<ExamBody> Bodies { get; set; } = new();
+    public List<Topic> Topics { get; set; } = new();
+    public List<ExamProfileModel> Profiles { get; set; } = new();
+    public List<FeatureSwitch> Features { get; set; } = new();
+    public List<PlanDefinition> Plans { get; set; } = new();
+    public List<Account> Accounts { get; set; } = new();
+}
+
+public sealed class Account
+{
+    /// <summary>An int, because the app parses user ids with int.TryParse in places.</summary>
+    public int Id { get; set; }
+    public string Email { get; set; } = string.Empty;
+    public string UserName { get; set; } = string.Empty;
+    public string FirstName { get; set; } = string.Empty;
+    public string LastName { get; set; } = string.Empty;
+    public string PhoneNumber { get; set; } = string.Empty;
+    /// <summary>Null for an account that signs in through B2C only.</summary>
+    public string? Password { get; set; }
+    public bool EmailConfirmed { get; set; }
+    public DateTime JoinedOn { get; set; }
+    public DateTime? LastOnlineOn { get; set; }
+    public long? PreparingFor { get; set; }
+}
+
+public sealed class ExamBody
+{
+    public long Id { get; set; }
+    public string Name { get; set; } = string.Empty;
+    public string Description { get; set; } = string.Empty;
+    public string ImageUrl { get; set; } = string.Empty;
+    public List<Paper> Papers { get; set; } = new();
+}
+
+public sealed class Paper
+{
+    public long Id { get; set; }
+    public string Name { get; set; } = string.Empty;
+    /// <summary>One of ExaminationTeirConstant's tiers; PlanWording names the plan it needs.</summary>
+    public long TierId { get; set; }
+    public int Minutes { get; set; }
+    /// <summary>RecommendationRules' scope: General, Focused, TopicDrill, FullMock or Diagnostic.</summary>
+    public string Scope { get; set; } = "General";
+    /// <summary>In paper order, ids rising: the app orders questions by id.</summary>
+    public List<Question> Questions { get; set; } = new();
+    public long BodyId { get; set; }
+}
+
+public sealed class Question
+{
+    public long Id { get; set; }
+    /// <summary>A QuestionTypeConstant value; QuestionKinds.For gives its answer kind.</summary>
+    public long TypeId { get; set; }
+    public string Text { get; set; } = string.Empty;
+    public long? TopicId { get; set; }
+    public string? Image { get; set; }
+    public string? Audio { get; set; }
+    public string? Video { get; set; }
+    /// <summary>The structured item (matching prompts, ordering items, regions...), sent as a JSON string.</summary>
+    public JsonElement? Data { get; set; }
+    public List<string> Options { get; set; } = new();
+    /// <summary>The answer key in the form the app sends answers; empty when a teacher marks it.</summary>
+    public string Key { get; set; } = string.Empty;
+    public string Explanation { get; set; } = string.Empty;
+}
+
+public sealed class Topic
+{
+    public long Id { get; set; }
+    public string Name { get; set; } = string.Empty;
+}
+
+/// <summary>A plan of the catalogue; ids follow the Domain's Subscriptions constants.</summary>
+public sealed class PlanDefinition
+{
+    public int Id { get; set; }
+    public string Name { get; set; } = string.Empty;
+    public string Description { get; set; } = string.Empty;
+    public decimal MonthlyPrice { get; set; }
+    public decimal YearlyPrice { get; set; }
+}
+
+/// <summary>One sitting of a paper by one account.</summary>
+public sealed class Session
+{
+    public long Id { get; set; }
+    public int UserId { get; set; }
+    public long ExaminationId { get; set; }
+    public DateTime StartedUtc { get; set; }
+    public DateTime? EndedUtc { get; set; }
+    /// <summary>Starting a sitting doesn't say; a practice check does.</summary>
+    public bool IsPractice { get; set; }
+    public Dictionary<long, GivenAnswer> Answers { get; } = new();
+    public ExamineeResult? Result { get; set; }
+    public string? ScoreLabel { get; set; }
+}
+
+public sealed record GivenAnswer(string Text, string? ImageBase64, DateTime TimeAnswered);
