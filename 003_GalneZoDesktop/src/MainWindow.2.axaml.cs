@@ -7,31 +7,13 @@ using Avalonia.Markup.Xaml;
 using Avalonia.Platform;
 using GalneZo.AppCore;
 using GalneZo.Client;
-using GalneZo.Domain.Errors;
-using GalneZo.Domain.Exam;
-using GalneZo.AppCore.ViewModels.Exams;
 using GalneZo.Desktop.Services;
 using GalneZo.Desktop.Views;
-using GalneZo.Desktop.Views.Exams;
 
 namespace GalneZo.Desktop;
 
 public partial class MainWindow : Window
 {
-    public MainWindow()
-    {
-        AvaloniaXamlLoader.Load(this);
-        Closed += async (_, _) =>
-        {
-            if (DataContext is MainWindowViewModel vm)
-                await vm.DisposeAsync();
-        };
-
-        // Tunnel routing with handledEventsToo lets the window see F11 before child controls do,
-        // even when a focused control has already marked the key as handled.
-        AddHandler(KeyUpEvent, OnKeyUp, RoutingStrategies.Tunnel, handledEventsToo: true);
-    }
-
     void OnKeyUp(object? sender, KeyEventArgs e)
     {
         // Only a bare F11 counts; with any modifier held, the key passes through.

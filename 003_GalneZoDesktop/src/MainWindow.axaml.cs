@@ -1,5 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Input;
+using Avalonia.Interactivity;
 
 namespace GalneZo.Desktop;
 
@@ -12,6 +13,15 @@ public partial class MainWindow : Window
     public MainWindow()
     {
         InitializeComponent();
+        Closed += async (_, _) =>
+        {
+            if (DataContext is MainWindowViewModel vm)
+                await vm.DisposeAsync();
+        };
+
+        // Tunnel routing with handledEventsToo lets the window see F11 before child controls do,
+        // even when a focused control has already marked the key as handled.
+        AddHandler(KeyUpEvent, OnKeyUp, RoutingStrategies.Tunnel, handledEventsToo: true);
 
         // When the window regains activation, tell the plans page that the
         // user has returned.

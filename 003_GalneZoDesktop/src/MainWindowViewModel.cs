@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using System.Threading.Tasks;
+using Avalonia.Controls;
 using GalneZo.Desktop.Services;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -8,7 +9,7 @@ namespace GalneZo.Desktop;
 
 /// <summary>The window shell's state: which top-level section is selected, plus the
 /// Back and Escape paths that walk back one screen.</summary>
-public sealed partial class MainWindowViewModel : ObservableObject
+public sealed partial class MainWindowViewModel : ObservableObject, IAsyncDisposable
 {
     public MainWindowViewModel(DesktopNavigator navigator, Dialogs dialogs)
     {
@@ -52,6 +53,16 @@ public sealed partial class MainWindowViewModel : ObservableObject
             return Task.CompletedTask;
         }
         return Navigator.BackRequestedAsync();
+    }
+
+    /// <summary>F11: full screen, or back to a normal window from it.</summary>
+    public WindowState ToggleFullscreen(WindowState state) =>
+        state == WindowState.FullScreen ? WindowState.Normal : WindowState.FullScreen;
+
+    public ValueTask DisposeAsync()
+    {
+        Navigator.PropertyChanged -= OnNavigatorChanged;
+        return ValueTask.CompletedTask;
     }
 
     private void OnNavigatorChanged(object? sender, PropertyChangedEventArgs e)

@@ -12,9 +12,10 @@ namespace GalneZo.Desktop.Views;
 
 public partial class ExamScreenView : UserControl
 {
-    private partial class XamlClosure_6
+    /// <summary>The question map: a grid of numbered tiles, each going to its question.</summary>
+    private static class MapCellTiles
     {
-        public static object? Build_11(IServiceProvider services)
+        public static Panel BuildPanel()
         {
             var grid = new AdaptiveGrid();
             grid.SetValue(AdaptiveGrid.MinItemWidthProperty, 52d, BindingPriority.Template);
@@ -22,20 +23,20 @@ public partial class ExamScreenView : UserControl
             return grid;
         }
 
-        public static object? Build_12(IServiceProvider services)
+        public static Control BuildTile()
         {
             var button = new Button();
             button.Classes.Add("Plain");
             // The tile's DataContext is its question item, so the command is found on the
             // DataContext of the nearest enclosing UserControl, the exam screen.
-            button.Bind(Button.CommandProperty, new Binding($"{nameof(StyledElement.DataContext)}.{nameof(ExamScreenViewModel.RecordSelectionCommand)}")
+            button.Bind(Button.CommandProperty, new Binding($"{nameof(StyledElement.DataContext)}.{nameof(ExamScreenViewModel.GoToCommand)}")
             {
                 RelativeSource = new RelativeSource(RelativeSourceMode.FindAncestor) { AncestorType = typeof(UserControl) }
             });
             // A path-less binding passes the tile's own item as the parameter, telling the command
             // which question to open.
             button.Bind(Button.CommandParameterProperty, new Binding());
-            button.Bind(AutomationProperties.NameProperty, new Binding("Code"));
+            button.Bind(AutomationProperties.NameProperty, new Binding("Description"));
 
             var border = new Border
             {
@@ -49,9 +50,9 @@ public partial class ExamScreenView : UserControl
             border.Bind(Border.BorderBrushProperty, border.GetResourceObservable("InkMutedBrush"));
             border.Classes.Add("T12IsCurrentBase");
             // These classes switch on and off with the item's flags.
-            border.BindClass("T12IsCurrent", new Binding("T12IsCurrent"), null);
-            border.BindClass("Answered", new Binding("Answered"), null);
-            border.BindClass("Flagged", new Binding("Flagged"), null);
+            border.BindClass("T12IsCurrent", new Binding("IsCurrent"), null);
+            border.BindClass("Answered", new Binding("IsAnswered"), null);
+            border.BindClass("Flagged", new Binding("IsFlagged"), null);
 
             var number = new TextBlock();
             border.Child = number;

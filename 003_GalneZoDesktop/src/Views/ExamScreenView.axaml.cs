@@ -5,6 +5,8 @@ using System.Net;
 using System.Threading.Tasks;
 using Avalonia;
 using Avalonia.Controls;
+using Avalonia.Controls.Templates;
+using Avalonia.Input;
 using Avalonia.Interactivity;
 using Avalonia.Markup.Xaml;
 using Avalonia.Threading;
@@ -19,11 +21,25 @@ public partial class ExamScreenView : UserControl
 {
     private ExamScreenViewModel? _vm;
     private DispatcherTimer? _editorPoll;
+    private NativeWebView? _editorWeb;
     private int _editorVersion;
 
     public ExamScreenView()
     {
         InitializeComponent();
+        ChoiceList.ItemsPanel = ChoiceListPanel;
+        ChoiceList.ItemTemplate = new FuncDataTemplate<ChoiceItem>((_, _) => BuildOptionCard());
+        PickRowList.ItemsPanel = QuestionListPanel;
+        PickRowList.ItemTemplate = ChoiceTemplate;
+        OrderList.ItemsPanel = ReorderCardsPanel;
+        OrderList.ItemTemplate = ReorderCardTemplate;
+        BlankList.ItemsPanel = GapListPanel;
+        BlankList.ItemTemplate = GapTemplate;
+        MapList.ItemsPanel = new FuncTemplate<Panel?>(MapCellTiles.BuildPanel);
+        MapList.ItemTemplate = new FuncDataTemplate<MapCell>((_, _) => MapCellTiles.BuildTile());
+        // Registered on the tunnel route so keys are decided here before the focused child
+        // handles them.
+        AddHandler(KeyDownEvent, OnPreviewKeyDown, RoutingStrategies.Tunnel);
         // Only ShowEditor starts the timer again, so reattaching does not resume polling.
         DetachedFromVisualTree += (_, _) => _editorPoll?.Stop();
         DataContextChanged += (_, _) =>
@@ -83,48 +99,17 @@ public partial class ExamScreenView : UserControl
         try
         {
             var web = new NativeWebView { MinHeight = 320, Height = 360 };
-            EditorHost.Content = web;
+            EditorHost.Content = _editorWeb = web;
             web.NavigateToString(vm!.EditorHtml(dark), null);
 
-            // The counter resets for the new editor. A page that never sets editorVersion reports
-            // 0 and is never pushed.
+            // The counter resets for the new editor. The page counts its changes from 0, and
+            // PullEditorState passes on only a newer count.
             _editorVersion = 0;
             _editorPoll = new DispatcherTimer
             {
                 Interval = TimeSpan.FromSeconds(1),
             };
-            _editorPoll.Tick += async (_, _) =>
-            {
-                try
-                {
-                    var raw = await web.InvokeScript(
-                        "(function(){var v=window.editorVersion||0,"
-                        + "p=document.body.querySelectorAll('p'),h='',"
-                        + "o=window.editorMouseOut||0;"
-                        + "for(var i=0;i<p.length;i++)h+=p[i].innerHTML;"
-                        + "return v+'|'+o+'|'+h.length;})()");
-                    if (string.IsNullOrEmpty(raw)) return;
-                    var bar = raw.IndexOf('|');
-                    var sep = raw.IndexOf('|', bar + 1);
-                    // The script returns "version|mouseOut|length". For "3|0|42", bar=1 and sep=3,
-                    // so v=3, mouseOut=0 and h=42. With no '|' or a leading '|', every part reads
-                    // as 0.
-                    var v = bar > 0 ? int.Parse(raw.Substring(0, bar),
-                        System.Globalization.CultureInfo.InvariantCulture) : 0;
-                    var mouseOut = bar > 0 && sep > 0
-                        ? int.Parse(raw.Substring(bar + 1, sep - bar - 1),
-                            System.Globalization.CultureInfo.InvariantCulture) : 0;
-                    var h = sep > 0
-                        ? int.Parse(raw.Substring(sep + 1),
-                            System.Globalization.CultureInfo.InvariantCulture) : 0;
-                    // Only push when the editor reports a new version.
-                    if (v == _editorVersion) return;
-                    _editorVersion = v;
-                    vm!.RichHeight = h;
-                    vm!.LiveAnswer = bar > 0 ? raw.Substring(bar + 1) : string.Empty;
-                }
-                catch (Exception) { }
-            };
+            _editorPoll.Tick += async (_, _) => await PullEditorState();
             _editorPoll.Start();
         }
         catch (Exception)

@@ -17,8 +17,6 @@ namespace GalneZo.Desktop.Views;
 
 public partial class ExamScreenView : UserControl
 {
-    private int _editorVersion;
-
     /// <summary>
     /// Each template builds a new panel per use, so one static instance serves every view.
     /// </summary>
@@ -36,8 +34,8 @@ public partial class ExamScreenView : UserControl
         number.Classes.Add("Strong");
 
         var input = new TextBox { PlaceholderText = S.TypeTheMissingWord };
-        input.Bind(TextBox.TextProperty, new Binding("Answer"));
-        input.Bind(AutomationProperties.NameProperty, new Binding("AccessibleName"));
+        input.Bind(TextBox.TextProperty, new Binding("Value"));
+        input.Bind(AutomationProperties.NameProperty, new Binding("Label"));
 
         var field = new Border { Child = input };
         field.Classes.Add("Field");
@@ -55,7 +53,7 @@ public partial class ExamScreenView : UserControl
     private static readonly FuncDataTemplate<object> ChoiceTemplate = new((_, _) =>
     {
         var prompt = new TextBlock();
-        prompt.Bind(TextBlock.TextProperty, new Binding("Prompt"));
+        prompt.Bind(TextBlock.TextProperty, new Binding("Text"));
         prompt.Classes.Add("Strong");
 
         var choices = new ComboBox
@@ -63,9 +61,9 @@ public partial class ExamScreenView : UserControl
             FontWeight = FontWeight.Normal,
             HorizontalAlignment = HorizontalAlignment.Stretch
         };
-        choices.Bind(ItemsControl.ItemsSourceProperty, new Binding("Options"));
+        choices.Bind(ItemsControl.ItemsSourceProperty, new Binding("Choices"));
         choices.Bind(SelectingItemsControl.SelectedIndexProperty, new Binding("SelectedIndex"));
-        choices.Bind(AutomationProperties.NameProperty, new Binding("Prompt"));
+        choices.Bind(AutomationProperties.NameProperty, new Binding("Text"));
         // The brush follows the InkBrush resource when it changes.
         choices.Bind(TemplatedControl.ForegroundProperty, choices.GetResourceObservable("InkBrush"));
 
@@ -94,7 +92,7 @@ public partial class ExamScreenView : UserControl
         {
             // When the editor object is not on the page yet, the script yields an empty string
             // instead of failing.
-            var state = await web.InvokeScript("window.BelleVex ? BelleVex.state() : ''");
+            var state = await _editorWeb!.InvokeScript("window.MinovoEditor ? MinovoEditor.state() : ''");
             // Only a version different from the last one seen goes on, so repeated change events
             // for one state send nothing twice.
             if (AnswerEditor.TryReadState(state, out var version, out var answer) && version != _editorVersion)
@@ -102,7 +100,7 @@ public partial class ExamScreenView : UserControl
                 _editorVersion = version;
                 // The version is stored even when zero or below, but only a positive version
                 // passes its answer to the model.
-                if (version > 0) { vm.SetEditorAnswer(answer); }
+                if (version > 0) { _vm!.SetEditorAnswer(answer); }
             }
         }
         catch (Exception)

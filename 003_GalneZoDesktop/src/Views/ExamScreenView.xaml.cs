@@ -25,7 +25,7 @@ public partial class ExamScreenView : UserControl
     {
         var button = new Button();
         button.Classes.Add("Plain");
-        button.Bind(Button.CommandProperty, ViewModelBinding("SelectOptionCommand"));
+        button.Bind(Button.CommandProperty, ViewModelBinding("PickCommand"));
         // A path-less binding passes the option this card is bound to as the command parameter.
         button.Bind(Button.CommandParameterProperty, new Binding());
         // The content is a Border with no text of its own, so screen readers get the option text
@@ -68,16 +68,15 @@ public partial class ExamScreenView : UserControl
         text.FontWeight = FontWeight.SemiBold;
         text.VerticalAlignment = VerticalAlignment.Center;
 
-        var image = new Image();
+        var image = new Controls.HotspotPicture();
         grid.Children.Add(image);
         // Row 1, column 1 puts the picture under the text rather than under the circle; with
         // HasImage false the Auto row takes no height.
         Grid.SetRow(image, 1);
         Grid.SetColumn(image, 1);
-        image.Bind(Image.SourceProperty, new Binding("Image"));
+        image.Bind(Controls.HotspotPicture.ImageUrlProperty, new Binding("ImageUrl"));
         image.Bind(Visual.IsVisibleProperty, new Binding("HasImage"));
         image.MaxHeight = 160;
-        image.Stretch = Stretch.Uniform;
         image.HorizontalAlignment = HorizontalAlignment.Left;
 
         return button;
@@ -97,7 +96,7 @@ public partial class ExamScreenView : UserControl
     {
         var button = new Button();
         button.Classes.Add("Plain");
-        button.Bind(Button.CommandProperty, ViewModelBinding("SelectChoiceCommand"));
+        button.Bind(Button.CommandProperty, ViewModelBinding("PickCommand"));
         button.Bind(Button.CommandParameterProperty, new Binding());
         button.Bind(AutomationProperties.NameProperty, new Binding("Text"));
 

@@ -65,17 +65,17 @@ public partial class HomeView : UserControl
             Classes = { "Outline" },
             HorizontalAlignment = HorizontalAlignment.Stretch
         };
-        BindTo(browseAll, Button.CommandProperty, "BrowseExamsCommand");
+        BindTo(browseAll, Button.CommandProperty, "SearchCommand");
         page.Children.Add(browseAll);
     }
 
     private static Grid CreateHeader()
     {
         var greeting = BoundText("Greeting", "Muted", "Small");
-        var name = BoundText("DisplayName", "Heading");
+        var name = BoundText("Name", "Heading");
         // Hidden when there is no display name, so the greeting stands alone instead of sitting
         // above an empty heading.
-        BindTo(name, Visual.IsVisibleProperty, "HasDisplayName");
+        BindTo(name, Visual.IsVisibleProperty, "IsSignedIn");
 
         var plans = new Button
         {
@@ -99,7 +99,7 @@ public partial class HomeView : UserControl
 
     private static Button CreateSearchButton()
     {
-        var search = PlainButton("BrowseExamsCommand");
+        var search = PlainButton("SearchCommand");
         // The content is a bordered icon plus bound hint text, so a fixed accessible name is set
         // here rather than leaving it to whatever the content yields.
         AutomationProperties.SetName(search, S.SearchExamsAndPapers);
@@ -128,9 +128,10 @@ public partial class HomeView : UserControl
             HorizontalAlignment = HorizontalAlignment.Center,
             VerticalAlignment = VerticalAlignment.Center
         };
-        // While MyExam is null the path cannot resolve, and the empty fallback keeps the text
+        // While MyExam is null the text has no data context, and the empty fallback keeps it
         // blank. The whole hero is also hidden through HasMyExam.
-        initials.Bind(TextBlock.TextProperty, new Binding("MyExam.Initials") { FallbackValue = "" });
+        initials.Bind(DataContextProperty, new Binding("MyExam"));
+        initials.Bind(TextBlock.TextProperty, new Binding("Short") { FallbackValue = "" });
         // Read once at build time. Unlike the brushes, this font size does not follow later
         // resource changes.
         SetStaticResource(initials, TextBlock.FontSizeProperty, "SizeTiny");
@@ -147,7 +148,8 @@ public partial class HomeView : UserControl
         BindResource(badge, Border.BackgroundProperty, "GoldBrush");
 
         var title = new TextBlock { Classes = { "OnHero", "Strong" } };
-        title.Bind(TextBlock.TextProperty, new Binding("MyExam.Title") { FallbackValue = "" });
+        title.Bind(DataContextProperty, new Binding("MyExam"));
+        title.Bind(TextBlock.TextProperty, new Binding("Name") { FallbackValue = "" });
         SetStaticResource(title, TextBlock.FontSizeProperty, "SizeSubheading");
 
         var details = new StackPanel
@@ -199,7 +201,7 @@ public partial class HomeView : UserControl
                 }
             }
         };
-        BindTo(prompt, Visual.IsVisibleProperty, "ShowSignInPrompt");
+        BindTo(prompt, Visual.IsVisibleProperty, "IsGuest");
         return prompt;
     }
 
@@ -224,21 +226,21 @@ public partial class HomeView : UserControl
             Classes = { "Small" },
             VerticalAlignment = VerticalAlignment.Center
         };
-        BindTo(resume, ContentControl.ContentProperty, "ResumeLabel");
+        BindTo(resume, ContentControl.ContentProperty, "CarryOnButton");
         // Uses the same command as the card around it, so clicking either the button or the card
         // does the same thing.
-        BindTo(resume, Button.CommandProperty, "ResumeCommand");
+        BindTo(resume, Button.CommandProperty, "OpenCarryOnCommand");
 
-        return CardButton("ResumeCommand", "ResumeTitle", "HasResume",
+        return CardButton("OpenCarryOnCommand", "CarryOnTitle", "HasCarryOn",
             CardRow(IconKind.Clock,
-                Details(BoundText("ResumeTitle", "Strong"), BoundText("ResumeSummary", "Muted", "Small")),
+                Details(BoundText("CarryOnTitle", "Strong"), BoundText("CarryOnText", "Muted", "Small")),
                 resume));
     }
 
     private Button CreateStreakCard()
     {
         var row = CardRow(IconKind.Flame,
-            Details(BoundText("StreakTitle", "Strong"), BoundText("StreakSummary", "Muted", "Small")),
+            Details(BoundText("StreakTitle", "Strong"), BoundText("StreakText", "Muted", "Small")),
             CreateIcon(IconKind.ChevronRight, 18, "InkMutedBrush"));
 
         var weekDays = new ItemsControl
@@ -246,32 +248,32 @@ public partial class HomeView : UserControl
             ItemsPanel = new FuncTemplate<Panel?>(CreateWeekDaysPanel),
             ItemTemplate = new FuncDataTemplate<WeekDayItem>((_, _) => CreateWeekDayView())
         };
-        BindTo(weekDays, ItemsControl.ItemsSourceProperty, "WeekDays");
+        BindTo(weekDays, ItemsControl.ItemsSourceProperty, "Week");
 
-        return CardButton("OpenStreakCommand", "StreakAutomationName", "ShowStreak",
+        return CardButton("OpenProgressCommand", "StreakDescription", "HasProgress",
             new StackPanel { Spacing = 10, Children = { row, weekDays } });
     }
 
     private static Button CreateWeekPlanCard()
     {
-        return CardButton("OpenWeekPlanCommand", "WeekPlanAutomationName", "HasWeekPlan",
+        return CardButton("OpenPlanCommand", "PlanDescription", "HasPlan",
             CardRow(IconKind.Check,
-                Details(PlainText(S.ThisWeeksPlan, "Strong"), BoundText("WeekPlanSummary", "Muted", "Small")),
+                Details(PlainText(S.ThisWeeksPlan, "Strong"), BoundText("PlanText", "Muted", "Small")),
                 CreateIcon(IconKind.ChevronRight, 18, "InkMutedBrush")));
     }
 
     private static Button CreateReadinessCard()
     {
-        return CardButton("OpenReadinessCommand", "ReadinessAutomationName", "ShowReadiness",
+        return CardButton("OpenReadinessCommand", "ReadinessDescription", "HasReadiness",
             CardRow(IconKind.Trophy,
-                Details(PlainText(S.HowReadyAmI, "Strong"), BoundText("ReadinessSummary", "Muted", "Small")),
+                Details(PlainText(S.HowReadyAmI, "Strong"), BoundText("ReadinessText", "Muted", "Small")),
                 CreateIcon(IconKind.ChevronRight, 18, "InkMutedBrush")));
     }
 
     private static Button CreateDrillCard()
     {
-        var status = BoundText("DrillStatus", "Muted", "Small");
-        BindTo(status, Visual.IsVisibleProperty, "HasDrillStatus");
+        var status = BoundText("DrillWeekText", "Muted", "Small");
+        BindTo(status, Visual.IsVisibleProperty, "HasDrillWeek");
 
         var start = new Button
         {
@@ -280,27 +282,27 @@ public partial class HomeView : UserControl
         };
         // The start button and the done icon both land in the trailing column of CardRow. Each has
         // its own visibility binding so they are not drawn over each other.
-        BindTo(start, ContentControl.ContentProperty, "DrillButtonLabel");
-        BindTo(start, Visual.IsVisibleProperty, "ShowDrillButton");
-        BindTo(start, Button.CommandProperty, "StartDrillCommand");
+        BindTo(start, ContentControl.ContentProperty, "DrillButtonText");
+        BindTo(start, Visual.IsVisibleProperty, "CanStartDrill");
+        BindTo(start, Button.CommandProperty, "OpenDrillCommand");
 
         var done = CreateIcon(IconKind.Check, 22, "GoldTextBrush");
         BindTo(done, Visual.IsVisibleProperty, "IsDrillDone");
 
-        return CardButton("StartDrillCommand", "DrillAutomationName", "ShowDrill",
+        return CardButton("OpenDrillCommand", "DrillDescription", "HasDrill",
             CardRow(IconKind.Bolt,
-                Details(PlainText(S.TodaysDrill, "Strong"), BoundText("DrillSummary", "Muted", "Small"), status),
+                Details(PlainText(S.TodaysDrill, "Strong"), BoundText("DrillText", "Muted", "Small"), status),
                 start, done));
     }
 
     private static Button CreateMistakesCard()
     {
         var chevron = CreateIcon(IconKind.ChevronRight, 18, "InkMutedBrush");
-        BindTo(chevron, Visual.IsVisibleProperty, "HasMistakes");
+        BindTo(chevron, Visual.IsVisibleProperty, "HasReviewDue");
 
-        return CardButton("ReviewMistakesCommand", "MistakesAutomationName", "ShowMistakes",
+        return CardButton("OpenReviewCommand", "ReviewDescription", "HasReview",
             CardRow(IconKind.Review,
-                Details(PlainText(S.WhatDidIGetWrong, "Strong"), BoundText("MistakesSummary", "Muted", "Small")),
+                Details(PlainText(S.WhatDidIGetWrong, "Strong"), BoundText("ReviewText", "Muted", "Small")),
                 chevron));
     }
 

@@ -60,12 +60,12 @@ public partial class MeView : UserControl
         };
         avatar.Bind(Border.BackgroundProperty, new DynamicResourceExtension("GoldSoftBrush"));
 
-        var subtitle = BoundText("Subtitle", "Muted", "Small");
-        ShowWhen(subtitle, "HasSubtitle");
+        var subtitle = BoundText("JoinedText", "Muted", "Small");
+        ShowWhen(subtitle, "HasJoined");
 
         var identity = new StackPanel { Spacing = 2, VerticalAlignment = VerticalAlignment.Center };
         Grid.SetColumn(identity, 1);
-        identity.Children.Add(BoundText("DisplayName", "Heading"));
+        identity.Children.Add(BoundText("Name", "Heading"));
         identity.Children.Add(BoundText("Email", "Muted", "Small"));
         identity.Children.Add(subtitle);
 
@@ -99,8 +99,8 @@ public partial class MeView : UserControl
         // Plan
         var planText = new StackPanel { Spacing = 2 };
         planText.Children.Add(Caption(S.Plan, "Muted", "Small"));
-        planText.Children.Add(BoundText("PlanName", "Strong"));
-        planText.Children.Add(BoundText("PlanDetail", "Muted", "Small"));
+        planText.Children.Add(BoundText("PlanText", "Strong"));
+        planText.Children.Add(BoundText("PlanSubText", "Muted", "Small"));
 
         var planGrid = new Grid { ColumnDefinitions = new ColumnDefinitions("*,Auto"), MinHeight = 56 };
         planGrid.Children.Add(planText);
@@ -108,8 +108,8 @@ public partial class MeView : UserControl
 
         var planButton = new Button { Margin = new Thickness(16, 12, 16, 12), Content = planGrid };
         planButton.Classes.Add("Plain");
-        planButton.Bind(Button.CommandProperty, new Binding("OpenPlanCommand"));
-        planButton.Bind(AutomationProperties.NameProperty, new Binding("PlanAutomationName"));
+        planButton.Bind(Button.CommandProperty, new Binding("OpenPlansCommand"));
+        planButton.Bind(AutomationProperties.NameProperty, new Binding("PlanDescription"));
         root.Children.Add(Card(planButton));
 
         // Reminders
@@ -123,7 +123,7 @@ public partial class MeView : UserControl
 
         var reminderSwitch = new ToggleSwitch { VerticalAlignment = VerticalAlignment.Center };
         Grid.SetColumn(reminderSwitch, 1);
-        reminderSwitch.Bind(ToggleButton.IsCheckedProperty, new Binding("ReminderEnabled"));
+        reminderSwitch.Bind(ToggleButton.IsCheckedProperty, new Binding("ReminderOn"));
         AutomationProperties.SetName(reminderSwitch, S.DailyStudyReminder);
 
         var reminderRow = new Grid
@@ -149,22 +149,22 @@ public partial class MeView : UserControl
             Margin = new Thickness(16, 0, 16, 0),
             MinHeight = 56
         };
-        ShowWhen(timeRow, "ReminderEnabled");
+        ShowWhen(timeRow, "ReminderOn");
         timeRow.Children.Add(timeLabel);
         timeRow.Children.Add(timePicker);
 
         var reminderRows = new StackPanel();
         reminderRows.Children.Add(reminderRow);
-        reminderRows.Children.Add(Divider("ReminderEnabled"));
+        reminderRows.Children.Add(Divider("ReminderOn"));
         reminderRows.Children.Add(timeRow);
 
         var reminders = Section(S.Reminders, Card(reminderRows));
-        ShowWhen(reminders, "RemindersSupported");
+        ShowWhen(reminders, "HasReminders");
         root.Children.Add(reminders);
 
         // Language
         var languages = new ComboBox { DisplayMemberBinding = new Binding("Name") };
-        languages.Bind(ItemsControl.ItemsSourceProperty, new Binding("Languages"));
+        languages.Bind(ItemsControl.ItemsSourceProperty, new Binding("LanguageItems"));
         languages.Bind(SelectingItemsControl.SelectedItemProperty, new Binding("SelectedLanguage"));
         AutomationProperties.SetName(languages, S.Language);
 
@@ -191,7 +191,7 @@ public partial class MeView : UserControl
         var preparingLabel = Caption(S.PreparingFor);
         preparingLabel.VerticalAlignment = VerticalAlignment.Center;
 
-        var targetExam = BoundText("TargetExamName", "Muted", "Small");
+        var targetExam = BoundText("MyExamText", "Muted", "Small");
         Grid.SetColumn(targetExam, 1);
         targetExam.VerticalAlignment = VerticalAlignment.Center;
         targetExam.Margin = new Thickness(0, 0, 6, 0);
@@ -203,13 +203,13 @@ public partial class MeView : UserControl
 
         var targetButton = new Button { Margin = new Thickness(16, 0, 16, 0), Content = targetGrid };
         targetButton.Classes.Add("Plain");
-        targetButton.Bind(Button.CommandProperty, new Binding("EditTargetExamCommand"));
-        ShowWhen(targetButton, "HasTargetExam");
+        targetButton.Bind(Button.CommandProperty, new Binding("ChangeMyExamCommand"));
+        ShowWhen(targetButton, "ShowMyExam");
 
         var timeZoneLabel = Caption(S.TimeZone);
         timeZoneLabel.VerticalAlignment = VerticalAlignment.Center;
 
-        var timeZoneValue = BoundText("TimeZoneName", "Muted", "Small");
+        var timeZoneValue = BoundText("TimeZoneText", "Muted", "Small");
         Grid.SetColumn(timeZoneValue, 1);
         timeZoneValue.VerticalAlignment = VerticalAlignment.Center;
 
@@ -219,26 +219,26 @@ public partial class MeView : UserControl
             Margin = new Thickness(16, 0, 16, 0),
             MinHeight = 56
         };
-        timeZoneRow.Bind(AutomationProperties.NameProperty, new Binding("TimeZoneAutomationName"));
+        timeZoneRow.Bind(AutomationProperties.NameProperty, new Binding("TimeZoneDescription"));
         timeZoneRow.Children.Add(timeZoneLabel);
         timeZoneRow.Children.Add(timeZoneValue);
 
         var accountRows = new StackPanel();
         accountRows.Children.Add(targetButton);
-        accountRows.Children.Add(Divider("HasTargetExam"));
+        accountRows.Children.Add(Divider("ShowMyExam"));
         accountRows.Children.Add(NavRow(S.EditProfile, "EditProfileCommand"));
         accountRows.Children.Add(Divider());
         accountRows.Children.Add(NavRow(S.ChangePassword, "ChangePasswordCommand"));
         accountRows.Children.Add(Divider());
         accountRows.Children.Add(NavRow(S.MyResults, "OpenResultsCommand"));
-        accountRows.Children.Add(Divider("ShowOfflinePapers"));
-        accountRows.Children.Add(NavRow(S.OfflinePapers, "OpenOfflinePapersCommand", "ShowOfflinePapers"));
+        accountRows.Children.Add(Divider("ShowOffline"));
+        accountRows.Children.Add(NavRow(S.OfflinePapers, "OpenOfflineCommand", "ShowOffline"));
         accountRows.Children.Add(Divider());
-        accountRows.Children.Add(NavRow(S.StreaksAndGoals, "OpenStreaksCommand"));
+        accountRows.Children.Add(NavRow(S.StreaksAndGoals, "OpenProgressCommand"));
         accountRows.Children.Add(Divider("ShowLeaderboard"));
         accountRows.Children.Add(NavRow(S.Leaderboard, "OpenLeaderboardCommand", "ShowLeaderboard"));
-        accountRows.Children.Add(Divider("ShowInvite"));
-        accountRows.Children.Add(NavRow(S.InviteFriends, "InviteFriendsCommand", "ShowInvite"));
+        accountRows.Children.Add(Divider("ShowInvites"));
+        accountRows.Children.Add(NavRow(S.InviteFriends, "OpenInviteCommand", "ShowInvites"));
         accountRows.Children.Add(Divider());
         accountRows.Children.Add(timeZoneRow);
 
@@ -248,7 +248,7 @@ public partial class MeView : UserControl
 
         // Community
         var communityRows = new StackPanel();
-        communityRows.Children.Add(NavRow(S.GroupsAndPosts, "OpenGroupsCommand"));
+        communityRows.Children.Add(NavRow(S.GroupsAndPosts, "OpenCommunityCommand"));
         communityRows.Children.Add(Divider());
         communityRows.Children.Add(NavRow(S.Competitions, "OpenCompetitionsCommand"));
         root.Children.Add(Section(S.Community, Card(communityRows)));
@@ -257,7 +257,7 @@ public partial class MeView : UserControl
         var helpRows = new StackPanel();
         helpRows.Children.Add(NavRow(S.SendFeedback, "SendFeedbackCommand"));
         helpRows.Children.Add(Divider());
-        helpRows.Children.Add(NavRow(S.PrivacyPolicy, "OpenPrivacyPolicyCommand"));
+        helpRows.Children.Add(NavRow(S.PrivacyPolicy, "OpenPrivacyCommand"));
         helpRows.Children.Add(Divider());
         helpRows.Children.Add(NavRow(S.TermsOfUse, "OpenTermsCommand"));
         root.Children.Add(Section(S.Help, Card(helpRows)));
@@ -392,7 +392,7 @@ public partial class MeView : UserControl
         Grid.SetColumn(button, column);
         // All three buttons share one command; the ThemeChoice in CommandParameter tells them
         // apart.
-        button.Bind(Button.CommandProperty, new Binding("SetThemeCommand"));
+        button.Bind(Button.CommandProperty, new Binding("PickThemeCommand"));
         button.Classes.Add("Text");
         // The "Base" class is always present, and the selected class is toggled by the binding.
         // Both styles are added in base-then-selected order in InitializeComponent, so the later
