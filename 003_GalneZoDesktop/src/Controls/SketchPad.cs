@@ -85,7 +85,7 @@ public sealed class SketchPad : Control
         using var bitmap = new RenderTargetBitmap(size);
         bitmap.Render(this);
         using var stream = new MemoryStream();
-        bitmap.Save(stream);
+        bitmap.Save(stream, PngBitmapEncoderOptions.Default);
         return Convert.ToBase64String(stream.ToArray());
     }
 }
