@@ -1,0 +1,100 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Controls.ApplicationLifetimes;
+using Avalonia.Headless;
+using Avalonia.Input;
+using Avalonia.VisualTree;
+using GalneZo.Desktop;
+using GalneZo.Desktop.Services;
+using GalneZo.Stubs.CoreApi;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace GalneZo.Tests;
+
+/// <summary>
+/// The real App started again the way the program starts, over the services App.ConfigureServices
+/// registers and a fresh Core API stand-in in this process. Used from [AvaloniaFact] tests.
+/// </summary>
+public sealed class RunningApp : IAsyncDisposable
+{
+    private RunningApp(CoreApiServer server, MainWindow window)
+    {
+        Server = server;
+        Window = window;
+    }
+
+    public CoreApiServer Server { get; }
+    public MainWindow Window { get; }
+    public DesktopNavigator Nav => Window.Nav();
+    public IServiceProvider Services => App.Services;
+    public T Get<T>() where T : notnull => Services.GetRequiredService<T>();
+
+    /// <summary>The view model of the page on top: the modal when one is open, else the current page.</summary>
+    public object? Page => (Nav.Modal ?? Nav.Current)?.DataContext;
+
+    /// <summary>
+    /// Starts a fresh stand-in (or reuses <paramref name="server"/>), points the app at it, empties
+    /// the data folder unless <paramref name="keepData"/>, and starts the App again. A provider
+    /// from <paramref name="services"/> goes in as App.ServicesOverride, as the stand-in start does.
+    /// </summary>
+    public static async Task<RunningApp> StartAsync(CoreApiServer? server = null, bool keepData = false,
+        Func<SettingsStore, IServiceProvider>? services = null)
+    {
+        server ??= await CoreApiServer.StartAsync();
+        Environment.SetEnvironmentVariable("MINOVO_API_URL", server.BaseUrl);
+        var app = (App)Application.Current!;
+        var lifetime = (IClassicDesktopStyleApplicationLifetime)app.ApplicationLifetime!;
+        lifetime.MainWindow?.Close();
+        if (!keepData)
+            foreach (var file in Directory.EnumerateFiles(AppPaths.Root, "*", SearchOption.AllDirectories))
+                File.Delete(file);
+        App.ServicesOverride = services?.Invoke(new SettingsStore())!;
+        try
+        {
+            app.OnFrameworkInitializationCompleted();
+        }
+        finally
+        {
+            App.ServicesOverride = null!;
+        }
+        var window = (MainWindow)lifetime.MainWindow!;
+        window.Show();
+        var running = new RunningApp(server, window);
+        await running.UntilAsync(() => window.Nav().Current is not GalneZo.Desktop.Views.StartupView);
+        return running;
+    }
+
+    /// <summary>Waits up to ten seconds for <paramref name="condition"/>, then asserts it.</summary>
+    public async Task UntilAsync(Func<bool> condition)
+    {
+        for (var i = 0; i < 500 && !condition(); i++)
+        {
+            await Task.Delay(20);
+            Window.UpdateLayout();
+        }
+        Assert.True(condition());
+    }
+
+    /// <summary>Waits for the page on top to be a <typeparamref name="T"/> that is not busy, and returns it.</summary>
+    public async Task<T> PageAsync<T>() where T : GalneZo.AppCore.ViewModels.ViewModelBase
+    {
+        await UntilAsync(() => Page is T { IsBusy: false });
+        return (T)Page!;
+    }
+
+    public void Click(Control control)
+    {
+        var centre = control.TranslatePoint(new Point(control.Bounds.Width / 2, control.Bounds.Height / 2), Window)!.Value;
+        Window.MouseDown(centre, MouseButton.Left);
+        Window.MouseUp(centre, MouseButton.Left);
+    }
+
+    public bool Shows(string text) =>
+        Window.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == text && t.IsEffectivelyVisible);
+
+    public async ValueTask DisposeAsync()
+    {
+        Window.Close();
+        await Server.DisposeAsync();
+    }
+}
