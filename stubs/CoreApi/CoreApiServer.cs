@@ -24,9 +24,11 @@ public sealed class CoreApiServer : IAsyncDisposable
 
     public static string DefaultSeedPath => Path.Combine(AppContext.BaseDirectory, "seed.json");
 
-    public static async Task<CoreApiServer> StartAsync(string url = "http://127.0.0.1:0", string? seedPath = null)
+    /// <param name="mailFolder">Where the mail stand-in writes the mails it would send; <see cref="Mail.DefaultFolder"/> by default.</param>
+    public static async Task<CoreApiServer> StartAsync(string url = "http://127.0.0.1:0", string? seedPath = null, string? mailFolder = null)
     {
         var store = Store.Load(seedPath ?? DefaultSeedPath);
+        store.MailFolder = mailFolder ?? Mail.DefaultFolder;
         var builder = WebApplication.CreateSlimBuilder(new WebApplicationOptions
         {
             ApplicationName = typeof(CoreApiServer).Assembly.GetName().Name,
@@ -50,6 +52,12 @@ public sealed class CoreApiServer : IAsyncDisposable
         app.MapCatalog();
         app.MapExamEngine();
         app.MapResults();
+        app.MapLeaderboard();
+        app.MapReferral();
+        app.MapCommunity();
+        app.MapDeleteAccount();
+        app.MapBilling();
+        app.MapOffline();
 
         await app.StartAsync();
         return new CoreApiServer(app, store);

@@ -3,6 +3,7 @@ using System.Text.Json;
 using GalneZo.Domain.Models.DatabaseModels;
 using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
 using GalneZo.Domain.Models.DatabaseModels.FeatureModels;
+using GalneZo.Domain.Models.ServiceModels.ControllerServices.CommunityPostServiceModels;
 
 namespace GalneZo.Stubs.CoreApi;
 
@@ -15,6 +16,10 @@ public sealed class Seed
     public List<FeatureSwitch> Features { get; set; } = new();
     public List<PlanDefinition> Plans { get; set; } = new();
     public List<Account> Accounts { get; set; } = new();
+    public List<SeedSitting> Sittings { get; set; } = new();
+    public List<ComunityPostResponseResponseModel> Posts { get; set; } = new();
+    public List<CommunityLink> Links { get; set; } = new();
+    public List<CompetitionRow> Competitions { get; set; } = new();
 }
 
 public sealed class Account
@@ -32,6 +37,11 @@ public sealed class Account
     public DateTime JoinedOn { get; set; }
     public DateTime? LastOnlineOn { get; set; }
     public long? PreparingFor { get; set; }
+    /// <summary>The bodies whose weekly leaderboard the account joined.</summary>
+    public List<long> Leaderboards { get; set; } = new();
+    /// <summary>Whose invite code the account claimed, and when.</summary>
+    public int? ReferredBy { get; set; }
+    public DateTime? ReferredOn { get; set; }
 }
 
 public sealed class ExamBody
@@ -107,3 +117,30 @@ public sealed class Session
 }
 
 public sealed record GivenAnswer(string Text, string? ImageBase64, DateTime TimeAnswered);
+
+/// <summary>A finished sitting in the seed, marked at start; DaysAgo keeps it in the same week or competition at any run.</summary>
+public sealed class SeedSitting
+{
+    public int UserId { get; set; }
+    public long ExaminationId { get; set; }
+    public double DaysAgo { get; set; }
+    public Dictionary<long, string> Answers { get; set; } = new();
+}
+
+/// <summary>A competition: its dates are days from the server's start, so one is always upcoming, running and ended.</summary>
+public sealed class CompetitionRow
+{
+    public int Id { get; set; }
+    public string Name { get; set; } = string.Empty;
+    public string Description { get; set; } = string.Empty;
+    public string TermsAndCondition { get; set; } = string.Empty;
+    public int StartDay { get; set; }
+    public int EndDay { get; set; }
+    /// <summary>The least percentage that counts; null when every score counts.</summary>
+    public int? PassingPoint { get; set; }
+    /// <summary>The papers whose sittings count, each once at its best score.</summary>
+    public List<long> Papers { get; set; } = new();
+    public List<int> Registered { get; set; } = new();
+    public DateTime StartDate { get; set; }
+    public DateTime EndDate { get; set; }
+}

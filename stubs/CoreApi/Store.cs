@@ -5,7 +5,11 @@ using GalneZo.Domain.Constant;
 using GalneZo.Domain.Models.DatabaseModels;
 using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
 using GalneZo.Domain.Models.DatabaseModels.FeatureModels;
+using GalneZo.Domain.Models.DatabaseModels.OfflineModels;
+using GalneZo.Domain.Models.DatabaseModels.PaywallModels;
+using GalneZo.Domain.Models.DatabaseModels.PlanFeedbackModels;
 using GalneZo.Domain.Models.DatabaseModels.QuestionReportModels;
+using GalneZo.Domain.Models.ServiceModels.ControllerServices.CommunityPostServiceModels;
 
 namespace GalneZo.Stubs.CoreApi;
 
@@ -49,6 +53,7 @@ public sealed class Store
         Features = seed.Features;
         Plans = seed.Plans;
         Accounts = seed.Accounts;
+        LoadActivity(seed);
     }
 
     public static Store Load(string seedPath)
@@ -105,4 +110,37 @@ public sealed class Store
     /// <summary>Whether the account's plan opens the paper's tier (free tiers are open to all).</summary>
     public bool CanSit(Account account, Paper paper)
         => PlanService.Covers(PlanOf(account), PlanService.RequiredPlan(paper.TierId));
+
+    // ---- community, competitions, offline copies, delete codes and billing analytics ----
+
+    public List<ComunityPostResponseResponseModel> Posts { get; private set; } = new();
+    public List<CommunityLink> Links { get; private set; } = new();
+    public List<CompetitionRow> Competitions { get; private set; } = new();
+    public List<OfflineDownload> Downloads { get; } = new();
+    public List<PurchaseSource> Purchases { get; } = new();
+    public List<PlanFeedback> Feedback { get; } = new();
+    /// <summary>The account's pending delete-account code and when it stops working.</summary>
+    public Dictionary<int, (string Code, DateTime ExpiresUtc)> DeleteCodes { get; } = new();
+    /// <summary>The folder the mail stand-in writes to.</summary>
+    public string MailFolder { get; set; } = string.Empty;
+
+    /// <summary>The seed's competitions dated from today, and its sittings marked and dated DaysAgo before now.</summary>
+    private void LoadActivity(Seed seed)
+    {
+        Posts = seed.Posts;
+        Links = seed.Links;
+        Competitions = seed.Competitions;
+        var now = DateTime.UtcNow;
+        foreach (var c in Competitions)
+            (c.StartDate, c.EndDate) = (now.Date.AddDays(c.StartDay), now.Date.AddDays(c.EndDay));
+        foreach (var sat in seed.Sittings)
+        {
+            var when = now.AddDays(-sat.DaysAgo);
+            var session = new Session { Id = NextId(), UserId = sat.UserId, ExaminationId = sat.ExaminationId, StartedUtc = when, EndedUtc = when };
+            foreach (var (questionId, answer) in sat.Answers) session.Answers[questionId] = new GivenAnswer(answer, null, when);
+            session.Result = Marking.Result(this, Papers[sat.ExaminationId], session, NextId());
+            session.Result.DateCreated = session.Result.LastUpdatedOn = when;
+            Sessions.Add(session);
+        }
+    }
 }

@@ -152,7 +152,7 @@ public static class ExamEngineEndpoints
     }
 
     /// <summary>Why the caller may not sit the paper, or null when they may.</summary>
-    private static string? Refusal(Store store, Account? me, long examinationId, out Paper? paper)
+    internal static string? Refusal(Store store, Account? me, long examinationId, out Paper? paper)
     {
         store.Papers.TryGetValue(examinationId, out paper);
         if (me is null) return Envelope.SignInFirst;
