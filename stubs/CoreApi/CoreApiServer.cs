@@ -50,6 +50,10 @@ public sealed class CoreApiServer : IAsyncDisposable
         app.MapCatalog();
         app.MapExamEngine();
         app.MapResults();
+        app.MapDrill();
+        app.MapProgress();
+        app.MapReadiness();
+        app.MapMessages();
 
         await app.StartAsync();
         return new CoreApiServer(app, store);

@@ -3,6 +3,7 @@ using System.Text.Json;
 using GalneZo.Domain.Models.DatabaseModels;
 using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
 using GalneZo.Domain.Models.DatabaseModels.FeatureModels;
+using GalneZo.Domain.Models.DatabaseModels.MessageModels;
 
 namespace GalneZo.Stubs.CoreApi;
 
@@ -15,6 +16,8 @@ public sealed class Seed
     public List<FeatureSwitch> Features { get; set; } = new();
     public List<PlanDefinition> Plans { get; set; } = new();
     public List<Account> Accounts { get; set; } = new();
+    public List<AppMessage> Messages { get; set; } = new();
+    public Dictionary<string, string> LatestVersions { get; set; } = new();
 }
 
 public sealed class Account

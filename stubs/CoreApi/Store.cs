@@ -3,8 +3,11 @@ using System.Text.Json;
 using GalneZo.AppCore.Services;
 using GalneZo.Domain.Constant;
 using GalneZo.Domain.Models.DatabaseModels;
+using GalneZo.Domain.Models.DatabaseModels.DrillModels;
 using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
 using GalneZo.Domain.Models.DatabaseModels.FeatureModels;
+using GalneZo.Domain.Models.DatabaseModels.MessageModels;
+using GalneZo.Domain.Models.DatabaseModels.ProgressModels;
 using GalneZo.Domain.Models.DatabaseModels.QuestionReportModels;
 
 namespace GalneZo.Stubs.CoreApi;
@@ -49,6 +52,8 @@ public sealed class Store
         Features = seed.Features;
         Plans = seed.Plans;
         Accounts = seed.Accounts;
+        Messages = seed.Messages;
+        LatestVersions = seed.LatestVersions;
     }
 
     public static Store Load(string seedPath)
@@ -105,4 +110,21 @@ public sealed class Store
     /// <summary>Whether the account's plan opens the paper's tier (free tiers are open to all).</summary>
     public bool CanSit(Account account, Paper paper)
         => PlanService.Covers(PlanOf(account), PlanService.RequiredPlan(paper.TierId));
+
+    // ---- study: progress, drills, the review deck, study plans and messages ----
+
+    public Dictionary<int, LearnerProgress> Progress { get; } = new();
+    public List<StudyDay> StudyDays { get; } = new();
+    public List<DrillDay> Drills { get; } = new();
+    public List<ReviewCard> ReviewCards { get; } = new();
+    public List<PlanState> PlanStates { get; } = new();
+    public List<AppMessage> Messages { get; }
+    /// <summary>The newest app version per platform, for the update notice.</summary>
+    public Dictionary<string, string> LatestVersions { get; }
+    public List<AppMessageDismissal> Dismissals { get; } = new();
+
+    public LearnerProgress ProgressOf(int userId)
+        => Progress.TryGetValue(userId, out var progress)
+            ? progress
+            : Progress[userId] = new LearnerProgress { Id = NextId(), DateCreated = DateTime.UtcNow, CreatedById = userId, UserId = userId };
 }

@@ -66,6 +66,7 @@ public static class ExamEngineEndpoints
             {
                 session.EndedUtc = DateTime.UtcNow;
                 session.Result = Marking.Result(store, store.Papers[session.ExaminationId], session, store.NextId());
+                Study.PaperMarked(store, session);
             }
             return Envelope.Ok(new StringPayload { data = "Your paper is marked." });
         });
@@ -188,7 +189,7 @@ public static class ExamEngineEndpoints
         return null;
     }
 
-    private static ExamainationAPIGetSingleResponseModel ToModel(Store store, Question q, GivenAnswer? saved) => new()
+    internal static ExamainationAPIGetSingleResponseModel ToModel(Store store, Question q, GivenAnswer? saved) => new()
     {
         Id = q.Id,
         QuestionTypeId = q.TypeId,
