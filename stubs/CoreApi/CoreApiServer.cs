@@ -58,6 +58,10 @@ public sealed class CoreApiServer : IAsyncDisposable
         app.MapDeleteAccount();
         app.MapBilling();
         app.MapOffline();
+        app.MapDrill();
+        app.MapProgress();
+        app.MapReadiness();
+        app.MapMessages();
 
         await app.StartAsync();
         return new CoreApiServer(app, store);

@@ -4,6 +4,7 @@ using GalneZo.Domain.Models.DatabaseModels;
 using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
 using GalneZo.Domain.Models.DatabaseModels.FeatureModels;
 using GalneZo.Domain.Models.ServiceModels.ControllerServices.CommunityPostServiceModels;
+using GalneZo.Domain.Models.DatabaseModels.MessageModels;
 
 namespace GalneZo.Stubs.CoreApi;
 
@@ -20,6 +21,8 @@ public sealed class Seed
     public List<ComunityPostResponseResponseModel> Posts { get; set; } = new();
     public List<CommunityLink> Links { get; set; } = new();
     public List<CompetitionRow> Competitions { get; set; } = new();
+    public List<AppMessage> Messages { get; set; } = new();
+    public Dictionary<string, string> LatestVersions { get; set; } = new();
 }
 
 public sealed class Account

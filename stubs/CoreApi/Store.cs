@@ -3,11 +3,14 @@ using System.Text.Json;
 using GalneZo.AppCore.Services;
 using GalneZo.Domain.Constant;
 using GalneZo.Domain.Models.DatabaseModels;
+using GalneZo.Domain.Models.DatabaseModels.DrillModels;
 using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
 using GalneZo.Domain.Models.DatabaseModels.FeatureModels;
 using GalneZo.Domain.Models.DatabaseModels.OfflineModels;
 using GalneZo.Domain.Models.DatabaseModels.PaywallModels;
 using GalneZo.Domain.Models.DatabaseModels.PlanFeedbackModels;
+using GalneZo.Domain.Models.DatabaseModels.MessageModels;
+using GalneZo.Domain.Models.DatabaseModels.ProgressModels;
 using GalneZo.Domain.Models.DatabaseModels.QuestionReportModels;
 using GalneZo.Domain.Models.ServiceModels.ControllerServices.CommunityPostServiceModels;
 
@@ -54,6 +57,8 @@ public sealed class Store
         Plans = seed.Plans;
         Accounts = seed.Accounts;
         LoadActivity(seed);
+        Messages = seed.Messages;
+        LatestVersions = seed.LatestVersions;
     }
 
     public static Store Load(string seedPath)
@@ -143,4 +148,21 @@ public sealed class Store
             Sessions.Add(session);
         }
     }
+
+    // ---- study: progress, drills, the review deck, study plans and messages ----
+
+    public Dictionary<int, LearnerProgress> Progress { get; } = new();
+    public List<StudyDay> StudyDays { get; } = new();
+    public List<DrillDay> Drills { get; } = new();
+    public List<ReviewCard> ReviewCards { get; } = new();
+    public List<PlanState> PlanStates { get; } = new();
+    public List<AppMessage> Messages { get; }
+    /// <summary>The newest app version per platform, for the update notice.</summary>
+    public Dictionary<string, string> LatestVersions { get; }
+    public List<AppMessageDismissal> Dismissals { get; } = new();
+
+    public LearnerProgress ProgressOf(int userId)
+        => Progress.TryGetValue(userId, out var progress)
+            ? progress
+            : Progress[userId] = new LearnerProgress { Id = NextId(), DateCreated = DateTime.UtcNow, CreatedById = userId, UserId = userId };
 }
