@@ -104,7 +104,15 @@ public sealed partial class DesktopNavigator : ObservableObject, INavigator
     public Task ShowModalAsync(string route, IReadOnlyDictionary<string, object?>? parameters = null)
         => Ui(() => PushModalAsync(route, parameters));
 
-    public Task CloseModalsAsync() => Ui(CloseAllModalsAsync);
+    public Task CloseModalsAsync() => Ui(async () =>
+    {
+        var any = _modals.Count > 0;
+        await CloseAllModalsAsync();
+        // As when the last modal is popped, the screen beneath appears again, so a page that
+        // opened the sign-in wall picks up the new session.
+        if (any && Top() is { } top)
+            await Appear(top);
+    });
 
     public async Task BackRequestedAsync()
     {

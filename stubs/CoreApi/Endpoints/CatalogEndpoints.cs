@@ -10,7 +10,7 @@ using GalneZo.Domain.Models.ServiceModels.ControllerServices.OnboardingServiceMo
 
 namespace GalneZo.Stubs.CoreApi.Endpoints;
 
-/// <summary>The catalog is open to signed-out callers, as the welcome and exams screens need.</summary>
+/// <summary>The catalog of bodies is open to signed-out callers, as the welcome and exams screens need.</summary>
 public static class CatalogEndpoints
 {
     public static void MapCatalog(this WebApplication app)
@@ -24,10 +24,14 @@ public static class CatalogEndpoints
                 }).ToList()
             }));
 
-        app.MapGet("/api/Examination/GetAll", (long? examinationBodyId, Store store) =>
-            Envelope.Ok(store.Papers.Values
-                .Where(p => examinationBodyId is null || p.BodyId == examinationBodyId)
-                .Select(p => ToModel(store, p)).ToList()));
+        // A body's paper list is for signed-in callers: the exam body page asks a signed-out
+        // reader to sign in instead. A single paper (a link to it) stays open.
+        app.MapGet("/api/Examination/GetAll", (long? examinationBodyId, HttpContext http, Store store) =>
+            store.Caller(http) is null
+                ? Envelope.Fail<List<ExaminationAPIResponseModel>>(Envelope.SignInFirst)
+                : Envelope.Ok(store.Papers.Values
+                    .Where(p => examinationBodyId is null || p.BodyId == examinationBodyId)
+                    .Select(p => ToModel(store, p)).ToList()));
 
         app.MapPost("/api/Examination/Get", (IDPayload id, Store store) =>
             store.Papers.TryGetValue(id.Id, out var paper)
