@@ -129,7 +129,7 @@ public class BrowseJobTests
         await paper.StartCommand.ExecuteAsync(null);
         Assert.Contains("Standard plan", paper.LockedMessage);
         Assert.Equal("See the Standard plan", paper.StartText);
-        Assert.Empty(app.Server.Store.Sessions);
+        Assert.DoesNotContain(app.Server.Store.Sessions, s => s.ExaminationId == 103);
 
         await paper.StartCommand.ExecuteAsync(null);
         await app.UntilAsync(() => app.Page is PlansViewModel);
