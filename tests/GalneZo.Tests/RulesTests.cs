@@ -9,16 +9,26 @@ namespace GalneZo.Tests;
 public class RulesTests
 {
     [Fact]
-    public void Password_encryption_round_trips_and_is_hex()
+    public void Password_encryption_round_trips_whatever_the_interface_language()
     {
         var crypto = new ClientCryptoGraphy();
         var settings = new ClientAppsAppsetting { SymetricEncryptKey = "0123456789abcdef", SymetricEncryptIV = "fedcba98" };
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
 
-        var cipher = crypto.EncryptString("Secret#123", settings);
+        try
+        {
+            // The app encrypts in the learner's language; the server decrypts in its own.
+            System.Globalization.CultureInfo.CurrentCulture = new("ar");
+            var cipher = crypto.EncryptString("Secret#123", settings);
+            System.Globalization.CultureInfo.CurrentCulture = new("en-US");
 
-        Assert.NotEqual("Secret#123", cipher);
-        Assert.Matches("^[0-9A-F]+$", cipher);
-        Assert.Equal("Secret#123", crypto.DecryptString(cipher, settings));
+            Assert.Matches("^[0-9A-F]+$", cipher);
+            Assert.Equal("Secret#123", crypto.DecryptString(cipher, settings));
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Theory]

@@ -14,7 +14,7 @@ namespace GalneZo.Client.Services.Implementation.ProcessService
         {
             try
             {
-                string dateTag = DateTime.UtcNow.ToString("ddyyyyMMMM");
+                string dateTag = DateTime.UtcNow.ToString("ddyyyyMMMM", System.Globalization.CultureInfo.InvariantCulture);
                 string symetricKey = appSettings.SymetricEncryptKey + dateTag + "ss";
                 string symetricIv = appSettings.SymetricEncryptIV + dateTag + "ss";
                 
@@ -57,7 +57,7 @@ namespace GalneZo.Client.Services.Implementation.ProcessService
         {
             try
             {
-                string dateTag = DateTime.UtcNow.ToString("ddyyyyMMMM");
+                string dateTag = DateTime.UtcNow.ToString("ddyyyyMMMM", System.Globalization.CultureInfo.InvariantCulture);
                 string symetricKey = appSettings.SymetricEncryptKey + dateTag + "ss";
                 string symetricIv = appSettings.SymetricEncryptIV + dateTag + "ss";
 
