@@ -27,9 +27,10 @@ public static class DesktopTestApp
         Environment.SetEnvironmentVariable("MINOVO_DESKTOP_DATA", Directory.CreateTempSubdirectory("talvetra-tests").FullName);
         Environment.SetEnvironmentVariable("MINOVO_API_URL", "http://127.0.0.1:9/");
         var builder = AppBuilder.Configure<App>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
-        // The session sets the App up with no lifetime, and the App opens its window only under the desktop one.
+        // The session sets the App up with no lifetime, and the App opens its window only under the desktop one;
+        // closing that window to start the App again must not end the session.
         typeof(AppBuilder).GetField("_lifetime", BindingFlags.NonPublic | BindingFlags.Instance)!
-            .SetValue(builder, new ClassicDesktopStyleApplicationLifetime());
+            .SetValue(builder, new ClassicDesktopStyleApplicationLifetime { ShutdownMode = ShutdownMode.OnExplicitShutdown });
         return builder;
     }
 }

@@ -104,7 +104,17 @@ public sealed partial class DesktopNavigator : ObservableObject, INavigator
     public Task ShowModalAsync(string route, IReadOnlyDictionary<string, object?>? parameters = null)
         => Ui(() => PushModalAsync(route, parameters));
 
-    public Task CloseModalsAsync() => Ui(CloseAllModalsAsync);
+    /// <summary>
+    /// As when the last modal is popped, the screen beneath appears again, so a page that asked
+    /// for sign-in loads what it held back.
+    /// </summary>
+    public Task CloseModalsAsync() => Ui(async () =>
+    {
+        var closing = _modals.Count > 0;
+        await CloseAllModalsAsync();
+        if (closing && Top() is { } top)
+            await Appear(top);
+    });
 
     public async Task BackRequestedAsync()
     {

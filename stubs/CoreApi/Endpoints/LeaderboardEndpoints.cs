@@ -1,5 +1,5 @@
 // Stand-in for the app's Core API server: an exam body's weekly leaderboard (/api/Leaderboard),
-// its points worked out from the accounts' marked sittings with the Domain's LeaderboardRules.
+// its points worked out from the accounts' sittings, drills and reviews with the Domain's LeaderboardRules.
 using System.Globalization;
 using GalneZo.Domain.Models.DatabaseModels.LeaderboardModels;
 
@@ -28,19 +28,26 @@ public static class LeaderboardEndpoints
 
     /// <summary>
     /// Each account's points in the body for the week: PaperPoints for every marked paper, at
-    /// most PapersPerDay of them a (UTC) day.
+    /// most PapersPerDay of them a (UTC) day; DrillPoints for every drill of the body finished;
+    /// ReviewPoints for every review answer, at most ReviewsPerDay of them a day, on the board of
+    /// the exam the account prepares for (a study day doesn't say which exam it reviewed).
     /// </summary>
     public static List<WeeklyPoints> Week(Store store, long bodyId, DateTime weekStart)
-        => store.Sessions
-            .Where(s => s.Result is { } r && r.DateCreated >= weekStart && r.DateCreated < weekStart.AddDays(7)
-                        && store.Papers[s.ExaminationId].BodyId == bodyId)
-            .GroupBy(s => s.UserId)
-            .Select(g => new WeeklyPoints
-            {
-                UserId = g.Key, ExaminationBodyId = bodyId, WeekStart = weekStart,
-                Points = g.GroupBy(s => s.Result!.DateCreated.Date)
-                    .Sum(day => Math.Min(day.Count(), LeaderboardRules.PapersPerDay) * LeaderboardRules.PaperPoints)
-            }).ToList();
+    {
+        bool InWeek(DateTime when) => when >= weekStart && when < weekStart.AddDays(7);
+        var papers = store.Sessions
+            .Where(s => s.Result is { } r && InWeek(r.DateCreated) && store.Papers[s.ExaminationId].BodyId == bodyId)
+            .GroupBy(s => (long)s.UserId)
+            .Select(g => (UserId: g.Key, Points: g.GroupBy(s => s.Result!.DateCreated.Date)
+                .Sum(day => Math.Min(day.Count(), LeaderboardRules.PapersPerDay) * LeaderboardRules.PaperPoints)));
+        var drills = store.Drills.Where(d => d.ExaminationBodyId == bodyId && d.CompletedOn is { } on && InWeek(on))
+            .Select(d => (d.UserId, Points: LeaderboardRules.DrillPoints));
+        var reviews = store.StudyDays.Where(d => InWeek(d.Day) && store.Account((int)d.UserId)?.PreparingFor == bodyId)
+            .Select(d => (d.UserId, Points: Math.Min(d.Reviews, LeaderboardRules.ReviewsPerDay) * LeaderboardRules.ReviewPoints));
+        return papers.Concat(drills).Concat(reviews).GroupBy(x => x.UserId)
+            .Select(g => new WeeklyPoints { UserId = g.Key, ExaminationBodyId = bodyId, WeekStart = weekStart, Points = g.Sum(x => x.Points) })
+            .ToList();
+    }
 
     /// <summary>The accounts that joined and have points this week, best first, ties sharing a place.</summary>
     private static LeaderboardModel Board(Store store, Account me, long bodyId)
