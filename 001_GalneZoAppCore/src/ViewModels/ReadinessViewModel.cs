@@ -101,13 +101,15 @@ public sealed partial class ReadinessViewModel : ViewModelBase
 
     private void Show(ReadinessModel r, ExamProfileModel profile)
     {
-        HasPrediction = r.Predicted is not null;
-        HasNoPrediction = !HasPrediction;
+        // Neither state for an exam whose readiness isn't shown; the page then says so.
+        HasPrediction = r.Enabled && r.Predicted is not null;
+        HasNoPrediction = r.Enabled && r.Predicted is null;
         var score = r.Predicted is { } predicted ? ExamProfiles.Predicted(profile, predicted) : null;
         Headline = score is null ? ReadinessText.Summary(r, profile) : score.Headline;
         Detail = score?.Detail ?? string.Empty;
         HasDetail = Detail.Length > 0;
-        ConfidenceText = ReadinessText.Confidence(r);
+        // Without a prediction the headline already asks for a mock.
+        ConfidenceText = HasPrediction ? ReadinessText.Confidence(r) : string.Empty;
         PassText = ReadinessText.Pass(r, profile) ?? string.Empty;
         HasPassText = PassText.Length > 0;
         IsBelowPass = r.PointsFromPass < 0;

@@ -186,6 +186,8 @@ public sealed partial class StudyPlanViewModel : ViewModelBase
             // The form closes only after a successful save; on failure it stays open with the
             // error shown.
             IsOutcomeFormOpen = false;
+            OutcomeText = S.ThanksForTellingUsItHelps;
+            HasOutcome = true;
         }, Loc.T("We couldn't save that. Try again."));
     }
 
