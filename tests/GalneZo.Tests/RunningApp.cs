@@ -44,8 +44,6 @@ public sealed class RunningApp : IAsyncDisposable
         Environment.SetEnvironmentVariable("MINOVO_API_URL", server.BaseUrl);
         var app = (App)Application.Current!;
         var lifetime = (IClassicDesktopStyleApplicationLifetime)app.ApplicationLifetime!;
-        // Closing the window the session opened must not end the session's dispatcher.
-        lifetime.ShutdownMode = ShutdownMode.OnExplicitShutdown;
         lifetime.MainWindow?.Close();
         if (!keepData)
             foreach (var file in Directory.EnumerateFiles(AppPaths.Root, "*", SearchOption.AllDirectories))
