@@ -44,6 +44,8 @@ public sealed class RunningApp : IAsyncDisposable
         Environment.SetEnvironmentVariable("MINOVO_API_URL", server.BaseUrl);
         var app = (App)Application.Current!;
         var lifetime = (IClassicDesktopStyleApplicationLifetime)app.ApplicationLifetime!;
+        // Closing the old window must not shut the test session's dispatcher down.
+        lifetime.ShutdownMode = ShutdownMode.OnExplicitShutdown;
         lifetime.MainWindow?.Close();
         if (!keepData)
             foreach (var file in Directory.EnumerateFiles(AppPaths.Root, "*", SearchOption.AllDirectories))

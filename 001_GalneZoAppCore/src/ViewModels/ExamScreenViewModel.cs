@@ -1289,6 +1289,7 @@ public sealed partial class ExamScreenViewModel : ViewModelBase, IDisposable
         OrderRows.Clear();
         ClozeBlanks.Clear();
         HotspotItems.Clear();
+        HasNumericUnit = false;
 
         switch (kind)
         {

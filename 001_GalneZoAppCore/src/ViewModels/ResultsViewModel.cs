@@ -46,6 +46,7 @@ public sealed partial class ResultsViewModel : ViewModelBase
         if (IsGuest)
         {
             Items.Clear();
+            Summary = string.Empty;
             // Guests never see the empty state; IsEmpty is set only for signed-in users.
             IsEmpty = false;
             return;

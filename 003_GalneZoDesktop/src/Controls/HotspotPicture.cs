@@ -151,6 +151,8 @@ public sealed class HotspotPicture : Panel
                 MinHeight = 0,
                 CornerRadius = new CornerRadius(6),
                 BorderThickness = new Thickness(2),
+                HorizontalAlignment = HorizontalAlignment.Stretch,
+                VerticalAlignment = VerticalAlignment.Stretch,
                 HorizontalContentAlignment = HorizontalAlignment.Center,
                 VerticalContentAlignment = VerticalAlignment.Center,
                 Content = new TextBlock

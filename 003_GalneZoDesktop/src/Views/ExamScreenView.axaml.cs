@@ -69,9 +69,10 @@ public partial class ExamScreenView : UserControl
         if (e.PropertyName is nameof(ExamScreenViewModel.QuestionHtml)
             or nameof(ExamScreenViewModel.IsRichHtml))
             Dispatcher.UIThread.Post(ShowRichHtml);
-        // Re-mount the editor when the page changes.
+        // Re-mount the editor when the page changes. A redrawn question may drop the focused
+        // control, and the screen then takes the keys itself.
         if (e.PropertyName == nameof(ExamScreenViewModel.EditorPage))
-            Dispatcher.UIThread.Post(ShowEditor);
+            Dispatcher.UIThread.Post(() => { ShowEditor(); if (!IsKeyboardFocusWithin) Focus(); });
     }
 
     /// <summary>
