@@ -102,7 +102,7 @@ public class ExamJobTests
         Assert.Equal("1 question is not answered. You can still go back. Submit anyway?",
             await ConfirmAsync(app, exam.SubmitCommand.ExecuteAsync(null)));
         Assert.True(exam.IsDone && exam.HasScore);
-        Assert.NotNull(app.Server.Store.Sessions.Single().EndedUtc);
+        Assert.NotNull(app.Server.Store.Sessions.Single(s => s.UserId == 1).EndedUtc);
         Assert.Null(app.Get<ExamEngine>().Load(101));
 
         await exam.SeeResultCommand.ExecuteAsync(null);
@@ -174,7 +174,7 @@ public class ExamJobTests
 
         var again = await OpenAsync(app, 101);
         Assert.Equal(("Question 2 of 15", "1 of 15 answered"), (again.SectionText, again.ProgressText));
-        Assert.Single(app.Server.Store.Sessions);
+        Assert.Single(app.Server.Store.Sessions, s => s.UserId == 1);
     }
 
     [AvaloniaFact]
@@ -198,7 +198,7 @@ public class ExamJobTests
         await using var app = await SignedInAsync();
         var exam = await OpenAsync(app, 102);
         await exam.PickCommand.ExecuteAsync(Choice(exam, "the main idea"));
-        app.Server.Store.Sessions.Single().EndedUtc = DateTime.UtcNow;
+        app.Server.Store.Sessions.Single(s => s.UserId == 1).EndedUtc = DateTime.UtcNow;
 
         await ConfirmAsync(app, exam.SubmitCommand.ExecuteAsync(null));
 

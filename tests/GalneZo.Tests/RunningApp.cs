@@ -45,7 +45,6 @@ public sealed class RunningApp : IAsyncDisposable
         var app = (App)Application.Current!;
         var lifetime = (IClassicDesktopStyleApplicationLifetime)app.ApplicationLifetime!;
         // Closing the old window must not shut the test session's dispatcher down.
-        lifetime.ShutdownMode = ShutdownMode.OnExplicitShutdown;
         lifetime.MainWindow?.Close();
         if (!keepData)
             foreach (var file in Directory.EnumerateFiles(AppPaths.Root, "*", SearchOption.AllDirectories))
