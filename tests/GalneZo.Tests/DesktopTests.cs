@@ -153,6 +153,7 @@ public class DesktopTests
             window = await StartAsync(restart: true);
 
             Assert.Equal(FlowDirection.RightToLeft, window.FlowDirection);
+            Assert.Equal("ar", System.Globalization.CultureInfo.DefaultThreadCurrentCulture?.Name);
         }
         finally
         {

@@ -239,18 +239,19 @@ public sealed partial class MeViewModel : ViewModelBase
             await _reminderSettings.TurnOffAsync();
             return;
         }
-        // A false result means the reminder did not go on, so the switch is put back to off to
-        // match and the person is told where to allow notifications.
+        // A false result means the reminder did not go on, so the person is told where to allow
+        // notifications and the switch is put back to off to match - after the alert, as the
+        // switch that turned it on ignores a change made while it is still setting the value.
         if (!await _reminderSettings.TurnOnAsync(ReminderTime))
         {
+            await _dialogs.AlertAsync(Loc.T("Reminders are off"),
+                Loc.T("Notifications are turned off for Minovo Examination. You can allow them in your phone's settings."),
+                "OK");
             // Without the guard, setting the switch back would run ApplyReminderAsync again and
             // call TurnOffAsync on a reminder that never started.
             _loadingReminders = true;   // putting the switch back does not ask again
             ReminderOn = false;
             _loadingReminders = false;
-            await _dialogs.AlertAsync(Loc.T("Reminders are off"),
-                Loc.T("Notifications are turned off for Minovo Examination. You can allow them in your phone's settings."),
-                "OK");
         }
     }
 
