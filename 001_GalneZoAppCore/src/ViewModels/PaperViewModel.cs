@@ -206,8 +206,11 @@ public sealed partial class PaperViewModel : ViewModelBase
                 string? myPlan = _session.IsSignedIn ? await _plans.GetCurrentPlanAsync() : null;
                 // A signed-out user passes a null plan to Covers. The with-expression builds a new
                 // row, so the lock is applied on every entry rather than carried over from the
-                // tree row passed in.
-                Show(Paper with { IsLocked = !PlanService.Covers(myPlan, Paper.RequiredPlan) });
+                // tree row passed in. A plan that now covers a plan-locked paper (paid since) clears
+                // the server's earlier refusal, so Start asks the server again.
+                var covered = PlanService.Covers(myPlan, Paper.RequiredPlan);
+                if (PlanIsLocked && covered) LockedMessage = null;
+                Show(Paper with { IsLocked = !covered });
                 await RefreshOfflineAsync();
             }
         }, Loc.T("We couldn't load this paper. Check your connection and try again."));
