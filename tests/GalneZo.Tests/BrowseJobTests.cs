@@ -12,23 +12,6 @@ namespace GalneZo.Tests;
 /// <summary>Job 4: the exams tab, an exam body's page and a paper's page, against the stand-in.</summary>
 public class BrowseJobTests
 {
-    /// <summary>Signs in as ada through the sign-in wall on top, by e-mail and password.</summary>
-    private static async Task SignInAsync(RunningApp app)
-    {
-        (await app.PageAsync<SignInViewModel>()).EmailSignInCommand.Execute(null);
-        var form = await app.PageAsync<EmailSignInViewModel>();
-        form.Identity = "ada@example.com";
-        form.Password = "Passw0rd!";
-        await form.SignInCommand.ExecuteAsync(null);
-    }
-
-    private static async Task<PaperViewModel> OpenPaperAsync(RunningApp app, long id)
-    {
-        await app.Get<DeepLinkRouter>().OpenAsync(new Uri($"welmeren://paper?id={id}"));
-        await app.UntilAsync(() => app.Page is PaperViewModel { IsBusy: false, HasPaper: true });
-        return (PaperViewModel)app.Page!;
-    }
-
     [AvaloniaFact]
     public async Task The_exams_tab_filters_bodies_by_category_and_opens_one()
     {
@@ -79,7 +62,7 @@ public class BrowseJobTests
         Assert.Empty(body.Papers);
 
         await body.SignInCommand.ExecuteAsync(null);
-        await SignInAsync(app);
+        await app.SignInOnWallAsync();
         await app.UntilAsync(() => app.Page == body && body.Papers.Count == 4 && !body.IsBusy);
         Assert.False(body.NeedsSignIn);
         Assert.Equal(["All", "Free", "Standard", "Pro"], body.PlanChips.Select(c => c.Label));
@@ -104,12 +87,12 @@ public class BrowseJobTests
     public async Task On_the_paper_page_starting_signed_out_asks_to_sign_in_comes_back_and_opens_the_exam()
     {
         await using var app = await RunningApp.StartAsync();
-        var paper = await OpenPaperAsync(app, 101);
+        var paper = await app.PaperAsync(101);
         Assert.Equal(("15 questions", "30 min", "Free for everyone"), (paper.QuestionsText, paper.TimeText, paper.PlanNote));
         Assert.False(paper.CanPractise);
 
         await paper.StartCommand.ExecuteAsync(null);
-        await SignInAsync(app);
+        await app.SignInOnWallAsync();
         await app.UntilAsync(() => app.Page == paper && paper.CanPractise);
         Assert.Equal("Start paper", paper.StartText);
 
@@ -122,8 +105,8 @@ public class BrowseJobTests
     {
         await using var app = await RunningApp.StartAsync();
         await app.Nav.ShowModalAsync("signin");
-        await SignInAsync(app);
-        var paper = await OpenPaperAsync(app, 103);
+        await app.SignInOnWallAsync();
+        var paper = await app.PaperAsync(103);
         Assert.True(paper.PlanIsLocked);
 
         await paper.StartCommand.ExecuteAsync(null);
@@ -143,9 +126,9 @@ public class BrowseJobTests
         server.Store.Features.Add(new FeatureSwitch { Key = "offline-papers", IsOn = false });
         await using var app = await RunningApp.StartAsync(server);
         await app.Nav.ShowModalAsync("signin");
-        await SignInAsync(app);
+        await app.SignInOnWallAsync();
 
-        Assert.False((await OpenPaperAsync(app, 101)).CanDownload);
+        Assert.False((await app.PaperAsync(101)).CanDownload);
         await app.Get<DeepLinkRouter>().OpenAsync(new Uri("welmeren://examinationbody?id=1"));
         await app.UntilAsync(() => app.Page is ExamBodyViewModel { Papers.Count: 4 });
         Assert.False(((ExamBodyViewModel)app.Page!).HasLeaderboard);

@@ -7,23 +7,14 @@ namespace GalneZo.Tests;
 /// <summary>Jobs 9 and 12: the leaderboard, invites, the community and competitions.</summary>
 public class CommunityJobTests
 {
-    /// <summary>Through the sign-in wall that is open on top, by email and password.</summary>
-    private static async Task SignInAsync(RunningApp app, string email)
-    {
-        await (await app.PageAsync<SignInViewModel>()).EmailSignInCommand.ExecuteAsync(null);
-        var form = await app.PageAsync<EmailSignInViewModel>();
-        (form.Identity, form.Password) = (email, "Passw0rd!");
-        await form.SignInCommand.ExecuteAsync(null);
-        await app.UntilAsync(() => app.Nav.Modal is null);
-    }
-
     /// <summary>Signed in from the Me tab, then on Me.</summary>
     private static async Task<RunningApp> SignedInOnMeAsync(string email)
     {
         var app = await RunningApp.StartAsync();
         await app.Nav.GoToTabAsync("me");
         await (await app.PageAsync<MeViewModel>()).SignInCommand.ExecuteAsync(null);
-        await SignInAsync(app, email);
+        await app.SignInOnWallAsync(email);
+        await app.UntilAsync(() => app.Nav.Modal is null);
         await app.Nav.GoToTabAsync("me");
         return app;
     }
@@ -64,16 +55,11 @@ public class CommunityJobTests
         await invite.ShareCommand.ExecuteAsync(null);
         Assert.Contains("My invite code: ADA001", await app.Window.Clipboard!.TryGetTextAsync());
 
-        var dialogs = app.Window.Shell().Dialogs;
         await invite.ClaimCommand.ExecuteAsync(null);
-        Assert.False(dialogs.IsOpen);
+        Assert.False(app.Window.Shell().Dialogs.IsOpen);
 
         invite.FriendCode = "ada001";
-        var claim = invite.ClaimCommand.ExecuteAsync(null);
-        await app.UntilAsync(() => dialogs.IsOpen);
-        Assert.Equal("That's your own invite code - share it with a friend instead.", dialogs.Message);
-        dialogs.AcceptCommand.Execute(null);
-        await claim;
+        Assert.Equal("That's your own invite code - share it with a friend instead.", await app.AnswerAsync(invite.ClaimCommand.ExecuteAsync(null)));
 
         invite.FriendCode = "CHIOMA004";
         await invite.ClaimCommand.ExecuteAsync(null);
@@ -84,38 +70,26 @@ public class CommunityJobTests
     [AvaloniaFact]
     public async Task Community_asks_a_guest_to_sign_in_then_opens_groups_and_posts()
     {
-        var bin = Directory.CreateTempSubdirectory("xdg").FullName;
-        var opened = Path.Combine(bin, "opened");
-        File.WriteAllText(Path.Combine(bin, "xdg-open"), $"#!/bin/sh\necho \"$1\" >> '{opened}'\n");
-        File.SetUnixFileMode(Path.Combine(bin, "xdg-open"), (UnixFileMode)0b111_101_101);
-        var path = Environment.GetEnvironmentVariable("PATH");
-        Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
-        try
-        {
-            await using var app = await RunningApp.StartAsync();
-            await app.Nav.GoToTabAsync("me");
-            await (await app.PageAsync<MeViewModel>()).OpenCommunityCommand.ExecuteAsync(null);
-            var community = await app.PageAsync<CommunityViewModel>();
-            Assert.True(community.IsGuest);
+        await using var app = await RunningApp.StartAsync();
+        await app.Nav.GoToTabAsync("me");
+        await (await app.PageAsync<MeViewModel>()).OpenCommunityCommand.ExecuteAsync(null);
+        var community = await app.PageAsync<CommunityViewModel>();
+        Assert.True(community.IsGuest);
 
-            await community.SignInCommand.ExecuteAsync(null);
-            await SignInAsync(app, "ada@example.com");
-            await app.UntilAsync(() => community is { IsSignedIn: true, IsBusy: false } && community.Posts.Count == 3);
-            Assert.Equal(["IELTS study group", "JAMB and WAEC group", "Announcements"], community.Groups.Select(g => g.Name));
+        await community.SignInCommand.ExecuteAsync(null);
+        await app.SignInOnWallAsync();
+        await app.UntilAsync(() => app.Nav.Modal is null && community is { IsSignedIn: true, IsBusy: false } && community.Posts.Count == 3);
+        Assert.Equal(["IELTS study group", "JAMB and WAEC group", "Announcements"], community.Groups.Select(g => g.Name));
 
-            await community.OpenGroupCommand.ExecuteAsync(community.Groups[0]);
-            await app.UntilAsync(() => File.Exists(opened) && File.ReadAllText(opened).Length > 0);
-            Assert.Equal("https://community.example.com/groups/ielts\n", File.ReadAllText(opened));
+        using var xdgOpen = new XdgOpen();
+        await community.OpenGroupCommand.ExecuteAsync(community.Groups[0]);
+        await app.UntilAsync(() => xdgOpen.Calls.Length > 0);
+        Assert.Equal(["https://community.example.com/groups/ielts"], xdgOpen.Calls);
 
-            await community.OpenPostCommand.ExecuteAsync(community.Posts[0]);
-            var post = await app.PageAsync<PostViewModel>();
-            Assert.Equal("How to read an IELTS passage in 20 minutes", post.Title);
-            Assert.Contains("Skim the headings first", post.BodyHtml);
-        }
-        finally
-        {
-            Environment.SetEnvironmentVariable("PATH", path);
-        }
+        await community.OpenPostCommand.ExecuteAsync(community.Posts[0]);
+        var post = await app.PageAsync<PostViewModel>();
+        Assert.Equal("How to read an IELTS passage in 20 minutes", post.Title);
+        Assert.Contains("Skim the headings first", post.BodyHtml);
     }
 
     [AvaloniaFact]
@@ -132,11 +106,7 @@ public class CommunityJobTests
         Assert.Contains("Practice sittings don't count.", competition.RulesHtml);
         Assert.True(competition.CanJoin);
 
-        var dialogs = app.Window.Shell().Dialogs;
-        var join = competition.JoinCommand.ExecuteAsync(null);
-        await app.UntilAsync(() => dialogs.IsOpen);
-        dialogs.AcceptCommand.Execute(null);
-        await join;
+        await app.AnswerAsync(competition.JoinCommand.ExecuteAsync(null));
         Assert.True(competition is { IsRegistered: true, CanJoin: false });
 
         await competition.OpenRankingCommand.ExecuteAsync(null);

@@ -15,7 +15,7 @@ public class ExamJobTests
     private static async Task<RunningApp> SignedInAsync()
     {
         var app = await RunningApp.StartAsync();
-        Assert.True((await app.Get<SessionService>().SignInWithPasswordAsync("ada@example.com", "Passw0rd!")).Succeeded);
+        Assert.True((await app.SignInAsync()).Succeeded);
         return app;
     }
 
@@ -28,17 +28,6 @@ public class ExamJobTests
         var exam = await app.PageAsync<ExamScreenViewModel>();
         await app.UntilAsync(() => exam.IsRunning);
         return exam;
-    }
-
-    /// <summary>Runs a command that asks first, and answers its question.</summary>
-    private static async Task<string> ConfirmAsync(RunningApp app, Task asking, bool accept = true)
-    {
-        var dialogs = app.Get<Dialogs>();
-        await app.UntilAsync(() => dialogs.IsOpen);
-        var message = dialogs.Message;
-        (accept ? dialogs.AcceptCommand : dialogs.CancelCommand).Execute(null);
-        await asking;
-        return message;
     }
 
     /// <summary>A sitting submitted through the engine, as the exam screen does; returns its session.</summary>
@@ -100,7 +89,7 @@ public class ExamJobTests
         Assert.Equal("14 of 15 answered", exam.ProgressText);
 
         Assert.Equal("1 question is not answered. You can still go back. Submit anyway?",
-            await ConfirmAsync(app, exam.SubmitCommand.ExecuteAsync(null)));
+            await app.AnswerAsync(exam.SubmitCommand.ExecuteAsync(null)));
         Assert.True(exam.IsDone && exam.HasScore);
         Assert.NotNull(app.Server.Store.Sessions.Single(s => s.UserId == 1).EndedUtc);
         Assert.Null(app.Get<ExamEngine>().Load(101));
@@ -152,7 +141,7 @@ public class ExamJobTests
         await exam.GoToCommand.ExecuteAsync(exam.MapCells[4]);
         await exam.BackCommand.ExecuteAsync(null);
         Assert.Equal(("Question 4 of 15", false), (exam.SectionText, exam.IsMapOpen));
-        await ConfirmAsync(app, exam.LeaveCommand.ExecuteAsync(null));
+        await app.AnswerAsync(exam.LeaveCommand.ExecuteAsync(null));
         await app.PageAsync<PaperViewModel>();
 
         var again = await OpenAsync(app, 101);
@@ -169,7 +158,7 @@ public class ExamJobTests
         await exam.NextCommand.ExecuteAsync(null);
         await exam.NextCommand.ExecuteAsync(null);
         await exam.PickCommand.ExecuteAsync(Choice(exam, "In colonies"));
-        await ConfirmAsync(app, exam.LeaveCommand.ExecuteAsync(null));
+        await app.AnswerAsync(exam.LeaveCommand.ExecuteAsync(null));
         await app.Get<ExamEngine>().ForgetAsync(101);
 
         var again = await OpenAsync(app, 101);
@@ -200,7 +189,7 @@ public class ExamJobTests
         await exam.PickCommand.ExecuteAsync(Choice(exam, "the main idea"));
         app.Server.Store.Sessions.Single(s => s.UserId == 1).EndedUtc = DateTime.UtcNow;
 
-        await ConfirmAsync(app, exam.SubmitCommand.ExecuteAsync(null));
+        await app.AnswerAsync(exam.SubmitCommand.ExecuteAsync(null));
 
         Assert.True(exam.IsRunning && !exam.IsMarking && !exam.IsDone);
         Assert.StartsWith("We couldn't submit just now.", exam.ErrorMessage);

@@ -5,7 +5,6 @@ using GalneZo.AppCore.ViewModels;
 using GalneZo.Client.Services.Implementation.IntegrationService.CoreApiService;
 using GalneZo.Client.Services.Interface.IntegrationServices.CoreApiService;
 using GalneZo.Desktop;
-using GalneZo.Desktop.Services;
 using GalneZo.Domain.Dtos.ServiceDtos;
 using GalneZo.Domain.Models.DatabaseModels.ProgressModels;
 using GalneZo.Stubs.CoreApi;
@@ -173,11 +172,7 @@ public class HomeJobTests
         await screen.CheckCommand.ExecuteAsync(null);
         Assert.True(screen.FeedbackIsWrong);
 
-        var dialogs = app.Get<Dialogs>();
-        var finish = screen.SubmitCommand.ExecuteAsync(null);
-        await app.UntilAsync(() => dialogs.IsOpen);
-        dialogs.AcceptCommand.Execute(null);
-        await finish;
+        await app.AnswerAsync(screen.SubmitCommand.ExecuteAsync(null));
         Assert.True(screen.IsDone);
         await screen.DoneCommand.ExecuteAsync(null);
     }
@@ -195,10 +190,7 @@ public class HomeJobTests
     private static async Task<HomeViewModel> SignInAsync(RunningApp app, HomeViewModel guest)
     {
         await guest.SignInCommand.ExecuteAsync(null);
-        await (await app.PageAsync<SignInViewModel>()).EmailSignInCommand.ExecuteAsync(null);
-        var email = await app.PageAsync<EmailSignInViewModel>();
-        (email.Identity, email.Password) = ("ada@example.com", "Passw0rd!");
-        await email.SignInCommand.ExecuteAsync(null);
+        await app.SignInOnWallAsync();
         await app.PageAsync<PlansViewModel>();
         await app.Nav.GoBackAsync();
         return await app.PageAsync<HomeViewModel>();

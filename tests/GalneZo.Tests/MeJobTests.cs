@@ -18,7 +18,7 @@ public class MeJobTests
 {
     private static async Task<MeViewModel> MeAsync(RunningApp app, bool signIn = true)
     {
-        if (signIn) await app.Get<SessionService>().SignInWithPasswordAsync("ada@example.com", "Passw0rd!");
+        if (signIn) await app.SignInAsync();
         await app.Nav.GoToTabAsync("me");
         var me = await app.PageAsync<MeViewModel>();
         app.Window.UpdateLayout();
@@ -30,32 +30,6 @@ public class MeJobTests
         app.Window.GetVisualDescendants().OfType<Button>().First(b => b.IsEffectivelyVisible
             && (b.Content as string == label || b.GetVisualDescendants().OfType<TextBlock>().Any(t => t.Text == label)));
 
-    /// <summary>Runs <paramref name="action"/>, which opens a dialog, accepts it and returns the dialog.</summary>
-    private static async Task<Dialogs> AcceptAsync(RunningApp app, Func<Task> action)
-    {
-        var dialogs = app.Get<Dialogs>();
-        var run = action();
-        await app.UntilAsync(() => dialogs.IsOpen);
-        dialogs.AcceptCommand.Execute(null);
-        await run;
-        return dialogs;
-    }
-
-    /// <summary>A PATH whose xdg-open, if <paramref name="withXdgOpen"/>, notes each target it is handed; returns the targets so far.</summary>
-    private static Func<string[]> HostWithXdgOpen(bool withXdgOpen)
-    {
-        var bin = Directory.CreateTempSubdirectory("talvetra-xdg").FullName;
-        var calls = Path.Combine(bin, "calls");
-        if (withXdgOpen)
-        {
-            var script = Path.Combine(bin, "xdg-open");
-            File.WriteAllText(script, $"#!/bin/sh\necho \"$1\" >> '{calls}'\n");
-            File.SetUnixFileMode(script, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
-        }
-        Environment.SetEnvironmentVariable("PATH", bin);
-        return () => File.Exists(calls) ? File.ReadAllLines(calls) : [];
-    }
-
     [AvaloniaFact]
     public async Task Me_asks_a_guest_to_sign_in_then_shows_the_account_and_its_links_open_their_screens()
     {
@@ -65,11 +39,7 @@ public class MeJobTests
         Assert.True(app.Shows(S.YoureBrowsingAsAGuest));
 
         await me.SignInCommand.ExecuteAsync(null);
-        (await app.PageAsync<SignInViewModel>()).EmailSignInCommand.Execute(null);
-        var form = await app.PageAsync<EmailSignInViewModel>();
-        form.Identity = "ada@example.com";
-        form.Password = "Passw0rd!";
-        await form.SignInCommand.ExecuteAsync(null);
+        await app.SignInOnWallAsync();
         await app.UntilAsync(() => app.Page is MeViewModel { IsSignedIn: true, HasJoined: true });
         app.Window.UpdateLayout();
         Assert.False(app.Shows(S.YoureBrowsingAsAGuest));
@@ -123,7 +93,8 @@ public class MeJobTests
         var toggle = app.Window.GetVisualDescendants().OfType<ToggleSwitch>().Single();
         Assert.True(toggle.IsEffectivelyVisible);
 
-        var alert = (await AcceptAsync(app, async () => app.Click(toggle))).Message;
+        app.Click(toggle);
+        var alert = await app.AnswerAsync();
 
         Assert.Contains("You can allow them in your computer's settings.", alert);
         await app.UntilAsync(() => toggle.IsChecked == false);
@@ -134,38 +105,28 @@ public class MeJobTests
     [AvaloniaFact]
     public async Task Feedback_asks_the_mail_app_and_with_none_shows_the_address()
     {
-        var path = Environment.GetEnvironmentVariable("PATH");
-        try
-        {
-            await using var app = await RunningApp.StartAsync();
-            var me = await MeAsync(app, signIn: false);
-            var calls = HostWithXdgOpen(true);
-            await me.SendFeedbackCommand.ExecuteAsync(null);
-            Assert.False(app.Get<Dialogs>().IsOpen);
-            await app.UntilAsync(() => calls().Length == 1);
-            Assert.StartsWith("mailto:support@studyhub.example?subject=Feedback%20on%20the%20Minovo%20app&body=", calls()[0]);
+        await using var app = await RunningApp.StartAsync();
+        var me = await MeAsync(app, signIn: false);
+        using var xdgOpen = new XdgOpen();
+        await me.SendFeedbackCommand.ExecuteAsync(null);
+        Assert.False(app.Get<Dialogs>().IsOpen);
+        await app.UntilAsync(() => xdgOpen.Calls.Length == 1);
+        Assert.StartsWith("mailto:support@studyhub.example?subject=Feedback%20on%20the%20Minovo%20app&body=", xdgOpen.Calls[0]);
 
-            HostWithXdgOpen(false);
-            Assert.Contains(MeViewModel.SupportEmail, (await AcceptAsync(app, () => me.SendFeedbackCommand.ExecuteAsync(null))).Message);
-        }
-        finally { Environment.SetEnvironmentVariable("PATH", path); }
+        xdgOpen.Remove();
+        Assert.Contains(MeViewModel.SupportEmail, await app.AnswerAsync(me.SendFeedbackCommand.ExecuteAsync(null)));
     }
 
     [AvaloniaFact]
     public async Task Privacy_and_terms_open_in_the_browser()
     {
-        var path = Environment.GetEnvironmentVariable("PATH");
-        try
-        {
-            await using var app = await RunningApp.StartAsync();
-            var me = await MeAsync(app, signIn: false);
-            var calls = HostWithXdgOpen(true);
-            await me.OpenPrivacyCommand.ExecuteAsync(null);
-            await me.OpenTermsCommand.ExecuteAsync(null);
-            await app.UntilAsync(() => calls().Length == 2);
-            Assert.Equal([MeViewModel.PrivacyUrl.ToString(), MeViewModel.TermsUrl.ToString()], calls().Order());
-        }
-        finally { Environment.SetEnvironmentVariable("PATH", path); }
+        await using var app = await RunningApp.StartAsync();
+        var me = await MeAsync(app, signIn: false);
+        using var xdgOpen = new XdgOpen();
+        await me.OpenPrivacyCommand.ExecuteAsync(null);
+        await me.OpenTermsCommand.ExecuteAsync(null);
+        await app.UntilAsync(() => xdgOpen.Calls.Length == 2);
+        Assert.Equal([MeViewModel.PrivacyUrl.ToString(), MeViewModel.TermsUrl.ToString()], xdgOpen.Calls.Order());
     }
 
     [AvaloniaFact]
@@ -193,7 +154,8 @@ public class MeJobTests
         var mail = Directory.CreateTempSubdirectory("talvetra-mail").FullName;
         await using var app = await RunningApp.StartAsync(await CoreApiServer.StartAsync(mailFolder: mail));
         var me = await MeAsync(app);
-        Assert.Equal("Email me a code", (await AcceptAsync(app, () => me.DeleteAccountCommand.ExecuteAsync(null))).AcceptText);
+        await app.AnswerAsync(me.DeleteAccountCommand.ExecuteAsync(null));
+        Assert.Equal("Email me a code", app.Get<Dialogs>().AcceptText);
         var page = await app.PageAsync<DeleteAccountViewModel>();
         Assert.Contains("ada@example.com", page.EmailText);
 
@@ -207,7 +169,7 @@ public class MeJobTests
 
         var code = Regex.Match(File.ReadAllText(Directory.GetFiles(mail).Single()), @"account is (\d+)\.").Groups[1].Value;
         page.Code = $" {code} ";
-        Assert.StartsWith("Your account and everything in it has been deleted.", (await AcceptAsync(app, () => page.DeleteCommand.ExecuteAsync(null))).Message);
+        Assert.StartsWith("Your account and everything in it has been deleted.", await app.AnswerAsync(page.DeleteCommand.ExecuteAsync(null)));
 
         Assert.DoesNotContain(app.Server.Store.Accounts, a => a.Email == "ada@example.com");
         Assert.False(app.Get<SessionService>().IsSignedIn);

@@ -3,7 +3,6 @@ using GalneZo.AppCore.Exam;
 using GalneZo.AppCore.Services;
 using GalneZo.AppCore.ViewModels;
 using GalneZo.Desktop;
-using GalneZo.Desktop.Services;
 using GalneZo.Stubs.CoreApi;
 using GalneZo.Stubs.Start;
 using Microsoft.Extensions.DependencyInjection;
@@ -13,15 +12,6 @@ namespace GalneZo.Tests;
 /// <summary>Job 13, offline papers, and the deep links of job 1.</summary>
 public class OfflineAndLinkJobTests
 {
-    /// <summary>Runs a command that asks first, and says yes.</summary>
-    private static async Task AcceptAsync(RunningApp app, Task asking)
-    {
-        var dialogs = app.Get<Dialogs>();
-        await app.UntilAsync(() => dialogs.IsOpen);
-        dialogs.AcceptCommand.Execute(null);
-        await asking;
-    }
-
     /// <summary>The clock a given time from now.</summary>
     private sealed class Later(TimeSpan by) : TimeProvider
     {
@@ -52,12 +42,12 @@ public class OfflineAndLinkJobTests
         Assert.True(exam.IsOffline);
         Assert.EndsWith("b2c@example.com", exam.WatermarkText);
         await exam.PickCommand.ExecuteAsync(exam.Choices.Single(c => c.Text == "the main idea"));
-        await AcceptAsync(app, exam.SubmitCommand.ExecuteAsync(null));
+        await app.AnswerAsync(exam.SubmitCommand.ExecuteAsync(null));
         Assert.StartsWith("You're offline.", exam.ErrorMessage);
         Assert.Equal("the main idea", (await app.Get<ExamEngine>().LoadOfflineAsync(102))!.Answers[1101].Text);
 
         await using var back = await CoreApiServer.StartAsync(app.Server.BaseUrl);
-        await AcceptAsync(app, exam.SubmitCommand.ExecuteAsync(null));
+        await app.AnswerAsync(exam.SubmitCommand.ExecuteAsync(null));
         Assert.True(exam.HasScore);
         var sitting = Assert.Single(back.Store.Sessions, s => back.Store.Account(s.UserId)!.Email == "b2c@example.com");
         Assert.Equal((102L, "the main idea"), (sitting.ExaminationId, sitting.Answers[1101].Text));
@@ -73,7 +63,7 @@ public class OfflineAndLinkJobTests
     public async Task The_vault_seals_papers_without_answers_keeps_five_and_drops_them_a_week_on()
     {
         await using var app = await RunningApp.StartAsync();
-        await app.Get<SessionService>().SignInWithPasswordAsync("ada@example.com", "Passw0rd!");
+        await app.SignInAsync();
         var vault = app.Get<OfflineVault>();
         foreach (var id in new long[] { 101, 102, 201, 301, 401 })
             Assert.NotNull((await vault.DownloadAsync(id, "", "", TimeSpan.FromMinutes(20))).Entry);
@@ -120,11 +110,7 @@ public class OfflineAndLinkJobTests
         var chioma = app.Server.Store.Accounts.Single(a => a.Email == "chioma@example.com").Id;
         var result = app.Server.Store.Sessions.First(s => s.UserId == chioma && s.Result is not null).Result!.Id;
         await router.OpenAsync(new Uri($"welmeren://resultdetails?id={result}"));
-        (await app.PageAsync<SignInViewModel>()).EmailSignInCommand.Execute(null);
-        var form = await app.PageAsync<EmailSignInViewModel>();
-        form.Identity = "chioma@example.com";
-        form.Password = "Passw0rd!";
-        await form.SignInCommand.ExecuteAsync(null);
+        await app.SignInOnWallAsync("chioma@example.com");
         await app.PageAsync<ResultViewModel>();
         Assert.Equal("results", app.Nav.Section);
     }

@@ -46,16 +46,6 @@ public class PlansJobTests
     private static Func<SettingsStore, IServiceProvider> With<T>(T service) where T : class =>
         s => App.ConfigureServices(new ServiceCollection(), s).AddSingleton(service).BuildServiceProvider();
 
-    private static Task SignInAsync(RunningApp app) =>
-        app.Get<SessionService>().SignInWithPasswordAsync("ada@example.com", "Passw0rd!");
-
-    private static async Task<PaperViewModel> PaperAsync(RunningApp app, long id)
-    {
-        await app.Get<DeepLinkRouter>().OpenAsync(new Uri($"welmeren://paper?id={id}"));
-        await app.UntilAsync(() => app.Page is PaperViewModel { IsBusy: false, HasPaper: true });
-        return (PaperViewModel)app.Page!;
-    }
-
     /// <summary>The window loses and regains activation, as when the user comes back from the browser.</summary>
     private static void ComeBack(RunningApp app)
     {
@@ -68,7 +58,7 @@ public class PlansJobTests
     public async Task Plans_opens_from_me_a_papers_gate_and_a_result_with_cards_prices_and_the_reason()
     {
         await using var app = await RunningApp.StartAsync();
-        await SignInAsync(app);
+        await app.SignInAsync();
         await app.Nav.GoToTabAsync("me");
         await (await app.PageAsync<MeViewModel>()).OpenPlansCommand.ExecuteAsync(null);
         var plans = await app.PageAsync<PlansViewModel>();
@@ -80,20 +70,19 @@ public class PlansJobTests
         Assert.Equal(["$20", "$50", "$150"], plans.Plans.Select(p => p.PriceText));
         Assert.All(plans.Plans, p => Assert.Equal(("/ year", "2 months free", PlanAction.Choose), (p.PeriodText, p.SavingText, p.Action)));
 
-        await (await PaperAsync(app, 103)).SeePlansCommand.ExecuteAsync(null);
+        await (await app.PaperAsync(103)).SeePlansCommand.ExecuteAsync(null);
         plans = await app.PageAsync<PlansViewModel>();
         Assert.Equal(("Standard", "Includes this paper"), (plans.Plans[0].Name, plans.Plans[0].Badge));
         await app.UntilAsync(() => app.Shows("IELTS Academic Full Mock is in Standard"));
 
-        await (await PaperAsync(app, 102)).StartCommand.ExecuteAsync(null);
+        await (await app.PaperAsync(102)).StartCommand.ExecuteAsync(null);
         await app.UntilAsync(() => app.Page is ExamScreenViewModel { IsRunning: true });
         var screen = (ExamScreenViewModel)app.Page!;
         await screen.PickCommand.ExecuteAsync(screen.Choices[0]);
-        var dialogs = app.Get<Dialogs>();
         var submit = screen.SubmitCommand.ExecuteAsync(null);
-        await app.UntilAsync(() => dialogs.IsOpen);
-        dialogs.AcceptCommand.Execute(null);
+        await app.AnswerAsync();
         await app.UntilAsync(() => screen is { IsDone: true, HasUpsell: true });
+        var dialogs = app.Get<Dialogs>();
         if (dialogs.IsOpen) dialogs.CancelCommand.Execute(null);
         await submit;
         await screen.SeePlansCommand.ExecuteAsync(null);
@@ -106,8 +95,8 @@ public class PlansJobTests
     {
         var browser = new Browser();
         await using var app = await RunningApp.StartAsync(services: With<IPlatformInfo>(browser));
-        await SignInAsync(app);
-        var paper = await PaperAsync(app, 103);
+        await app.SignInAsync();
+        var paper = await app.PaperAsync(103);
         await paper.SeePlansCommand.ExecuteAsync(null);
         var plans = await app.PageAsync<PlansViewModel>();
         plans.ShowYearlyCommand.Execute(null);
@@ -134,11 +123,8 @@ public class PlansJobTests
         plans.ShowYearlyCommand.Execute(null);
         await plans.PickCommand.ExecuteAsync(plans.Plans.Single(p => p.Name == "Standard"));
         app.Server.Store.GrantPlan(Ada, "Standard");
-        var alert = app.Get<Dialogs>();
         ComeBack(app);
-        await app.UntilAsync(() => alert.IsOpen);
-        Assert.Equal("Your Standard plan is active. Thank you!", alert.Message);
-        alert.AcceptCommand.Execute(null);
+        Assert.Equal("Your Standard plan is active. Thank you!", await app.AnswerAsync());
         var bought = Assert.Single(app.Server.Store.Purchases);
         Assert.Equal(("locked-paper", "Standard", "yearly", "thewebsite"), (bought.Source, bought.Plan, bought.Period, bought.Store));
         Assert.False(plans.IsWaitingForWebPayment);
@@ -158,7 +144,7 @@ public class PlansJobTests
         await using var app = await RunningApp.StartAsync(services: With<IPlatformInfo>(browser));
         app.Server.Store.GrantPlan(Ada, "Standard");
         app.Server.Store.SubscriptionsOf(Ada).Single().PaymentPlatform = "GooglePlay";
-        await SignInAsync(app);
+        await app.SignInAsync();
         await app.Nav.GoToAsync("plans");
         var plans = await app.PageAsync<PlansViewModel>();
 
@@ -173,7 +159,7 @@ public class PlansJobTests
     public async Task A_not_now_reason_is_sent_and_thanked_for()
     {
         await using var app = await RunningApp.StartAsync();
-        await SignInAsync(app);
+        await app.SignInAsync();
         await app.Nav.GoToAsync("plans");
         var plans = await app.PageAsync<PlansViewModel>();
         Button? price = null;
@@ -193,7 +179,7 @@ public class PlansJobTests
     {
         await using var app = await RunningApp.StartAsync();
         app.Server.Store.GrantPlan(Ada, "Standard");
-        await SignInAsync(app);
+        await app.SignInAsync();
         await app.Nav.GoToTabAsync("me");
         var me = await app.PageAsync<MeViewModel>();
         await app.UntilAsync(() => me.PlanText == "Standard" && me.PlanSubText.StartsWith("Until "));
@@ -207,8 +193,8 @@ public class PlansJobTests
         Assert.False(plans.ShowFeedback);
 
         // Standard opens the Standard paper; the Pro paper stays behind the gate.
-        Assert.True((await PaperAsync(app, 104)).PlanIsLocked);
-        var paper = await PaperAsync(app, 103);
+        Assert.True((await app.PaperAsync(104)).PlanIsLocked);
+        var paper = await app.PaperAsync(103);
         Assert.False(paper.PlanIsLocked);
         await paper.StartCommand.ExecuteAsync(null);
         await app.UntilAsync(() => app.Page is ExamScreenViewModel { IsRunning: true });
@@ -219,7 +205,7 @@ public class PlansJobTests
     public async Task The_start_reconciles_with_the_store_in_the_background()
     {
         await using var first = await RunningApp.StartAsync();
-        await SignInAsync(first);
+        await first.SignInAsync();
         var store = new SlowStore();
 
         var again = await RunningApp.StartAsync(first.Server, keepData: true, services: With<IStoreBilling>(store));
@@ -236,7 +222,7 @@ public class PlansJobTests
         await using var app = await RunningApp.StartAsync();
         await app.Nav.GoToTabAsync("home");
         await app.PageAsync<HomeViewModel>();
-        await SignInAsync(app);
+        await app.SignInAsync();
         await app.Nav.GoToTabAsync("home");
         await (await app.PageAsync<PlansViewModel>()).CloseCommand.ExecuteAsync(null);
         Assert.True((await app.PageAsync<HomeViewModel>()).IsSignedIn);
@@ -256,7 +242,7 @@ public class PlansJobTests
 
         // A learner who has a plan when the welcome would come never gets it, even once the plan is gone.
         app.Server.Store.GrantPlan(Ada, "Starter");
-        await SignInAsync(app);
+        await app.SignInAsync();
         Assert.False(await prompts.ShowAfterResultAsync());
         Assert.False(await prompts.TakeWelcomeAsync());
         app.Server.Store.SubscriptionsOf(Ada).Clear();
@@ -269,7 +255,7 @@ public class PlansJobTests
     public async Task The_current_plan_is_the_last_subscription_while_it_runs_and_is_read_again_only_on_invalidate()
     {
         await using var app = await RunningApp.StartAsync();
-        await SignInAsync(app);
+        await app.SignInAsync();
         var plans = app.Get<PlanService>();
         var rows = app.Server.Store.SubscriptionsOf(Ada);
         async Task<string?> Current() { plans.Invalidate(); return (await plans.GetCurrentAsync())?.Name; }

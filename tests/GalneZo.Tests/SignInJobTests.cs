@@ -3,7 +3,6 @@ using GalneZo.AppCore.Services;
 using GalneZo.AppCore.ViewModels;
 using GalneZo.Client.ClientConstants;
 using GalneZo.Client.Services.Interface.ProcessService;
-using GalneZo.Desktop.Services;
 using GalneZo.Stubs.Start;
 
 namespace GalneZo.Tests;
@@ -11,24 +10,6 @@ namespace GalneZo.Tests;
 /// <summary>Jobs 2 and 3: the welcome screen, signing in (e-mail and password, B2C stand-in) and signing out.</summary>
 public class SignInJobTests
 {
-    private static async Task<EmailSignInViewModel> EmailWallAsync(RunningApp app)
-    {
-        (await app.PageAsync<SignInViewModel>()).EmailSignInCommand.Execute(null);
-        return await app.PageAsync<EmailSignInViewModel>();
-    }
-
-    /// <summary>Runs a sign-in that ends in an alert and returns the alert's text.</summary>
-    private static async Task<string> AlertOfAsync(RunningApp app, Func<Task> signIn)
-    {
-        var dialogs = app.Get<Dialogs>();
-        var run = signIn();
-        await app.UntilAsync(() => dialogs.IsOpen);
-        var message = dialogs.Message;
-        dialogs.AcceptCommand.Execute(null);
-        await run;
-        return message;
-    }
-
     [AvaloniaFact]
     public async Task Welcome_continue_keeps_the_pick_on_the_device_and_lands_on_home()
     {
@@ -67,10 +48,7 @@ public class SignInJobTests
         welcome.PickCommand.Execute(ielts);
         await welcome.SignInCommand.ExecuteAsync(null);
 
-        var email = await EmailWallAsync(app);
-        email.Identity = "ada@example.com";
-        email.Password = "Passw0rd!";
-        await email.SignInCommand.ExecuteAsync(null);
+        await app.SignInOnWallAsync();
 
         Assert.Equal(ielts.Id, app.Server.Store.Accounts.Single(a => a.Email == "ada@example.com").PreparingFor);
     }
@@ -81,7 +59,7 @@ public class SignInJobTests
         await using var app = await RunningApp.StartAsync();
         await app.Nav.GoToTabAsync("results");
         await (await app.PageAsync<ResultsViewModel>()).SignInCommand.ExecuteAsync(null);
-        var email = await EmailWallAsync(app);
+        var email = await app.EmailFormAsync();
 
         email.Identity = "ada@example.com";
         Assert.False(email.SignInCommand.CanExecute(null));
@@ -99,18 +77,18 @@ public class SignInJobTests
     {
         await using var app = await RunningApp.StartAsync();
         await (await app.PageAsync<WelcomeViewModel>()).SignInCommand.ExecuteAsync(null);
-        var email = await EmailWallAsync(app);
+        var email = await app.EmailFormAsync();
 
         email.Identity = "ada@example.com";
         email.Password = "wrong";
-        Assert.Equal("The email or password is incorrect.", await AlertOfAsync(app, () => email.SignInCommand.ExecuteAsync(null)));
+        Assert.Equal("The email or password is incorrect.", await app.AnswerAsync(email.SignInCommand.ExecuteAsync(null)));
 
         email.Identity = "ben@example.com";
         email.Password = "Passw0rd!";
-        Assert.StartsWith("Please confirm your email first.", await AlertOfAsync(app, () => email.SignInCommand.ExecuteAsync(null)));
+        Assert.StartsWith("Please confirm your email first.", await app.AnswerAsync(email.SignInCommand.ExecuteAsync(null)));
 
         await app.Server.DisposeAsync();
-        Assert.Equal("Sign-in failed. Please try again.", await AlertOfAsync(app, () => email.SignInCommand.ExecuteAsync(null)));
+        Assert.Equal("Sign-in failed. Please try again.", await app.AnswerAsync(email.SignInCommand.ExecuteAsync(null)));
         Assert.False(app.Get<SessionService>().IsSignedIn);
     }
 
@@ -121,7 +99,7 @@ public class SignInJobTests
         var session = app.Get<SessionService>();
         await (await app.PageAsync<WelcomeViewModel>()).SignInCommand.ExecuteAsync(null);
 
-        await (await EmailWallAsync(app)).ForgotPasswordCommand.ExecuteAsync(null);
+        await (await app.EmailFormAsync()).ForgotPasswordCommand.ExecuteAsync(null);
         await app.UntilAsync(() => app.Nav.Modal is null && session.IsSignedIn);
         await session.SignOutAsync();
 
@@ -138,15 +116,11 @@ public class SignInJobTests
     public async Task Sign_out_from_me_drops_the_token_and_gated_screens_ask_to_sign_in()
     {
         await using var app = await RunningApp.StartAsync();
-        await app.Get<SessionService>().SignInWithPasswordAsync("ada@example.com", "Passw0rd!");
+        await app.SignInAsync();
         await app.Nav.GoToTabAsync("me");
         var me = await app.PageAsync<MeViewModel>();
 
-        var dialogs = app.Get<Dialogs>();
-        var signOut = me.SignOutCommand.ExecuteAsync(null);
-        await app.UntilAsync(() => dialogs.IsOpen);
-        dialogs.AcceptCommand.Execute(null);
-        await signOut;
+        await app.AnswerAsync(me.SignOutCommand.ExecuteAsync(null));
 
         Assert.Equal(string.Empty, await app.Get<ISecureStorageService>().Get(ClientSecureKeys.CoreApiJwtToken));
         await app.Nav.GoToTabAsync("results");

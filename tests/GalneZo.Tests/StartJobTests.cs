@@ -24,7 +24,7 @@ public class StartJobTests
     public async Task A_stored_token_starts_signed_in_on_home()
     {
         await using var first = await RunningApp.StartAsync();
-        await first.Get<SessionService>().SignInWithPasswordAsync("ada@example.com", "Passw0rd!");
+        await first.SignInAsync();
 
         var again = await RunningApp.StartAsync(first.Server, keepData: true);
 
