@@ -168,5 +168,9 @@ public sealed class XdgOpen : IDisposable
     /// <summary>Takes xdg-open away, as on a host that has none.</summary>
     public void Remove() => File.Delete(Script);
 
-    public void Dispose() => Environment.SetEnvironmentVariable("PATH", _path);
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("PATH", _path);
+        Directory.Delete(_bin, true);
+    }
 }
