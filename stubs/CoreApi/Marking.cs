@@ -10,6 +10,7 @@ using GalneZo.Domain.Constant;
 using GalneZo.Domain.Helper;
 using GalneZo.Domain.Models.DatabaseModels;
 using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
+using GalneZo.Domain.Models.ServiceModels.ControllerServices.ExamineeAnswerControllerServiceModels;
 
 namespace GalneZo.Stubs.CoreApi;
 
@@ -40,6 +41,10 @@ public static class Marking
         };
     }
 
+    /// <summary>The reply to a practice check: whether the answer was right, with the key and its explanation.</summary>
+    public static PracticeCheckModel Check(Question q, bool? right)
+        => new() { IsCorrect = right, CorrectAnswer = q.Key, Explanation = q.Explanation };
+
     /// <summary>Right and marked answers per topic, for the section lines and the next-paper pick.</summary>
     public static List<TopicScore> Topics(Store store, Paper paper, Session session)
         => Marked(paper, session)
@@ -68,7 +73,7 @@ public static class Marking
         foreach (var topic in Topics(store, paper, session))
             Line(html, topic.Name, $"{topic.Percent}%");
 
-        foreach (var q in paper.Questions.Where(q => QuestionKinds.For(q.TypeId) != AnswerKind.Info))
+        foreach (var q in paper.Answerable)
         {
             var given = AnswerFormat.Clean(session.Answers.GetValueOrDefault(q.Id)?.Text);
             var right = Mark(q, given);

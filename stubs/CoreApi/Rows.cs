@@ -1,5 +1,6 @@
 // Stand-in for the app's Core API server: the rows it keeps in memory, as seed.json spells them.
 using System.Text.Json;
+using GalneZo.AppCore.Exam;
 using GalneZo.Domain.Models.DatabaseModels;
 using GalneZo.Domain.Models.DatabaseModels.ExamProfileModels;
 using GalneZo.Domain.Models.DatabaseModels.FeatureModels;
@@ -68,6 +69,8 @@ public sealed class Paper
     /// <summary>In paper order, ids rising: the app orders questions by id.</summary>
     public List<Question> Questions { get; set; } = new();
     public long BodyId { get; set; }
+    /// <summary>The questions that take an answer: every kind but information text.</summary>
+    public IEnumerable<Question> Answerable => Questions.Where(q => QuestionKinds.For(q.TypeId) != AnswerKind.Info);
 }
 
 public sealed class Question
@@ -101,7 +104,6 @@ public sealed class PlanDefinition
     public string Name { get; set; } = string.Empty;
     public string Description { get; set; } = string.Empty;
     public decimal MonthlyPrice { get; set; }
-    public decimal YearlyPrice { get; set; }
 }
 
 /// <summary>One sitting of a paper by one account.</summary>

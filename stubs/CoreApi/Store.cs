@@ -30,7 +30,7 @@ public sealed class Store
     public Dictionary<long, Paper> Papers { get; }
     public Dictionary<long, (Question Question, Paper Paper)> Questions { get; }
     public Dictionary<long, string> Topics { get; }
-    public Dictionary<long, ExamProfile> Profiles { get; }
+    public Dictionary<long, ExamProfileModel> Profiles { get; }
     public List<FeatureSwitch> Features { get; }
     public List<PlanDefinition> Plans { get; }
     public List<Account> Accounts { get; }
@@ -52,7 +52,7 @@ public sealed class Store
         Profiles = seed.Profiles.ToDictionary(p => p.ExaminationBodyId, p =>
             p.Validate() is { Count: > 0 } problems
                 ? throw new InvalidDataException($"Profile of body {p.ExaminationBodyId}: {string.Join(" ", problems)}")
-                : p.ApplyTo(new ExamProfile()));
+                : ExamProfileModel.From(p.ApplyTo(new ExamProfile())));
         Features = seed.Features;
         Plans = seed.Plans;
         Accounts = seed.Accounts;
@@ -73,7 +73,10 @@ public sealed class Store
     public ExamBody? Body(long id) => Bodies.FirstOrDefault(b => b.Id == id);
 
     public ExamProfileModel ProfileFor(long bodyId)
-        => Profiles.TryGetValue(bodyId, out var row) ? ExamProfileModel.From(row) : ExamProfileModel.Default(bodyId);
+        => Profiles.GetValueOrDefault(bodyId) ?? ExamProfileModel.Default(bodyId);
+
+    /// <summary>Whether a feature switch is on: every switch is, unless the seed turns it off.</summary>
+    public bool IsOn(string key) => Features.FirstOrDefault(f => f.Key == key)?.IsOn ?? true;
 
     public PlanDefinition? Plan(string? name)
         => Plans.FirstOrDefault(p => string.Equals(PlanWording.DisplayName(p.Name), PlanWording.DisplayName(name), StringComparison.OrdinalIgnoreCase));

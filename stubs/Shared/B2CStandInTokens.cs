@@ -1,5 +1,6 @@
 // Stand-in for Azure AD B2C's access tokens, which can't be had here: a token naming a stand-in
 // account's e-mail, signed with HMAC over a constant stand-in key. Shared by the stand-ins.
+using System.Buffers.Text;
 using System.Security.Cryptography;
 using System.Text;
 
@@ -15,8 +16,8 @@ public static class B2CStandInTokens
     /// <summary>A token for the account with this e-mail: "base64url(email).base64url(hmac)".</summary>
     public static string Make(string email = DefaultEmail)
     {
-        var payload = Base64Url(Encoding.UTF8.GetBytes(email));
-        return payload + "." + Base64Url(HMACSHA256.HashData(Key, Encoding.UTF8.GetBytes(payload)));
+        var payload = Base64Url.EncodeToString(Encoding.UTF8.GetBytes(email));
+        return payload + "." + Base64Url.EncodeToString(HMACSHA256.HashData(Key, Encoding.UTF8.GetBytes(payload)));
     }
 
     /// <summary>The e-mail a token names, or null when it is malformed or its signature is wrong.</summary>
@@ -24,18 +25,10 @@ public static class B2CStandInTokens
     {
         var parts = (token ?? string.Empty).Split('.');
         if (parts.Length != 2) return null;
-        var expected = Base64Url(HMACSHA256.HashData(Key, Encoding.UTF8.GetBytes(parts[0])));
+        var expected = Base64Url.EncodeToString(HMACSHA256.HashData(Key, Encoding.UTF8.GetBytes(parts[0])));
         if (!CryptographicOperations.FixedTimeEquals(Encoding.ASCII.GetBytes(expected), Encoding.ASCII.GetBytes(parts[1])))
             return null;
-        try { return Encoding.UTF8.GetString(Convert.FromBase64String(FromBase64Url(parts[0]))); }
+        try { return Encoding.UTF8.GetString(Base64Url.DecodeFromChars(parts[0])); }
         catch (FormatException) { return null; }
-    }
-
-    private static string Base64Url(byte[] bytes) => Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-
-    private static string FromBase64Url(string text)
-    {
-        var s = text.Replace('-', '+').Replace('_', '/');
-        return s.PadRight(s.Length + (4 - s.Length % 4) % 4, '=');
     }
 }

@@ -26,14 +26,14 @@ public static class BillingEndpoints
 
         // Null for an account that never had a plan.
         app.MapPost("/api/Subscriptions/GetUserLastSubscription", (IDPayload id, HttpContext http, Store store) =>
-            Refusal(store, store.Caller(http), id) is { } why
+            Refusal(store.Caller(http), id) is { } why
                 ? Envelope.Fail<UserSubscription>(why)
                 : store.SubscriptionsOf((int)id.Id).MaxBy(s => s.SubscriptionDate) is { } last
                     ? Envelope.Ok(last)
                     : Envelope.Ok<UserSubscription>(null, "This account is on the Free plan."));
 
         app.MapPost("/api/Subscriptions/GetUserSubscriptions", (IDPayload id, HttpContext http, Store store) =>
-            Refusal(store, store.Caller(http), id) is { } why
+            Refusal(store.Caller(http), id) is { } why
                 ? Envelope.Fail<List<UserSubscription>>(why)
                 : Envelope.Ok(store.SubscriptionsOf((int)id.Id).OrderByDescending(s => s.SubscriptionDate).ToList()));
 
@@ -67,6 +67,6 @@ public static class BillingEndpoints
         });
     }
 
-    private static string? Refusal(Store store, Account? me, IDPayload id)
+    private static string? Refusal(Account? me, IDPayload id)
         => me is null ? Envelope.SignInFirst : id.Id != me.Id ? NotYours : null;
 }

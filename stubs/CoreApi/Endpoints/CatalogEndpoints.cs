@@ -1,6 +1,5 @@
 // Stand-in for the app's Core API server: the exam catalog, exam profiles, the learner's
 // "preparing for" choice and the feature switches.
-using GalneZo.AppCore.Exam;
 using GalneZo.Domain.Dtos.ServiceDtos.ControllerServiceDtos.ExaminationBodyDtos;
 using GalneZo.Domain.Models.BaseModels;
 using GalneZo.Domain.Models.DatabaseModels.FeatureModels;
@@ -39,7 +38,7 @@ public static class CatalogEndpoints
                 : Envelope.Fail<ExaminationAPIResponseModel>("That paper isn't in the catalogue."));
 
         app.MapGet("/api/ExamProfile/GetAll", (Store store) =>
-            Envelope.Ok(store.Profiles.Keys.Select(store.ProfileFor).ToList()));
+            Envelope.Ok(store.Profiles.Values.ToList()));
 
         app.MapGet("/api/Onboarding/PreparingFor", (HttpContext http, Store store) =>
             store.Caller(http) is { } me
@@ -60,7 +59,7 @@ public static class CatalogEndpoints
         app.MapGet("/api/Feature", (Store store) =>
             Envelope.Ok(Features.All.Select(f => new FeatureSwitchModel
             {
-                Key = f.Key, Description = f.Description, IsOn = store.Features.FirstOrDefault(s => s.Key == f.Key)?.IsOn ?? true
+                Key = f.Key, Description = f.Description, IsOn = store.IsOn(f.Key)
             }).ToList()));
     }
 
@@ -70,7 +69,7 @@ public static class CatalogEndpoints
         Name = paper.Name,
         ExaminationBodyName = store.Body(paper.BodyId)?.Name,
         ExaminationTeirId = paper.TierId,
-        NumberOfQuestions = paper.Questions.Count(q => QuestionKinds.For(q.TypeId) != AnswerKind.Info),
+        NumberOfQuestions = paper.Answerable.Count(),
         NumberOfExaminationQuestions = paper.Questions.Count,
         Examtime = TimeSpan.FromMinutes(paper.Minutes),
     };

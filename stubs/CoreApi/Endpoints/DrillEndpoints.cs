@@ -4,7 +4,6 @@ using System.Globalization;
 using GalneZo.Domain.Models.DatabaseModels.DrillModels;
 using GalneZo.Domain.Models.DatabaseModels.ProgressModels;
 using GalneZo.Domain.Models.DatabaseModels.ReviewModels;
-using GalneZo.Domain.Models.ServiceModels.ControllerServices.ExamineeAnswerControllerServiceModels;
 
 namespace GalneZo.Stubs.CoreApi.Endpoints;
 
@@ -71,7 +70,7 @@ public static class DrillEndpoints
             return Envelope.Ok(new DrillAnswerResultModel
             {
                 Answered = answered.Count, Total = ids.Count, Correct = today.Correct, IsComplete = today.CompletedOn is not null,
-                Check = Check(question, right)
+                Check = Marking.Check(question, right)
             });
         });
 
@@ -135,7 +134,7 @@ public static class DrillEndpoints
             var right = Marking.Mark(question, answer.Answer);
             Study.Reviewed(store, card, right == true);
             Study.Studied(store, me.Id, StudyKinds.Review);
-            return Envelope.Ok(new ReviewAnswerResultModel { Check = Check(question, right) });
+            return Envelope.Ok(new ReviewAnswerResultModel { Check = Marking.Check(question, right) });
         });
     }
 
@@ -172,7 +171,4 @@ public static class DrillEndpoints
         store.Drills.Add(drill);
         return drill;
     }
-
-    private static PracticeCheckModel Check(Question question, bool? right)
-        => new() { IsCorrect = right, CorrectAnswer = question.Key, Explanation = question.Explanation };
 }

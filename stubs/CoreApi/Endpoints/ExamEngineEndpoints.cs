@@ -88,10 +88,7 @@ public static class ExamEngineEndpoints
                 return Envelope.Fail<PracticeCheckModel>(why);
             store.Sessions.First(s => s.Id == answer.SessionId).IsPractice = true;
             var question = store.Questions[answer.QuestionId].Question;
-            return Envelope.Ok(new PracticeCheckModel
-            {
-                IsCorrect = Marking.Mark(question, answer.Answer), CorrectAnswer = question.Key, Explanation = question.Explanation
-            });
+            return Envelope.Ok(Marking.Check(question, Marking.Mark(question, answer.Answer)));
         });
 
         // The newest unfinished real sitting of a paper, with what it holds.
@@ -127,7 +124,7 @@ public static class ExamEngineEndpoints
                     ExaminationId = s!.ExaminationId,
                     ExaminationName = store.Papers[s.ExaminationId].Name,
                     Answered = s.Answers.Values.Count(a => AnswerFormat.Clean(a.Text).Length > 0),
-                    Total = store.Papers[s.ExaminationId].Questions.Count(q => QuestionKinds.For(q.TypeId) != AnswerKind.Info)
+                    Total = store.Papers[s.ExaminationId].Answerable.Count()
                 }).ToList();
             return Envelope.Ok(new OpenAttemptListModel { Attempts = attempts });
         });

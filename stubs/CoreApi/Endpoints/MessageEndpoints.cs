@@ -17,8 +17,7 @@ public static class MessageEndpoints
                 return Envelope.Fail<List<AppMessageModel>>(Envelope.SignInFirst);
             var now = DateTime.UtcNow;
             var plan = store.PlanOf(me) ?? "Free";
-            var header = http.Request.Headers[ApiClientIdentity.HeaderName].ToString();
-            var (platform, version) = SignUpSource.Platform(header.Length > 0 ? header : http.Request.Headers[SignUpSource.PlatformHeader].ToString());
+            var (platform, version) = SignUpSource.Platform(http.Request.Headers[ApiClientIdentity.HeaderName].ToString());
             var notice = platform is null ? null : AppMessageRules.UpdateNotice(true, platform, version, store.LatestVersions);
             var dismissed = store.Dismissals.Where(d => d.UserId == me.Id).Select(d => d.MessageKey).ToHashSet();
             return Envelope.Ok(store.Messages

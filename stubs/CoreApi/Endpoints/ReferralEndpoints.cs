@@ -50,7 +50,7 @@ public static class ReferralEndpoints
             CanClaim = me.ReferredBy is null,
             InvitedBy = me.ReferredBy is { } by && store.Account(by) is { } inviter
                 ? LeaderboardRules.DisplayName(inviter.FirstName, inviter.LastName) : null,
-            RewardsOn = store.Features.FirstOrDefault(f => f.Key == Features.ReferralRewards)?.IsOn ?? true,
+            RewardsOn = store.IsOn(Features.ReferralRewards),
             // A free week of Standard for each friend who joined with the code and bought a plan.
             Rewards = friends.Count(f => store.SubscriptionsOf(f.Id).Any(s => s.isPaid))
         };

@@ -1,6 +1,5 @@
 // Stand-in for the app's Core API server: the signed-in learner's results (/api/ExamineeResult)
 // and the next paper after one (/api/Recommendation).
-using GalneZo.AppCore.Exam;
 using GalneZo.Domain.Constant;
 using GalneZo.Domain.Models.BaseModels;
 using GalneZo.Domain.Models.DatabaseModels;
@@ -71,7 +70,7 @@ public static class ResultsEndpoints
 
     private static PaperCandidate Candidate(Store store, Account me, List<Session> mine, Paper paper)
     {
-        var answerable = paper.Questions.Where(q => QuestionKinds.For(q.TypeId) != AnswerKind.Info).ToList();
+        var answerable = paper.Answerable.ToList();
         return new PaperCandidate
         {
             ExaminationId = paper.Id,
