@@ -19,8 +19,7 @@ public static class PlanWording
 
     /// <summary>The plan a payment record names when it carries a store product id, or null.</summary>
     public static string PlanForPlatform(string paymentPlatform) =>
-        paymentPlatform is not null && GooglePlaySubscriptionCatalog.ProductIdToTierName.TryGetValue(paymentPlatform, out var plan)
-            ? plan : null;
+        GooglePlaySubscriptionCatalog.ProductIdToTierName.GetValueOrDefault(paymentPlatform);
 
     /// <summary>The level a tier's papers belong to, names following the plan that unlocks them.</summary>
     public static string LevelForTier(long examinationTeirId) =>

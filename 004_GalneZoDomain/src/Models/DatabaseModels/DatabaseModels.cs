@@ -9,9 +9,9 @@ public class CommunityLink : BaseDatabaseClass
 }
 
 /// <summary>Competitions are keyed by an int id.</summary>
-public class Competition : BaseDatabaseClass
+public class Competition
 {
-    public new int Id { get; set; }
+    public int Id { get; set; }
     public string? Name { get; set; }
     public string Description { get; set; } = string.Empty;
     public string TermsAndCondition { get; set; } = string.Empty;

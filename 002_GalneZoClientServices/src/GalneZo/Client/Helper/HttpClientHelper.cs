@@ -37,11 +37,11 @@ public class HttpClientHelper
     /// String parts go under FormName; byte parts are files named by FileName, which also names
     /// the field when FormName is empty.
     /// </summary>
-    private static MultipartFormDataContent Multipart(List<HttpClientMultipartPair>? pairs)
+    private static MultipartFormDataContent Multipart(List<HttpClientMultipartPair> pairs)
     {
         var form = new MultipartFormDataContent();
         var byteArray = new FormMultitypeFileTypes().ByteArrayTypeId;
-        foreach (var pair in pairs ?? new())
+        foreach (var pair in pairs)
         {
             if (pair.FormContent is null) continue;
             var name = string.IsNullOrEmpty(pair.FormName) ? pair.FileName : pair.FormName;
