@@ -32,17 +32,13 @@ public sealed class AdaptiveGrid : Panel
     {
         var columns = Columns(availableSize.Width);
         var itemWidth = ItemWidth(availableSize.Width, columns);
-        double height = 0, row = 0;
+        double height = 0;
         var visible = Children.Where(c => c.IsVisible).ToList();
-        for (var i = 0; i < visible.Count; i++)
+        foreach (var (index, row) in visible.Chunk(columns).Index())
         {
-            visible[i].Measure(new Size(itemWidth, double.PositiveInfinity));
-            row = Math.Max(row, visible[i].DesiredSize.Height);
-            if (i % columns == columns - 1 || i == visible.Count - 1)
-            {
-                height += row + (i >= columns ? Spacing : 0);
-                row = 0;
-            }
+            foreach (var child in row)
+                child.Measure(new Size(itemWidth, double.PositiveInfinity));
+            height += row.Max(c => c.DesiredSize.Height) + (index > 0 ? Spacing : 0);
         }
         var width = visible.Count == 0 ? 0 : itemWidth * Math.Min(columns, visible.Count) + Spacing * (Math.Min(columns, visible.Count) - 1);
         return new Size(width, height);
@@ -54,11 +50,10 @@ public sealed class AdaptiveGrid : Panel
         var itemWidth = ItemWidth(finalSize.Width, columns);
         var visible = Children.Where(c => c.IsVisible).ToList();
         double y = 0;
-        for (var start = 0; start < visible.Count; start += columns)
+        foreach (var rowItems in visible.Chunk(columns))
         {
-            var rowItems = visible.Skip(start).Take(columns).ToList();
             var row = rowItems.Max(c => c.DesiredSize.Height);
-            for (var i = 0; i < rowItems.Count; i++)
+            for (var i = 0; i < rowItems.Length; i++)
                 rowItems[i].Arrange(new Rect(i * (itemWidth + Spacing), y, itemWidth, row));
             y += row + Spacing;
         }

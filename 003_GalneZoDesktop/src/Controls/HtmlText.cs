@@ -23,8 +23,6 @@ public sealed partial class HtmlText : TextBlock
 
     static HtmlText() => HtmlProperty.Changed.AddClassHandler<HtmlText>((t, _) => t.Build());
 
-    public HtmlText() => TextWrapping = TextWrapping.Wrap;
-
     protected override Type StyleKeyOverride => typeof(TextBlock);
 
     public string? Html { get => GetValue(HtmlProperty); set => SetValue(HtmlProperty, value); }

@@ -110,7 +110,7 @@ public partial class ExamScreenView : UserControl
             {
                 Interval = TimeSpan.FromSeconds(1),
             };
-            _editorPoll.Tick += async (_, _) => await PullEditorState();
+            _editorPoll.Tick += OnAnswerChanged;
             _editorPoll.Start();
         }
         catch (Exception)

@@ -89,14 +89,12 @@ public partial class HomeView : UserControl
     /// <summary>A message card: title, body, an optional action, and a close button.</summary>
     private static Control CreateMessageView()
     {
-        var title = new TextBlock { Classes = { "Strong" } };
-        title.Bind(TextBlock.TextProperty, new Binding("Title"));
-        var body = new TextBlock { Classes = { "Small" } };
-        body.Bind(TextBlock.TextProperty, new Binding("Body"));
+        var title = BoundText("Title", "Strong");
+        var body = BoundText("Body", "Small");
 
         var action = new Button { Classes = { "Small" }, Margin = new Thickness(0, 4, 0, 0), HorizontalAlignment = HorizontalAlignment.Left };
-        action.Bind(ContentControl.ContentProperty, new Binding("ActionText"));
-        action.Bind(Visual.IsVisibleProperty, new Binding("HasAction"));
+        BindTo(action, ContentControl.ContentProperty, "ActionText");
+        BindTo(action, Visual.IsVisibleProperty, "HasAction");
         action.Bind(Button.CommandProperty, ViewModelCommand("OpenMessageCommand"));
         action.Bind(Button.CommandParameterProperty, new Binding());
 
@@ -124,26 +122,22 @@ public partial class HomeView : UserControl
                 Children = { new StackPanel { Spacing = 4, Children = { title, body, action } }, close }
             }
         };
-        card.Bind(AutomationProperties.NameProperty, new Binding("Title"));
+        BindTo(card, AutomationProperties.NameProperty, "Title");
         return card;
     }
 
     /// <summary>A day of the streak week: its letter in a dot styled by the day's state.</summary>
     private static Control CreateWeekDayView()
     {
-        var letter = new TextBlock
-        {
-            Classes = { "Small", "Strong" },
-            HorizontalAlignment = HorizontalAlignment.Center,
-            VerticalAlignment = VerticalAlignment.Center
-        };
-        letter.Bind(TextBlock.TextProperty, new Binding("Letter"));
+        var letter = BoundText("Letter", "Small", "Strong");
+        letter.HorizontalAlignment = HorizontalAlignment.Center;
+        letter.VerticalAlignment = VerticalAlignment.Center;
 
         var day = new Border { Classes = { "Day" }, Child = letter };
         day.BindClass("Today", new Binding("IsToday"), null);
         day.BindClass("Frozen", new Binding("Frozen"), null);
         day.BindClass("Studied", new Binding("Studied"), null);
-        day.Bind(AutomationProperties.NameProperty, new Binding("Description"));
+        BindTo(day, AutomationProperties.NameProperty, "Description");
         return day;
     }
 
