@@ -15,6 +15,10 @@ internal static class Program
         // null. It is set before Avalonia starts.
         App.LaunchLink = args.Select(a => Uri.TryCreate(a, UriKind.Absolute, out var u) ? u : null)
                              .FirstOrDefault(u => u is not null);
+        // Without WebKitGTK on Linux the native web view only shows a notice, so the exam screen
+        // takes its plain fallbacks instead.
+        Views.ExamScreenView.UseWebView = !OperatingSystem.IsLinux()
+            || Avalonia.Platform.WebViewAdapterInfo.GetAdapterInfo(Avalonia.Platform.WebViewAdapterType.WebKitGtk).IsInstalled;
         BuildAvaloniaApp().StartWithClassicDesktopLifetime(args);
     }
 

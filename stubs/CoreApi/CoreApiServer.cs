@@ -1,5 +1,6 @@
 // Stand-in for the app's Core API server: builds and starts it on loopback, in this process.
 using GalneZo.Stubs.CoreApi.Endpoints;
+using Microsoft.Extensions.FileProviders;
 
 namespace GalneZo.Stubs.CoreApi;
 
@@ -16,7 +17,7 @@ public sealed class CoreApiServer : IAsyncDisposable
     {
         _app = app;
         Store = store;
-        BaseUrl = app.Urls.First();
+        BaseUrl = store.BaseUrl = app.Urls.First();
     }
 
     public string BaseUrl { get; }
@@ -48,6 +49,8 @@ public sealed class CoreApiServer : IAsyncDisposable
             try { await next(http); }
             finally { store.Gate.Release(); }
         });
+        // The questions' recordings, from media/ beside seed.json.
+        app.UseStaticFiles(new StaticFileOptions { FileProvider = new PhysicalFileProvider(Path.Combine(AppContext.BaseDirectory, "media")), RequestPath = "/media" });
         app.MapAccounts();
         app.MapCatalog();
         app.MapExamEngine();

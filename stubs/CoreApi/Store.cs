@@ -131,6 +131,8 @@ public sealed class Store
     public Dictionary<int, (string Code, DateTime ExpiresUtc)> DeleteCodes { get; } = new();
     /// <summary>The folder the mail stand-in writes to.</summary>
     public string MailFolder { get; set; } = string.Empty;
+    /// <summary>The server's own address, for the links to its media.</summary>
+    public string BaseUrl { get; set; } = string.Empty;
 
     /// <summary>The seed's competitions dated from today, and its sittings marked and dated DaysAgo before now.</summary>
     private void LoadActivity(Seed seed)

@@ -88,7 +88,7 @@ public class BrowseJobTests
     {
         await using var app = await RunningApp.StartAsync();
         var paper = await app.PaperAsync(101);
-        Assert.Equal(("15 questions", "30 min", "Free for everyone"), (paper.QuestionsText, paper.TimeText, paper.PlanNote));
+        Assert.Equal(("17 questions", "30 min", "Free for everyone"), (paper.QuestionsText, paper.TimeText, paper.PlanNote));
         Assert.False(paper.CanPractise);
 
         await paper.StartCommand.ExecuteAsync(null);

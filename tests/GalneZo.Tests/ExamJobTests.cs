@@ -73,7 +73,10 @@ public class ExamJobTests
         await app.UntilAsync(() => exam.HotspotItems[1].IsSelected); await Next(); await Next();
         Assert.False(exam.HasNumericUnit);
         exam.AnswerText = "childs"; await Next();
-        exam.AnswerText = "The letter was written by Ada."; await Next();
+        // The essay as ExamScreenView reads it back from the Quill page: "version|base64 of the editor's HTML".
+        var state = "2|" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("<p>The letter was written by Ada.</p>"));
+        Assert.True(AnswerEditor.TryReadState(state, out _, out var essay));
+        exam.SetEditorAnswer(essay); await Next();
         exam.PickRows[0].SelectedIndex = 2;
         exam.PickRows[1].SelectedIndex = 0;
         exam.PickRows[2].SelectedIndex = 0; await Next();
@@ -85,8 +88,13 @@ public class ExamJobTests
         Assert.True(exam.IsTypedSpokenAnswer && !exam.CanStartListening);
         exam.RecognizedText = "honey"; await Next();
         await exam.PlayQuestionCommand.ExecuteAsync(null);
-        Assert.Null(exam.ErrorMessage);
-        Assert.Equal("14 of 15 answered", exam.ProgressText);
+        Assert.Null(exam.ErrorMessage); await Next();
+        // The table is shown in the web view, and the recording comes from the server.
+        Assert.True(exam.IsRichHtml && !exam.IsQuestionTextVisible);
+        await exam.PickCommand.ExecuteAsync(Choice(exam, "June")); await Next();
+        Assert.Equal(app.Server.BaseUrl + "/media/listening.ogg", exam.MediaUrl);
+        await exam.PickCommand.ExecuteAsync(Choice(exam, "Nectar"));
+        Assert.Equal("16 of 17 answered", exam.ProgressText);
 
         Assert.Equal("1 question is not answered. You can still go back. Submit anyway?",
             await app.AnswerAsync(exam.SubmitCommand.ExecuteAsync(null)));
@@ -97,14 +105,16 @@ public class ExamJobTests
         await exam.SeeResultCommand.ExecuteAsync(null);
         var result = await app.PageAsync<ResultViewModel>();
         Assert.Equal(exam.ResultHeadline, result.Headline);
-        Assert.Equal("11 of 14 right", result.CorrectText);
+        Assert.Equal("13 of 16 right", result.CorrectText);
         var childs = result.Questions[7];
         Assert.Equal(("childs", "children", false), (childs.YourAnswer, childs.CorrectAnswer, childs.IsCorrect));
+        Assert.Equal(AnswerEditor.FromEditor(essay), app.Server.Store.Sessions.Single(s => s.UserId == 1).Answers[1012].Text);
+        Assert.Equal(("The letter was written by Ada.", true), (result.Questions[8].YourAnswer, result.Questions[8].IsCorrect));
         Assert.Null(result.Questions[12].IsCorrect);
         Assert.Equal(false, result.Questions[14].IsCorrect);
         // Green tiles for the right ones, red for the wrong ones, and the teacher-marked sketch neither.
         int Tiles(string style) => app.Window.GetVisualDescendants().OfType<Border>().Count(b => b.Classes.Contains(style));
-        await app.UntilAsync(() => Tiles("T1IsCorrect") == 11);
+        await app.UntilAsync(() => Tiles("T1IsCorrect") == 13);
         Assert.Equal(3, Tiles("T2IsCorrectNot"));
     }
 
@@ -126,6 +136,23 @@ public class ExamJobTests
     }
 
     [AvaloniaFact]
+    public async Task A_checked_essay_in_practice_reloads_its_editor_read_only()
+    {
+        await using var app = await SignedInAsync();
+        var exam = await OpenAsync(app, 101, practice: true);
+        exam.OpenMapCommand.Execute(null);
+        await exam.GoToCommand.ExecuteAsync(exam.MapCells[8]);
+        exam.SetEditorAnswer("<p>The letter was written by Ada.</p>");
+        Assert.True(exam.IsRichText && !exam.IsEditorReadOnly && exam.CanCheck);
+        var page = exam.EditorPage;
+
+        await exam.CheckCommand.ExecuteAsync(null);
+
+        Assert.True(exam.IsEditorReadOnly && exam.EditorPage > page);
+        Assert.Contains("readOnly: true", exam.EditorHtml(dark: false));
+    }
+
+    [AvaloniaFact]
     public async Task Flag_map_jump_back_then_leave_and_come_back_where_it_was_left()
     {
         await using var app = await SignedInAsync();
@@ -135,18 +162,18 @@ public class ExamJobTests
         await exam.PickCommand.ExecuteAsync(Choice(exam, "Alone"));
         await exam.ToggleFlagCommand.ExecuteAsync(null);
         exam.OpenMapCommand.Execute(null);
-        Assert.Equal("1 answered · 1 flagged · 14 not answered", exam.MapSummary);
+        Assert.Equal("1 answered · 1 flagged · 16 not answered", exam.MapSummary);
         Assert.True(exam.MapCells[0].IsFlagged);
 
         await exam.GoToCommand.ExecuteAsync(exam.MapCells[4]);
         await exam.BackCommand.ExecuteAsync(null);
-        Assert.Equal(("Question 4 of 15", false), (exam.SectionText, exam.IsMapOpen));
+        Assert.Equal(("Question 4 of 17", false), (exam.SectionText, exam.IsMapOpen));
         await app.AnswerAsync(exam.LeaveCommand.ExecuteAsync(null));
         await app.PageAsync<PaperViewModel>();
 
         var again = await OpenAsync(app, 101);
         Assert.NotSame(exam, again);
-        Assert.Equal(("Question 4 of 15", "Picked up where you left off"), (again.SectionText, again.SaveText));
+        Assert.Equal(("Question 4 of 17", "Picked up where you left off"), (again.SectionText, again.SaveText));
         Assert.True(again.MapCells[0].IsFlagged);
     }
 
@@ -162,7 +189,7 @@ public class ExamJobTests
         await app.Get<ExamEngine>().ForgetAsync(101);
 
         var again = await OpenAsync(app, 101);
-        Assert.Equal(("Question 2 of 15", "1 of 15 answered"), (again.SectionText, again.ProgressText));
+        Assert.Equal(("Question 2 of 17", "1 of 17 answered"), (again.SectionText, again.ProgressText));
         Assert.Single(app.Server.Store.Sessions, s => s.UserId == 1);
     }
 

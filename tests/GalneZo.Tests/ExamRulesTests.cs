@@ -42,6 +42,15 @@ public class ExamRulesTests
     }
 
     [Fact]
+    public void The_essay_editor_page_holds_the_Quill_script_and_stylesheet()
+    {
+        static string Resource(string name) => new StreamReader(typeof(AnswerEditor).Assembly.GetManifestResourceStream(name)!).ReadToEnd();
+        var page = AnswerEditor.PageHtml("Dear Sir", dark: false);
+        Assert.Contains("<style>" + Resource("GalneZo.AppCore.Editor.quill.snow.css") + "</style>", page);
+        Assert.Contains("<script>" + Resource("GalneZo.AppCore.Editor.quill.js").Replace("</script", "<\\/script", StringComparison.OrdinalIgnoreCase) + "</script>", page);
+    }
+
+    [Fact]
     public void An_attempt_counts_only_answerable_questions_with_something_to_mark()
     {
         var attempt = new ExamAttempt

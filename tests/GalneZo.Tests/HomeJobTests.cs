@@ -147,7 +147,7 @@ public class HomeJobTests
         await home.OpenDrillCommand.ExecuteAsync(null);
         await MissOneAsync(app, true);
         home = await app.PageAsync<HomeViewModel>();
-        Assert.Equal(("1 of 7 done", "Carry on"), (home.DrillText, home.DrillButtonText));
+        Assert.Equal(("1 of 8 done", "Carry on"), (home.DrillText, home.DrillButtonText));
         Assert.Equal("1 question to review today", home.ReviewText);
 
         await home.OpenReviewCommand.ExecuteAsync(null);

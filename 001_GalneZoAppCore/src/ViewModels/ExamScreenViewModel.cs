@@ -1028,6 +1028,9 @@ public sealed partial class ExamScreenViewModel : ViewModelBase, IDisposable
             return;
         }
         RefreshPractice(question);
+        // The checked answer is frozen, so the editor reloads read-only.
+        IsEditorReadOnly = true;
+        EditorPage++;
         RefreshMap();
     }, null);
 

@@ -23,6 +23,8 @@ public partial class ExamScreenView : UserControl
     private DispatcherTimer? _editorPoll;
     private NativeWebView? _editorWeb;
     private int _editorVersion;
+    private readonly Services.Dialogs _dialogs = App.Services.GetRequiredService<Services.Dialogs>();
+    private readonly Services.DesktopNavigator _navigator = App.Services.GetRequiredService<Services.DesktopNavigator>();
 
     public ExamScreenView()
     {
@@ -42,6 +44,11 @@ public partial class ExamScreenView : UserControl
         AddHandler(KeyDownEvent, OnPreviewKeyDown, RoutingStrategies.Tunnel);
         // Only ShowEditor starts the timer again, so reattaching does not resume polling.
         DetachedFromVisualTree += (_, _) => _editorPoll?.Stop();
+        // A native web view is drawn above every Avalonia layer, so it steps aside while a dialog
+        // or a modal is open over the screen.
+        PropertyChangedEventHandler cover = (_, _) => Dispatcher.UIThread.Post(ShowWebViewsUnlessCovered);
+        AttachedToVisualTree += (_, _) => { _dialogs.PropertyChanged += cover; _navigator.PropertyChanged += cover; };
+        DetachedFromVisualTree += (_, _) => { _dialogs.PropertyChanged -= cover; _navigator.PropertyChanged -= cover; };
         DataContextChanged += (_, _) =>
         {
             // Detach from the previous view model so its changes no longer rebuild this view.
@@ -73,6 +80,17 @@ public partial class ExamScreenView : UserControl
         // control, and the screen then takes the keys itself.
         if (e.PropertyName == nameof(ExamScreenViewModel.EditorPage))
             Dispatcher.UIThread.Post(() => { ShowEditor(); if (!IsKeyboardFocusWithin) Focus(); });
+        if (e.PropertyName is nameof(ExamScreenViewModel.IsMapOpen) or nameof(ExamScreenViewModel.IsReportOpen))
+            Dispatcher.UIThread.Post(ShowWebViewsUnlessCovered);
+    }
+
+    /// <summary>Hides the web views while the question map, the report form, a dialog or a modal covers them.</summary>
+    private void ShowWebViewsUnlessCovered()
+    {
+        var covered = _vm is { IsMapOpen: true } or { IsReportOpen: true }
+            || _dialogs.IsOpen || _navigator.HasModal;
+        foreach (var host in new[] { EditorHost, RichHost, MediaHost })
+            if (host.Content is NativeWebView web) web.IsVisible = !covered;
     }
 
     /// <summary>

@@ -194,7 +194,7 @@ public static class ExamEngineEndpoints
         TopicId = q.TopicId,
         TopicName = q.TopicId is { } topic ? store.Topics.GetValueOrDefault(topic) : null,
         QuestionImage = q.Image,
-        QuestionAudio = q.Audio,
+        QuestionAudio = q.Audio is null ? null : new Uri(new Uri(store.BaseUrl), q.Audio).ToString(),
         QuestionVideo = q.Video,
         StructuredData = q.Data?.GetRawText(),
         QuestionAnswers = q.Options,
