@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using GalneZo.AppCore.Exam;
+using GalneZo.AppCore.Results;
 using GalneZo.AppCore.Services;
 using GalneZo.Domain.Constant;
 using GalneZo.Domain.Helper;
@@ -37,8 +38,20 @@ public static class Marking
             AnswerKind.Matching or AnswerKind.TableGrid => SamePairs(StructuredAnswers.ParsePairs(given), StructuredAnswers.ParsePairs(q.Key)),
             AnswerKind.Cloze => Blanks(q, given).SequenceEqual(Blanks(q, q.Key), Loose),
             AnswerKind.Numeric => Numeric(given, q.Key),
-            _ => Loose.Equals(AnswerFormatting.ToMarkingText(given), q.Key),
+            _ => Judged(given, q.Key),
         };
+    }
+
+    /// <summary>
+    /// A text answer judged the way the app's own result review judges it (ResultContent), so the
+    /// score, the "Suggested Mark" and the review agree.
+    /// </summary>
+    private static bool? Judged(string given, string key)
+    {
+        var block = new StringBuilder("<div class=\"question\">");
+        YourAnswer(block, given);
+        Line(block, "Correct Answer", key);
+        return ResultContent.Parse(block.Append("</div>").ToString()).Questions[0].IsCorrect;
     }
 
     /// <summary>The reply to a practice check: whether the answer was right, with the key and its explanation.</summary>
@@ -79,7 +92,7 @@ public static class Marking
             var right = Mark(q, given);
             html.Append("<div class=\"question\">");
             Line(html, "Question", StructuredAnswers.PlainText(q.Text));
-            html.Append("<p><b>Your Answer:</b> ").Append(AnswerFormatting.ToResultHtml(given)).Append("</p>");
+            YourAnswer(html, given);
             if (right is not null) Line(html, "Correct Answer", q.Key);
             Line(html, "Answer Description", right is null ? Join(q.Explanation, "A teacher marks this answer.") : q.Explanation);
             if (right is not null) Line(html, "Suggested Mark", right.Value ? "1/1" : "0/1");
@@ -102,6 +115,9 @@ public static class Marking
 
     private static void Line(StringBuilder html, string label, string value)
         => html.Append("<p><b>").Append(WebUtility.HtmlEncode(label)).Append(":</b> ").Append(WebUtility.HtmlEncode(value)).Append("</p>");
+
+    private static void YourAnswer(StringBuilder html, string given)
+        => html.Append("<p><b>Your Answer:</b> ").Append(AnswerFormatting.ToResultHtml(given)).Append("</p>");
 
     private static string Join(string a, string b) => string.IsNullOrWhiteSpace(a) ? b : a + " " + b;
 

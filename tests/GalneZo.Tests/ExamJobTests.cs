@@ -74,7 +74,7 @@ public class ExamJobTests
         Assert.False(exam.HasNumericUnit);
         exam.AnswerText = "childs"; await Next();
         // The essay as ExamScreenView reads it back from the Quill page: "version|base64 of the editor's HTML".
-        var state = "2|" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("<p>The letter was written by Ada.</p>"));
+        var state = "2|" + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("<p>The letter was written by Ada</p>"));
         Assert.True(AnswerEditor.TryReadState(state, out _, out var essay));
         exam.SetEditorAnswer(essay); await Next();
         exam.PickRows[0].SelectedIndex = 2;
@@ -105,17 +105,19 @@ public class ExamJobTests
         await exam.SeeResultCommand.ExecuteAsync(null);
         var result = await app.PageAsync<ResultViewModel>();
         Assert.Equal(exam.ResultHeadline, result.Headline);
-        Assert.Equal("13 of 16 right", result.CorrectText);
+        Assert.Equal("12 of 16 right", result.CorrectText);
         var childs = result.Questions[7];
         Assert.Equal(("childs", "children", false), (childs.YourAnswer, childs.CorrectAnswer, childs.IsCorrect));
         Assert.Equal(AnswerEditor.FromEditor(essay), app.Server.Store.Sessions.Single(s => s.UserId == 1).Answers[1012].Text);
-        Assert.Equal(("The letter was written by Ada.", true), (result.Questions[8].YourAnswer, result.Questions[8].IsCorrect));
+        // Short of the key's full stop: wrong in the review, and so in the server's mark and score.
+        var essay9 = result.Questions[8];
+        Assert.Equal(("The letter was written by Ada", false, "0/1"), (essay9.YourAnswer, essay9.IsCorrect, essay9.SuggestedMark));
         Assert.Null(result.Questions[12].IsCorrect);
         Assert.Equal(false, result.Questions[14].IsCorrect);
         // Green tiles for the right ones, red for the wrong ones, and the teacher-marked sketch neither.
         int Tiles(string style) => app.Window.GetVisualDescendants().OfType<Border>().Count(b => b.Classes.Contains(style));
-        await app.UntilAsync(() => Tiles("T1IsCorrect") == 13);
-        Assert.Equal(3, Tiles("T2IsCorrectNot"));
+        await app.UntilAsync(() => Tiles("T1IsCorrect") == 12);
+        Assert.Equal(4, Tiles("T2IsCorrectNot"));
     }
 
     [AvaloniaFact]
@@ -247,6 +249,18 @@ public class ExamJobTests
         await result.FindPaperCommand.ExecuteAsync(null);
         await app.PageAsync<ExamsViewModel>();
         await sharing;
+
+        // With every other SPM paper locked, the next paper is the upgrade, and it opens.
+        await SitAsync(app, 301, 3001, "walks");
+        await results.RefreshCommand.ExecuteAsync(null);
+        await results.OpenCommand.ExecuteAsync(results.Items[0]);
+        var spm = await app.PageAsync<ResultViewModel>();
+        await app.UntilAsync(() => spm.HasNextPaper);
+        Assert.Equal("SPM Mathematics Paper 2", spm.NextPaperName);
+        await spm.OpenNextPaperCommand.ExecuteAsync(null);
+        var paper = await app.PageAsync<PaperViewModel>();
+        await app.UntilAsync(() => paper.HasPaper);
+        Assert.Equal("SPM Mathematics Paper 2", paper.Paper!.Name);
     }
 
     [AvaloniaFact]

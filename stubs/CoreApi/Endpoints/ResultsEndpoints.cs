@@ -54,7 +54,7 @@ public static class ResultsEndpoints
             return Envelope.Ok(new NextPaperModel
             {
                 HasNext = shown is not null,
-                ExaminationId = pick.Next?.ExaminationId,
+                ExaminationId = shown?.ExaminationId,
                 Name = shown is null ? string.Empty : store.Papers[shown.ExaminationId].Name,
                 Questions = shown?.Questions ?? 0,
                 Minutes = shown?.Minutes ?? 0,
