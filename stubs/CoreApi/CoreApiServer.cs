@@ -17,10 +17,10 @@ public sealed class CoreApiServer : IAsyncDisposable
     {
         _app = app;
         Store = store;
-        BaseUrl = store.BaseUrl = app.Urls.First();
+        store.BaseUrl = app.Urls.First();
     }
 
-    public string BaseUrl { get; }
+    public string BaseUrl => Store.BaseUrl;
     public Store Store { get; }
 
     public static string DefaultSeedPath => Path.Combine(AppContext.BaseDirectory, "seed.json");
