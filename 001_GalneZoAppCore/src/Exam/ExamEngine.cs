@@ -73,8 +73,8 @@ public sealed class ExamEngine
 
     private async Task ForgetAttemptAsync(ExamAttempt attempt)
     {
-        // Online attempts keep their file and list entry under the plain keys.
-        if (!attempt.IsOffline) { await ForgetAsync(attempt.ExaminationId); return; }
+        // Online attempts, and offline ones saved without a vault, keep their file and list entry under the plain keys.
+        if (!attempt.IsOffline || _vault is null) { await ForgetAsync(attempt.ExaminationId); return; }
         _files.RemoveFileFromFileStorage(OfflineFile(attempt.ExaminationId));
         var left = (await _settings.Get(OfflineActiveKey, string.Empty)).Split(',', StringSplitOptions.RemoveEmptyEntries)
             .Where(id => id != attempt.ExaminationId.ToString());
