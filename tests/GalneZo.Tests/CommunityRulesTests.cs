@@ -1,3 +1,4 @@
+using GalneZo.AppCore.Services;
 using GalneZo.AppCore.ViewModels;
 using GalneZo.Domain.Models.DatabaseModels;
 using GalneZo.Domain.Models.DatabaseModels.LeaderboardModels;
@@ -65,4 +66,9 @@ public class CommunityRulesTests
              new RankRow(2, "Cy", "48 pts", false), new RankRow(4, "Di", "47.5 pts", false)],
             rows);
     }
+
+    [Fact]
+    public void Post_html_keeps_plain_formatting_and_drops_a_tag_cut_off_at_the_end()
+        => Assert.Equal("<p><b>Bring</b> a pen</p>",
+            SimpleHtml.Clean("<p class=\"lead\"><b>Bring</b> a pen</p><img src=\"pen.png\""));
 }

@@ -16,7 +16,7 @@ public static partial class SimpleHtml
     /// Group 1 is "/" on closing tags and group 2 is the tag name. Everything else inside the tag,
     /// including attributes, is discarded.
     /// </summary>
-    [GeneratedRegex(@"<\s*(/?)\s*([a-zA-Z0-9]+)[^>]*?(/?)\s*>")]
+    [GeneratedRegex(@"<\s*(/?)\s*([a-zA-Z0-9]+)[^>]*?(/?)\s*(?:>|$)")]
     private static partial Regex Tag();
 
     [GeneratedRegex(@"<!--.*?-->", RegexOptions.Singleline)]
