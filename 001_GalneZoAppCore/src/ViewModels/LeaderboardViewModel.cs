@@ -62,9 +62,9 @@ public sealed partial class LeaderboardViewModel : ViewModelBase
             // Once set, later appearances skip the fallback and OnJoinedChanged can act.
             _bodyId = body.Id;
             ExamName = body.Name;
-            // An exam chosen since an earlier appearance that had none brings the board back.
-            HasExam = true;
         }
+        // An exam chosen since an earlier appearance that had none brings the board back.
+        HasExam = true;
         Show(Required(await _api.Get(_bodyId)));
     }, Loc.T("We couldn't load the leaderboard. Check your connection and try again."));
 
