@@ -115,7 +115,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 HttpClientRequestViewModel httpRequest = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                     PathUrl = "/api/ExaminationBody/Delete",
@@ -147,7 +147,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 HttpClientRequestViewModel httpRequest = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
                     PathUrl = "/api/ExaminationBody/Add",
@@ -184,7 +184,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 HttpClientRequestViewModel httpRequest = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
                     PathUrl = "/api/ExaminationBody/Update",
