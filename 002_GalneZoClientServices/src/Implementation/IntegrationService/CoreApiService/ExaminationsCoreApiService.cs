@@ -63,7 +63,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 // The result is assigned only after the body parses. If sending or parsing throws,
                 // the catch marks the empty DTO created above, so no partial server data comes
                 // back.
-                response = JsonConvert.DeserializeObject<AddExaminationResponseDto>(apiResponseBody);
+                response = JsonConvert.DeserializeObject<AddExaminationResponseDto>(apiResponseBody)
+                    ?? throw new JsonSerializationException("Empty response body.");
             }
             catch (Exception ex)
             {
@@ -104,7 +105,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 string apiResponseBody = await _httpClient.MakeHTTPRequest(request);
 
-                response = JsonConvert.DeserializeObject<DeleteExaminationResponseBody>(apiResponseBody);
+                response = JsonConvert.DeserializeObject<DeleteExaminationResponseBody>(apiResponseBody)
+                    ?? throw new JsonSerializationException("Empty response body.");
             }
             catch (Exception ex)
             {
@@ -143,7 +145,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 string apiResponseBody = await _httpClient.MakeHTTPRequest(request);
 
-                response = JsonConvert.DeserializeObject<GetSingleExainationResponseDto>(apiResponseBody);
+                response = JsonConvert.DeserializeObject<GetSingleExainationResponseDto>(apiResponseBody)
+                    ?? throw new JsonSerializationException("Empty response body.");
             }
             catch (Exception ex)
             {
@@ -223,7 +226,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 string apiResponseBody = await _httpClient.MakeHTTPRequest(request);
 
-                response = JsonConvert.DeserializeObject<GetAllExaminationResponseDto>(apiResponseBody);
+                response = JsonConvert.DeserializeObject<GetAllExaminationResponseDto>(apiResponseBody)
+                    ?? throw new JsonSerializationException("Empty response body.");
             }
             catch (Exception ex)
             {
@@ -262,7 +266,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 string apiResponseBody = await _httpClient.MakeHTTPRequest(request);
 
-                response = JsonConvert.DeserializeObject<UpdateExaminationResponseDto>(apiResponseBody);
+                response = JsonConvert.DeserializeObject<UpdateExaminationResponseDto>(apiResponseBody)
+                    ?? throw new JsonSerializationException("Empty response body.");
             }
             catch (Exception ex)
             {
