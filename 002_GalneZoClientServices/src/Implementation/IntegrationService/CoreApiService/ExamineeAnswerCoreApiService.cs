@@ -98,7 +98,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 var requestObj = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                     PathUrl = "/api/ExamineeAnswer/Get",
@@ -135,7 +135,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 var requestObj = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                     PathUrl = "/api/ExamineeAnswer/Delete",
@@ -171,7 +171,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 var requestObj = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
                     PathUrl = "/api/ExamineeAnswer/Add",
@@ -238,7 +238,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 var requestObj = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
                     PathUrl = "/api/ExamineeAnswer/Update",
@@ -310,7 +310,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 var requestObj = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
                     PathUrl = "/api/ExamineeAnswer/AddMany",
