@@ -77,7 +77,7 @@ public class HomePageSliderCoreApiService(IAppSettingGeneratorService appsetting
 
             var reqObj = new HttpClientRequestViewModel()
             {
-                BaseUrl = appsetting.ApiBaseUrl, HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                BaseUrl = appsetting.ApiBaseUrl, HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                 PathUrl = $"/api/HomePageSlider/Get",
@@ -111,7 +111,7 @@ public class HomePageSliderCoreApiService(IAppSettingGeneratorService appsetting
 
             var reqObj = new HttpClientRequestViewModel()
             {
-                BaseUrl = appsetting.ApiBaseUrl, HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                BaseUrl = appsetting.ApiBaseUrl, HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                 PathUrl = $"/api/HomePageSlider/Delete",
@@ -149,7 +149,7 @@ public class HomePageSliderCoreApiService(IAppSettingGeneratorService appsetting
 
             var reqObj = new HttpClientRequestViewModel()
             {
-                BaseUrl = appsetting.ApiBaseUrl, HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                BaseUrl = appsetting.ApiBaseUrl, HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
                 PathUrl = $"/api/HomePageSlider/Add",
@@ -196,10 +196,10 @@ public class HomePageSliderCoreApiService(IAppSettingGeneratorService appsetting
 
             var reqObj = new HttpClientRequestViewModel()
             {
-                BaseUrl = appsetting.ApiBaseUrl, HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                BaseUrl = appsetting.ApiBaseUrl, HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
-                PathUrl = $"/api/ExaminationBody/Update",
+                PathUrl = $"/api/HomePageSlider/Update",
                 jwtToken = jwtToken,
                 Request = jsonPayload,
                 MultipartPair = new List<HttpClientMultipartPair>()
