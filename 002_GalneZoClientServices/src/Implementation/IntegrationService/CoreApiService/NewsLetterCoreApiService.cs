@@ -69,7 +69,7 @@ public class NewsLetterCoreApiService(IAppSettingGeneratorService appsettingGene
                 BaseUrl = appsetting.ApiBaseUrl, HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
-                PathUrl = $"/api/ComunityPost/Get",
+                PathUrl = $"/api/NewsLetter/PostNewsLetter",
                 jwtToken = jwtToken,
                 Request = jsonPayload
             };
