@@ -54,7 +54,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 string httcontent = await _httpClient.MakeHTTPRequest(httpclient);
                 // A successful parse replaces the pre-built response object. Fields missing from
                 // the reply keep the DTO defaults.
-                response = JsonConvert.DeserializeObject<GetAllQuestionAnswerResponseDto>(httcontent);
+                response = JsonConvert.DeserializeObject<GetAllQuestionAnswerResponseDto>(httcontent)
+                    ?? throw new JsonSerializationException("Empty response body");
             }
             catch (Exception ex)
             {
