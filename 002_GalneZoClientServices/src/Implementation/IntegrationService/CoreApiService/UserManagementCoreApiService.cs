@@ -63,7 +63,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 // processing in this class.
                 var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ConfirmDeleteAccountResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<ConfirmDeleteAccountResponseDto>(encryptedResponse) ?? response;
 
                 // An empty ResponseMessage is taken to mean the API returned a model-state
                 // validation body instead of the expected DTO. The same response text is then
@@ -117,7 +117,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<RegisterResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<RegisterResponseDto>(encryptedResponse) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount. The flattened validation
                 // errors end up in Response.
@@ -163,7 +163,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<LoginResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<LoginResponseDto>(encryptedResponse) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount. A login reply without a
                 // ResponseMessage is reported as a failure.
@@ -209,7 +209,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ConfirmEmailResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<ConfirmEmailResponseDto>(encryptedResponse) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
@@ -258,7 +258,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ResetPasswordResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<ResetPasswordResponseDto>(encryptedResponse) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
@@ -303,7 +303,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ForgotPasswordResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<ForgotPasswordResponseDto>(encryptedResponse) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
@@ -351,7 +351,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<DeleteAccountResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<DeleteAccountResponseDto>(encryptedResponse) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
@@ -506,7 +506,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ResetPasswordResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<ResetPasswordResponseDto>(encryptedResponse) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
@@ -560,7 +560,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<LoginResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<LoginResponseDto>(encryptedResponse) ?? response;
 
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
