@@ -8,11 +8,11 @@ namespace GalneZo.Domain.Helper
     public class SqlInjectionCheckAttribute : ValidationAttribute
     {
         /// <summary>
-        /// No word boundaries, so each alternative also matches inside longer words, e.g. "in"
-        /// within "Linda". A single ';' is enough to match.
+        /// Keywords match only as whole words, so e.g. "in" within "Linda" does not match.
+        /// A single ';' is enough to match.
         /// </summary>
         private static readonly Regex  SqlInjectionPattern = new Regex
-        (@"(?i)(select|insert|update|delete|drop|alter|grant|revoke|truncate|exec|xp_cmdshell|;|--|/\*|union|or|and|like|between|in|not)",
+        (@"(?i)(\b(select|insert|update|delete|drop|alter|grant|revoke|truncate|exec|xp_cmdshell|union|or|and|like|between|in|not)\b|;|--|/\*)",
          RegexOptions.Compiled | RegexOptions.IgnoreCase
         );
         /// <summary>
