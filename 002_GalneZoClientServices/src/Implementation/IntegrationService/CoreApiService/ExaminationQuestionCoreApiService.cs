@@ -94,7 +94,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                     PathUrl = "/api/ExaminationQuestion/Get",
@@ -130,7 +130,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                     PathUrl = "/api/ExaminationQuestion/Delete",
@@ -168,7 +168,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
                     PathUrl = "/api/ExaminationQuestion/Add",
@@ -245,7 +245,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
                     PathUrl = "/api/ExaminationQuestion/Update",
@@ -325,7 +325,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
-                    HttpClientCallFomatId = new HttpClientRequestTypes().Get,
+                    HttpClientCallFomatId = new HttpClientRequestTypes().Post,
                     HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                     HttpClientRequestSendTypeId = new HttpClientCallFormats().multipartFormData,
                     PathUrl = "/api/ExaminationQuestion/AddWithAnswers",
