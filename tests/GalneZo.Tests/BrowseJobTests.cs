@@ -9,7 +9,7 @@ using GalneZo.Stubs.CoreApi;
 
 namespace GalneZo.Tests;
 
-/// <summary>Job 4: the exams tab, an exam body's page and a paper's page, against the stand-in.</summary>
+/// <summary>The exams tab, an exam body's page and a paper's page, against the stand-in.</summary>
 public class BrowseJobTests
 {
     [AvaloniaFact]

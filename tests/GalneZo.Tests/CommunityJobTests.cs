@@ -4,7 +4,7 @@ using GalneZo.AppCore.ViewModels;
 
 namespace GalneZo.Tests;
 
-/// <summary>Jobs 9 and 12: the leaderboard, invites, the community and competitions.</summary>
+/// <summary>The leaderboard, invites, the community and competitions.</summary>
 public class CommunityJobTests
 {
     /// <summary>Signed in from the Me tab, then on Me.</summary>

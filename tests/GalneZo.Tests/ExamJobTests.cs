@@ -9,7 +9,7 @@ using GalneZo.Desktop.Services;
 
 namespace GalneZo.Tests;
 
-/// <summary>Jobs 5 and 6: sitting a paper on the exam screen, its result, and the Results tab.</summary>
+/// <summary>Sitting a paper on the exam screen, its result, and the Results tab.</summary>
 public class ExamJobTests
 {
     private static async Task<RunningApp> SignedInAsync()

@@ -12,7 +12,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace GalneZo.Tests;
 
-/// <summary>Jobs 7 and 8: Home, readiness, progress, the study plan, and the daily drill and review.</summary>
+/// <summary>Home, readiness, progress, the study plan, and the daily drill and review.</summary>
 public class HomeJobTests
 {
     [AvaloniaFact]

@@ -13,7 +13,7 @@ using GalneZo.Stubs.Start;
 
 namespace GalneZo.Tests;
 
-/// <summary>Job 10: the Me tab, its settings, its links and deleting the account, against the stand-in.</summary>
+/// <summary>The Me tab, its settings, its links and deleting the account, against the stand-in.</summary>
 public class MeJobTests
 {
     private static async Task<MeViewModel> MeAsync(RunningApp app, bool signIn = true)

@@ -9,7 +9,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace GalneZo.Tests;
 
-/// <summary>Job 13, offline papers, and the deep links of job 1.</summary>
+/// <summary>Offline papers, and the deep links given at the program's start.</summary>
 public class OfflineAndLinkJobTests
 {
     /// <summary>The clock a given time from now.</summary>

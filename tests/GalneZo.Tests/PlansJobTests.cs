@@ -11,7 +11,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace GalneZo.Tests;
 
-/// <summary>Job 11: plans, the web checkout, the payment check, plan feedback and the paywall prompts.</summary>
+/// <summary>Plans, the web checkout, the payment check, plan feedback and the paywall prompts.</summary>
 public class PlansJobTests
 {
     private const int Ada = 1;

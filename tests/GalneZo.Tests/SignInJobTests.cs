@@ -7,7 +7,7 @@ using GalneZo.Stubs.Start;
 
 namespace GalneZo.Tests;
 
-/// <summary>Jobs 2 and 3: the welcome screen, signing in (e-mail and password, B2C stand-in) and signing out.</summary>
+/// <summary>The welcome screen, signing in (e-mail and password, B2C stand-in) and signing out.</summary>
 public class SignInJobTests
 {
     [AvaloniaFact]

@@ -8,7 +8,7 @@ using GalneZo.Stubs.Start;
 
 namespace GalneZo.Tests;
 
-/// <summary>Job 1: the program's start.</summary>
+/// <summary>The program's start.</summary>
 public class StartJobTests
 {
     [AvaloniaFact]
