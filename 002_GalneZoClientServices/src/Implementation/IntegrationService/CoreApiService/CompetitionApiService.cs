@@ -56,24 +56,24 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             {
                 // The token is read inside the try, so a secure-storage failure ends in the
                 // generic "01" response rather than an exception.
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
-                var postRequest = new HttpClientRequestViewModel
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Post,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/Competition/GetCompetitionRanking",
-                    jwtToken = rtoken,
+                    jwtToken = jwtToken,
                     Request = jsonPayload,
                 };
 
                 // If this call or the deserialization below throws, response is left as the
                 // pre-built instance and the catch fills in the failure fields.
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
                 // The server's own ResponseCode and ResponseMessage pass straight through, because
                 // this layer adds no success check of its own.
-                response = JsonConvert.DeserializeObject<BaseResponseDto<List<CompetitionRankingResponseModel>>>(responseParam);
+                response = JsonConvert.DeserializeObject<BaseResponseDto<List<CompetitionRankingResponseModel>>>(responseBody);
             }
             catch (Exception ex)
             {
@@ -96,21 +96,21 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             string jsonPayload = JsonConvert.SerializeObject(input);
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Post,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/Competition/GetCompetition",
-                    jwtToken = rtoken,
+                    jwtToken = jwtToken,
                     Request = jsonPayload,
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<BaseResponseDto<Competition>>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<BaseResponseDto<Competition>>(responseBody);
             }
             catch (Exception ex)
             {
@@ -133,20 +133,20 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Get,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/Competition/GetAllCompetition",
-                    jwtToken = rtoken
+                    jwtToken = jwtToken
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<BaseResponseDto<List<Competition>>>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<BaseResponseDto<List<Competition>>>(responseBody);
             }
             catch (Exception ex)
             {
@@ -169,21 +169,21 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             string jsonPayload = JsonConvert.SerializeObject(input);
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Post,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/Competition/GetCompetitionSerie",
-                    jwtToken = rtoken,
+                    jwtToken = jwtToken,
                     Request = jsonPayload,
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<BaseResponseDto<CompetitionSerie>>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<BaseResponseDto<CompetitionSerie>>(responseBody);
             }
             catch (Exception ex)
             {
@@ -206,20 +206,20 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Get,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/Competition/GetAllCompetitionSerie",
-                    jwtToken = rtoken
+                    jwtToken = jwtToken
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<BaseResponseDto<List<CompetitionSerie>>>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<BaseResponseDto<List<CompetitionSerie>>>(responseBody);
             }
             catch (Exception ex)
             {
@@ -243,21 +243,21 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             string jsonPayload = JsonConvert.SerializeObject(input);
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Post,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/Competition/RegisterForCompetition",
-                    jwtToken = rtoken,
+                    jwtToken = jwtToken,
                     Request = jsonPayload,
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<BaseResponseDto<StringPayload>>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<BaseResponseDto<StringPayload>>(responseBody);
             }
             catch (Exception ex)
             {
@@ -281,21 +281,21 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             string jsonPayload = JsonConvert.SerializeObject(input);
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Post,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/Competition/GetUserCompetitionRanking",
-                    jwtToken = rtoken,
+                    jwtToken = jwtToken,
                     Request = jsonPayload,
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<BaseResponseDto<StringPayload>>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<BaseResponseDto<StringPayload>>(responseBody);
             }
             catch (Exception ex)
             {

@@ -47,21 +47,21 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             try
             {
                 // A failure reading the token is caught below and reported as "01".
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Post,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/ComunityPostComment/Add",
-                    jwtToken = rtoken,
+                    jwtToken = jwtToken,
                     Request = jsonPayload,
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<AddCommunityPostCommentResponseDto>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<AddCommunityPostCommentResponseDto>(responseBody);
             }
             catch (Exception ex)
             {
@@ -85,23 +85,23 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             string jsonPayload = JsonConvert.SerializeObject(input);
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Post,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/ComunityPostComment/Delete",
-                    jwtToken = rtoken,
+                    jwtToken = jwtToken,
                     Request = jsonPayload,
                 };
 
                 // The raw reply is deserialized as-is. An error code set by the server is returned
                 // to the caller unchanged.
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<DeleteCommunityPostCommentResponseDto>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<DeleteCommunityPostCommentResponseDto>(responseBody);
             }
             catch (Exception ex)
             {
@@ -124,21 +124,21 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             string jsonPayload = JsonConvert.SerializeObject(input);
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Post,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/ComunityPostComment/Get",
-                    jwtToken = rtoken,
+                    jwtToken = jwtToken,
                     Request = jsonPayload,
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<GetSingleCommunityPostCommentResponeDto>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<GetSingleCommunityPostCommentResponeDto>(responseBody);
             }
             catch (Exception ex)
             {
@@ -161,20 +161,20 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Get,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/ComunityPostComment/GetAll",
-                    jwtToken = rtoken
+                    jwtToken = jwtToken
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<GetAllCommunityPostCommentResponeDto>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<GetAllCommunityPostCommentResponeDto>(responseBody);
             }
             catch (Exception ex)
             {
@@ -197,21 +197,21 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             string jsonPayload = JsonConvert.SerializeObject(input);
             try
             {
-                var rtoken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+                var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var postRequest = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = httpClientCallFormatType.Post,
                     HttpClientRequestAcceptTypeId = httpClientCallFormat.applicationJson,
                     HttpClientRequestSendTypeId = httpClientCallFormat.applicationJson,
                     PathUrl = "/api/ComunityPostComment/Update",
-                    jwtToken = rtoken,
+                    jwtToken = jwtToken,
                     Request = jsonPayload,
                 };
 
-                string responseParam = await _httpClient.MakeHTTPRequest(postRequest);
-                response = JsonConvert.DeserializeObject<UpdateCommunityPostCommentResponseDto>(responseParam);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<UpdateCommunityPostCommentResponseDto>(responseBody);
             }
             catch (Exception ex)
             {

@@ -47,7 +47,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
         {
             // Read on every call, so a token replaced in secure storage is used by the next
             // request.
-            string jsonToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+            string jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
             HttpClientRequestViewModel httpClientRequest = new HttpClientRequestViewModel
             {
                 BaseUrl = appsetting.ApiBaseUrl,
@@ -55,13 +55,13 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                 PathUrl = $"/api/ExamEngine/CheckExamEligibility",
-                jwtToken = jsonToken,
+                jwtToken = jwtToken,
                 Request = jsonPayload
             };
-            string repsonseModel = await _httpClient.MakeHTTPRequest(httpClientRequest);
+            string responseBody = await _httpClient.MakeHTTPRequest(httpClientRequest);
             // A response body of JSON null deserializes to null without throwing, and that null is
             // returned as is.
-            response = JsonConvert.DeserializeObject<CheckEligibilityResponseDto>(repsonseModel);
+            response = JsonConvert.DeserializeObject<CheckEligibilityResponseDto>(responseBody);
         }
         catch (Exception)
         {
@@ -82,7 +82,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
         ClientAppsAppsetting appsetting = _appsettingGenerator.GenerateAppSetting();
         try
         {
-            string jsonToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+            string jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
             HttpClientRequestViewModel httpClientRequest = new HttpClientRequestViewModel
             {
                 BaseUrl = appsetting.ApiBaseUrl,
@@ -92,10 +92,10 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
                 PathUrl = examinationId.HasValue 
                     ? $"/api/ExamEngine/StartNewExamination?examinationId={examinationId.Value}"
                     : $"/api/ExamEngine/StartNewExamination",
-                jwtToken = jsonToken,
+                jwtToken = jwtToken,
             };
-            string repsonseModel = await _httpClient.MakeHTTPRequest(httpClientRequest);
-            response = JsonConvert.DeserializeObject<CreateSessionResponseDto>(repsonseModel);
+            string responseBody = await _httpClient.MakeHTTPRequest(httpClientRequest);
+            response = JsonConvert.DeserializeObject<CreateSessionResponseDto>(responseBody);
         }
         catch (Exception)
         {
@@ -114,7 +114,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
         string jsonPayload = JsonConvert.SerializeObject(input);
         try
         {
-            string jsonToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+            string jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
             HttpClientRequestViewModel httpClientRequest = new HttpClientRequestViewModel
             {
                 BaseUrl = appsetting.ApiBaseUrl,
@@ -122,11 +122,11 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                 PathUrl = $"/api/ExamEngine/EndExamination",
-                jwtToken = jsonToken,
+                jwtToken = jwtToken,
                 Request = jsonPayload
             };
-            string repsonseModel = await _httpClient.MakeHTTPRequest(httpClientRequest);
-            response = JsonConvert.DeserializeObject<EndSessionResponseDto>(repsonseModel);
+            string responseBody = await _httpClient.MakeHTTPRequest(httpClientRequest);
+            response = JsonConvert.DeserializeObject<EndSessionResponseDto>(responseBody);
         }
         catch (Exception)
         {
@@ -145,7 +145,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
         string jsonPayload = JsonConvert.SerializeObject(input);
         try
         {
-            string jsonToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+            string jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
             HttpClientRequestViewModel httpClientRequest = new HttpClientRequestViewModel
             {
                 BaseUrl = appsetting.ApiBaseUrl,
@@ -153,11 +153,11 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                 PathUrl = $"/api/ExamEngine/MultipleExaminationQuestion",
-                jwtToken = jsonToken,
+                jwtToken = jwtToken,
                 Request = jsonPayload
             };
-            string repsonseModel = await _httpClient.MakeHTTPRequest(httpClientRequest);
-            response = JsonConvert.DeserializeObject<GetMultipleQuestionsResponseDto>(repsonseModel);
+            string responseBody = await _httpClient.MakeHTTPRequest(httpClientRequest);
+            response = JsonConvert.DeserializeObject<GetMultipleQuestionsResponseDto>(responseBody);
         }
         catch (Exception)
         {
@@ -176,7 +176,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
         string jsonPayload = JsonConvert.SerializeObject(input);
         try
         {
-            string jsonToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+            string jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
             HttpClientRequestViewModel httpClientRequest = new HttpClientRequestViewModel
             {
                 BaseUrl = appsetting.ApiBaseUrl,
@@ -184,11 +184,11 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                 PathUrl = $"/api/ExamEngine/SingleExaminationQuestion",
-                jwtToken = jsonToken,
+                jwtToken = jwtToken,
                 Request = jsonPayload
             };
-            string repsonseModel = await _httpClient.MakeHTTPRequest(httpClientRequest);
-            response = JsonConvert.DeserializeObject<GetSingleQuestionResponseDto>(repsonseModel);
+            string responseBody = await _httpClient.MakeHTTPRequest(httpClientRequest);
+            response = JsonConvert.DeserializeObject<GetSingleQuestionResponseDto>(responseBody);
         }
         catch (Exception)
         {
@@ -207,7 +207,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
         string jsonPayload = JsonConvert.SerializeObject(input);
         try
         {
-            string jsonToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+            string jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
             HttpClientRequestViewModel httpClientRequest = new HttpClientRequestViewModel
             {
                 BaseUrl = appsetting.ApiBaseUrl,
@@ -215,11 +215,11 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                 PathUrl = $"/api/ExamEngine/SubmitMultipleExaminationAnswer",
-                jwtToken = jsonToken,
+                jwtToken = jwtToken,
                 Request = jsonPayload
             };
-            string repsonseModel = await _httpClient.MakeHTTPRequest(httpClientRequest);
-            response = JsonConvert.DeserializeObject<SubmitMultipleAnswerResponseDto>(repsonseModel);
+            string responseBody = await _httpClient.MakeHTTPRequest(httpClientRequest);
+            response = JsonConvert.DeserializeObject<SubmitMultipleAnswerResponseDto>(responseBody);
         }
         catch (Exception)
         {
@@ -238,7 +238,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
         string jsonPayload = JsonConvert.SerializeObject(input);
         try
         {
-            string jsonToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+            string jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
             HttpClientRequestViewModel httpClientRequest = new HttpClientRequestViewModel
             {
                 BaseUrl = appsetting.ApiBaseUrl,
@@ -246,11 +246,11 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                 PathUrl = $"/api/ExamEngine/SubmitSingleExaminationAnswer",
-                jwtToken = jsonToken,
+                jwtToken = jwtToken,
                 Request = jsonPayload
             };
-            string repsonseModel = await _httpClient.MakeHTTPRequest(httpClientRequest);
-            response = JsonConvert.DeserializeObject<SubmitSingleAnswerResponseDto>(repsonseModel);
+            string responseBody = await _httpClient.MakeHTTPRequest(httpClientRequest);
+            response = JsonConvert.DeserializeObject<SubmitSingleAnswerResponseDto>(responseBody);
         }
         catch (Exception)
         {
@@ -269,7 +269,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
         try
         {
             var appsetting = _appsettingGenerator.GenerateAppSetting();
-            var jsonToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+            var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
             var result = await _httpClient.MakeHTTPRequest(new GalneZo.Domain.ViewModels.HelperViewModels.HttpClientRequestViewModel
             {
                 BaseUrl = appsetting.ApiBaseUrl,
@@ -277,7 +277,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
                 HttpClientRequestAcceptTypeId = new GalneZo.Domain.ViewModels.HelperViewModels.HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new GalneZo.Domain.ViewModels.HelperViewModels.HttpClientCallFormats().applicationJson,
                 PathUrl = "/api/ExamEngine/CheckPracticeAnswer",
-                jwtToken = jsonToken,
+                jwtToken = jwtToken,
                 Request = Newtonsoft.Json.JsonConvert.SerializeObject(input)
             });
             // Deserializing a null string throws, while an empty string deserializes to null.
@@ -301,7 +301,7 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
         string jsonPayload = JsonConvert.SerializeObject(input);
         try
         {
-            string jsonToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
+            string jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
             HttpClientRequestViewModel httpClientRequest = new HttpClientRequestViewModel
             {
                 BaseUrl = appsetting.ApiBaseUrl,
@@ -309,11 +309,11 @@ public class ExaminationEngineCoreAPIService : IExaminationEngineCoreAPIService
                 HttpClientRequestAcceptTypeId = new HttpClientCallFormats().applicationJson,
                 HttpClientRequestSendTypeId = new HttpClientCallFormats().applicationJson,
                 PathUrl = $"/api/ExamEngine/GetSessionResultStatus",
-                jwtToken = jsonToken,
+                jwtToken = jwtToken,
                 Request = jsonPayload
             };
-            string repsonseModel = await _httpClient.MakeHTTPRequest(httpClientRequest);
-            response = JsonConvert.DeserializeObject<GetSessionResultStatusResponseDto>(repsonseModel);
+            string responseBody = await _httpClient.MakeHTTPRequest(httpClientRequest);
+            response = JsonConvert.DeserializeObject<GetSessionResultStatusResponseDto>(responseBody);
         }
         catch (Exception)
         {

@@ -31,7 +31,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
             try
             {
-                HttpClientRequestViewModel httpclient = new HttpClientRequestViewModel
+                HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = new HttpClientRequestTypes().Get,
@@ -40,10 +40,10 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     PathUrl = $"/api/PublicSample/Questions/{examinationBodyId}?count={count}"
                 };
 
-                var httcontent = await _httpClient.MakeHTTPRequest(httpclient);
+                var responseBody = await _httpClient.MakeHTTPRequest(request);
                 // A null parse result is swapped for an empty DTO, so this method never returns
                 // null.
-                response = JsonConvert.DeserializeObject<GetPublicSampleQuestionsResponseDto>(httcontent) ?? new GetPublicSampleQuestionsResponseDto();
+                response = JsonConvert.DeserializeObject<GetPublicSampleQuestionsResponseDto>(responseBody) ?? new GetPublicSampleQuestionsResponseDto();
             }
             catch (Exception)
             {

@@ -41,7 +41,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             {
                 var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                HttpClientRequestViewModel httpclient = new HttpClientRequestViewModel
+                HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = new HttpClientRequestTypes().Get,
@@ -51,10 +51,10 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     jwtToken = jwtToken
                 };
 
-                string httcontent = await _httpClient.MakeHTTPRequest(httpclient);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
                 // A successful parse replaces the pre-built response object. Fields missing from
                 // the reply keep the DTO defaults.
-                response = JsonConvert.DeserializeObject<GetAllQuestionAnswerResponseDto>(httcontent)
+                response = JsonConvert.DeserializeObject<GetAllQuestionAnswerResponseDto>(responseBody)
                     ?? throw new JsonSerializationException("Empty response body");
             }
             catch (Exception ex)
@@ -83,7 +83,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             {
                 var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                HttpClientRequestViewModel httpclient = new HttpClientRequestViewModel
+                HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = new HttpClientRequestTypes().Post,
@@ -94,8 +94,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                string httcontent = await _httpClient.MakeHTTPRequest(httpclient);
-                response = JsonConvert.DeserializeObject<GetSingleQuestionAnswerResponseDto>(httcontent);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<GetSingleQuestionAnswerResponseDto>(responseBody);
             }
             catch (Exception ex)
             {
@@ -118,7 +118,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             {
                 var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                HttpClientRequestViewModel httpclient = new HttpClientRequestViewModel
+                HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = new HttpClientRequestTypes().Post,
@@ -129,8 +129,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                string httcontent = await _httpClient.MakeHTTPRequest(httpclient);
-                response = JsonConvert.DeserializeObject<DeleteQuestionAnswerResponseDto>(httcontent);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<DeleteQuestionAnswerResponseDto>(responseBody);
             }
             catch (Exception ex)
             {
@@ -154,7 +154,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             {
                 var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                HttpClientRequestViewModel httpclient = new HttpClientRequestViewModel
+                HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = new HttpClientRequestTypes().Post,
@@ -165,8 +165,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                string httcontent = await _httpClient.MakeHTTPRequest(httpclient);
-                response = JsonConvert.DeserializeObject<AddQuestionAnswerResponseDto>(httcontent);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<AddQuestionAnswerResponseDto>(responseBody);
             }
             catch (Exception ex)
             {
@@ -189,7 +189,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             {
                 var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                HttpClientRequestViewModel httpclient = new HttpClientRequestViewModel
+                HttpClientRequestViewModel request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = new HttpClientRequestTypes().Post,
@@ -200,8 +200,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                string httcontent = await _httpClient.MakeHTTPRequest(httpclient);
-                response = JsonConvert.DeserializeObject<UpdateQuestionAnswerResponsetDto>(httcontent);
+                string responseBody = await _httpClient.MakeHTTPRequest(request);
+                response = JsonConvert.DeserializeObject<UpdateQuestionAnswerResponsetDto>(responseBody);
             }
             catch (Exception ex)
             {

@@ -39,7 +39,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 var appsetting = _appsettingGenerator.GenerateAppSetting();
                 var jwtToken = await _secureStorage.Get(ClientSecureKeys.CoreApiJwtToken);
 
-                var httpclient = new HttpClientRequestViewModel
+                var request = new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = new HttpClientRequestTypes().Post,
@@ -57,7 +57,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 // A null body becomes an empty string. Parsing that gives no response, so the call
                 // ends in the retry message.
-                var json = await _httpClient.MakeHTTPRequest(httpclient) ?? string.Empty;
+                var json = await _httpClient.MakeHTTPRequest(request) ?? string.Empty;
                 var response = JsonConvert.DeserializeObject<BaseResponseDto<GalneZo.Domain.Models.BaseModels.BoolPayload>>(json);
                 // "00" is the only success code. Any other code, or no parsed reply, counts as
                 // failure.

@@ -61,9 +61,9 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
 
                 // The returned text is deserialized directly as JSON below, with no other
                 // processing in this class.
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ConfirmDeleteAccountResponseDto>(encryptedResponse) ?? response;
+                response = JsonConvert.DeserializeObject<ConfirmDeleteAccountResponseDto>(responseBody) ?? response;
 
                 // An empty ResponseMessage is taken to mean the API returned a model-state
                 // validation body instead of the expected DTO. The same response text is then
@@ -71,7 +71,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
                     //We got model Error 
-                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(encryptedResponse);
+                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(responseBody);
                     // "01" is the failure code used throughout this service, both for model-state
                     // replies and in every catch block.
                     response.ResponseCode = "01";
@@ -115,16 +115,16 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<RegisterResponseDto>(encryptedResponse) ?? response;
+                response = JsonConvert.DeserializeObject<RegisterResponseDto>(responseBody) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount. The flattened validation
                 // errors end up in Response.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
                     //We got model Error 
-                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(encryptedResponse);
+                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(responseBody);
                     response.ResponseCode = "01";
                     var msg = modelStateModel!.errors!.ToString();
                     response.ResponseMessage = "Process failed";
@@ -161,16 +161,16 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<LoginResponseDto>(encryptedResponse) ?? response;
+                response = JsonConvert.DeserializeObject<LoginResponseDto>(responseBody) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount. A login reply without a
                 // ResponseMessage is reported as a failure.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
                     //We got model Error 
-                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(encryptedResponse);
+                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(responseBody);
                     response.ResponseCode = "01";
                     var msg = modelStateModel!.errors!.ToString();
                     response.ResponseMessage = "Process failed";
@@ -207,15 +207,15 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ConfirmEmailResponseDto>(encryptedResponse) ?? response;
+                response = JsonConvert.DeserializeObject<ConfirmEmailResponseDto>(responseBody) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
                     //We got model Error 
-                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(encryptedResponse);
+                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(responseBody);
                     response.ResponseCode = "01";
                     var msg = modelStateModel!.errors!.ToString();
                     response.ResponseMessage = "Process failed";
@@ -256,15 +256,15 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ResetPasswordResponseDto>(encryptedResponse) ?? response;
+                response = JsonConvert.DeserializeObject<ResetPasswordResponseDto>(responseBody) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
                     //We got model Error 
-                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(encryptedResponse);
+                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(responseBody);
                     response.ResponseCode = "01";
                     var msg = modelStateModel!.errors!.ToString();
                     response.ResponseMessage = "Process failed";
@@ -301,15 +301,15 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ForgotPasswordResponseDto>(encryptedResponse) ?? response;
+                response = JsonConvert.DeserializeObject<ForgotPasswordResponseDto>(responseBody) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
                     //We got model Error 
-                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(encryptedResponse);
+                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(responseBody);
                     response.ResponseCode = "01";
                     var msg = modelStateModel!.errors!.ToString();
                     response.ResponseMessage = "Process failed";
@@ -349,15 +349,15 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<DeleteAccountResponseDto>(encryptedResponse) ?? response;
+                response = JsonConvert.DeserializeObject<DeleteAccountResponseDto>(responseBody) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
                     //We got model Error 
-                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(encryptedResponse);
+                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(responseBody);
                     response.ResponseCode = "01";
                     var msg = modelStateModel!.errors!.ToString();
                     response.ResponseMessage = "Process failed";
@@ -396,9 +396,9 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     jwtToken = jwtToken
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<GetBasicUserInfoResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<GetBasicUserInfoResponseDto>(responseBody)!;
 
                 return response!;
             }
@@ -430,9 +430,9 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     jwtToken = jwtToken
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<GetUserDetailsResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<GetUserDetailsResponseDto>(responseBody)!;
 
                 return response!;
             }
@@ -467,9 +467,9 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<GetBasicUserInfoResponseDto>(encryptedResponse)!;
+                response = JsonConvert.DeserializeObject<GetBasicUserInfoResponseDto>(responseBody)!;
 
                 return response!;
             }
@@ -504,15 +504,15 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<ResetPasswordResponseDto>(encryptedResponse) ?? response;
+                response = JsonConvert.DeserializeObject<ResetPasswordResponseDto>(responseBody) ?? response;
 
                 // Same model-state fallback as in ConfirmDeleteAccount.
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
                     //We got model Error 
-                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(encryptedResponse);
+                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(responseBody);
                     response.ResponseCode = "01";
                     var msg = modelStateModel!.errors!.ToString();
                     response.ResponseMessage = "Process failed";
@@ -540,8 +540,8 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             var appsetting = _appsettingGenerator.GenerateAppSetting();
             // The request body is this fixed payload, not the caller's input. The caller's input
             // is used only as the bearer token below.
-            var humTest = new StringPayload() { data = "Easy there champ. This system is already making minimum not greedy" };
-            var jsonPayload = JsonConvert.SerializeObject(humTest);
+            var fixedPayload = new StringPayload() { data = "Easy there champ. This system is already making minimum not greedy" };
+            var jsonPayload = JsonConvert.SerializeObject(fixedPayload);
             try
             {
                 // The token comes from input.data rather than from secure storage, so this call
@@ -558,14 +558,14 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     Request = jsonPayload
                 };
 
-                var encryptedResponse = await _httpClient.MakeHTTPRequest(httpRequest);
+                var responseBody = await _httpClient.MakeHTTPRequest(httpRequest);
 
-                response = JsonConvert.DeserializeObject<LoginResponseDto>(encryptedResponse) ?? response;
+                response = JsonConvert.DeserializeObject<LoginResponseDto>(responseBody) ?? response;
 
                 if (string.IsNullOrEmpty(response.ResponseMessage))
                 {
                     //We got model Error 
-                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(encryptedResponse);
+                    var modelStateModel = JsonConvert.DeserializeObject<CoreApiModelStateModel>(responseBody);
                     response.ResponseCode = "01";
                     var msg = modelStateModel!.errors!.ToString();
                     response.ResponseMessage = "Process failed";

@@ -39,7 +39,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 // The token read starts here and is awaited inside the request initializer.
                 var tokenTask = _secureStorage.Get(
                 ClientSecureKeys.CoreApiJwtToken);
-                var response1 = await _httpClient.MakeHTTPRequest(new HttpClientRequestViewModel
+                var responseBody = await _httpClient.MakeHTTPRequest(new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = new HttpClientRequestTypes().Get,
@@ -52,7 +52,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                 });
 
                 // A JSON null body makes Newtonsoft return null, which replaces the empty list.
-                response = JsonConvert.DeserializeObject<List<Currency>>(response1.ToString());
+                response = JsonConvert.DeserializeObject<List<Currency>>(responseBody);
 
             }
             catch (Exception)
@@ -74,7 +74,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
             {
                 var tokenTask = _secureStorage.Get(
                 ClientSecureKeys.CoreApiJwtToken);
-                var response1 = await _httpClient.MakeHTTPRequest(new HttpClientRequestViewModel
+                var responseBody = await _httpClient.MakeHTTPRequest(new HttpClientRequestViewModel
                 {
                     BaseUrl = appsetting.ApiBaseUrl,
                     HttpClientCallFomatId = new HttpClientRequestTypes().Get,
@@ -84,7 +84,7 @@ namespace GalneZo.Client.Services.Implementation.IntegrationService.CoreApiServi
                     jwtToken = await tokenTask
                 });
 
-                response = JsonConvert.DeserializeObject<List<CommunityLink>>(response1.ToString());
+                response = JsonConvert.DeserializeObject<List<CommunityLink>>(responseBody);
 
             }
             catch (Exception)
