@@ -122,8 +122,8 @@ public class BrowseJobTests
     public async Task Switches_turned_off_on_the_server_hide_the_download_and_the_leaderboard_link()
     {
         var server = await CoreApiServer.StartAsync();
-        server.Store.Features.Single(f => f.Key == "leaderboards").IsOn = false;
-        server.Store.Features.Add(new FeatureSwitch { Key = "offline-papers", IsOn = false });
+        server.Store.Features.Single(f => f.Key == Features.Leaderboards).IsOn = false;
+        server.Store.Features.Add(new FeatureSwitch { Key = Features.OfflinePapers, IsOn = false });
         await using var app = await RunningApp.StartAsync(server);
         await app.Nav.ShowModalAsync("signin");
         await app.SignInOnWallAsync();

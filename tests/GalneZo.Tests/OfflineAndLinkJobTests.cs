@@ -71,7 +71,7 @@ public class OfflineAndLinkJobTests
         var (refused, error) = await vault.DownloadAsync(501, "", "", TimeSpan.FromMinutes(20));
         Assert.Null(refused);
         Assert.StartsWith("You can keep 5 papers for offline study at a time.", error);
-        Assert.All((await vault.LoadAsync(102))!.Questions, q => Assert.Equal("nill", q.Answer));
+        Assert.All((await vault.LoadAsync(102))!.Questions, q => Assert.Equal(AnswerFormat.NoAnswer, q.Answer));
 
         var weekOn = ActivatorUtilities.CreateInstance<OfflineVault>(app.Services, new Later(TimeSpan.FromDays(7)));
         Assert.Null(await weekOn.LoadAsync(102));

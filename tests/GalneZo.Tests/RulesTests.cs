@@ -5,7 +5,7 @@ using GalneZo.Domain.Models.BaseModels;
 
 namespace GalneZo.Tests;
 
-/// <summary>Rules in first-commit code that later jobs rest on.</summary>
+/// <summary>Rules that the sign-in, language and deep-link code rests on.</summary>
 public class RulesTests
 {
     [Fact]
