@@ -330,11 +330,11 @@ public sealed class ExamEngine
         }
         else if (attempt.IsReview)
         {
-            var drill = await WithRenewalAsync(
+            var review = await WithRenewalAsync(
                 () => _review!.Answer(new GalneZo.Domain.Models.DatabaseModels.ReviewModels.ReviewAnswerRequestModel
                     { QuestionId = questionId, Answer = ToApi(attempt, questionId, answer).Answer }),
                 r => r?.ResponseCode == "00");
-            checkedAnswer = drill?.ResponseCode == "00" ? drill.Response?.Check : null;
+            checkedAnswer = review?.ResponseCode == "00" ? review.Response?.Check : null;
         }
         else
         {
@@ -408,13 +408,13 @@ public sealed class ExamEngine
             {
                 // Done only when every answerable question was checked. A paper with none counts
                 // as done.
-                var attempted = attempt.Questions.Where(q => q.IsAnswerable).All(q => attempt.Answers.GetValueOrDefault(q.Id)?.IsChecked == true);
+                var allChecked = attempt.Questions.Where(q => q.IsAnswerable).All(q => attempt.Answers.GetValueOrDefault(q.Id)?.IsChecked == true);
                 // The score is a whole percentage of checked questions, for example 3 of 4 right
                 // gives 75 and 2 of 3 gives 66. With nothing checked it is 0, which also avoids a
                 // divide by zero.
                 return new SubmitResult(SubmitOutcome.Reviewed, checkedCount == 0 ? 0 : 100 * right / checkedCount,
                     AppCore.Localization.Loc.F("{0} of {1} right", right, checkedCount),
-                    attempted
+                    allChecked
                         ? AppCore.Localization.Loc.T("That's today's drill done. Anything you missed comes back in \"What did I get wrong?\".")
                         : AppCore.Localization.Loc.T("The questions you didn't check are still there - finish them any time today."));
             }

@@ -1,4 +1,5 @@
 using GalneZo.AppCore.Localization;
+using GalneZo.Domain.Constant;
 
 namespace GalneZo.AppCore.Exam
 {
@@ -51,13 +52,12 @@ namespace GalneZo.AppCore.Exam
                     || presentation == QuestionPresentation.Spoken))
             {
                 var heading = FirstHeading(q.Html);
-                var intro = (heading is null ? string.Empty : "<h3>" + System.Net.WebUtility.HtmlEncode(heading) + "</h3>")
+                return (heading is null ? string.Empty : "<h3>" + System.Net.WebUtility.HtmlEncode(heading) + "</h3>")
                             + "<p>" + System.Net.WebUtility.HtmlEncode(Loc.T(@"Play the recording and answer the questions that follow. You can read the script in your results after the test.")) + "</p>";
-                return intro;
             }
             // Type 14 is shown as a section divider: "Reading Questions" becomes the title
             // "Reading", in any letter case. If nothing is left, the original HTML is kept.
-            return q.TypeId == 14
+            return q.TypeId == QuestionTypeConstant.QuestionDemacator
                 ? (PlainText(q.Html).Replace("Questions", string.Empty, System.StringComparison.OrdinalIgnoreCase).Trim() is { Length: > 0 } title
                     ? $@"<h3>{System.Net.WebUtility.HtmlEncode(Loc.F(@"{0} section", title))}</h3>" + $@"<p>{System.Net.WebUtility.HtmlEncode(Loc.F(@"The next questions are the {0} part of the paper. Press Next to begin.", title))}</p>"
                     : q.Html)

@@ -104,8 +104,7 @@ public static class Loc
             return new();
 
         using var json = assembly.GetManifestResourceStream(found)!;
-        var from = JsonSerializer.Deserialize<Dictionary<string, string>>(json) ?? [];
-        return from;
+        return JsonSerializer.Deserialize<Dictionary<string, string>>(json) ?? [];
     }
 
     /// Every translated locale's dictionary, keyed by language code.

@@ -63,8 +63,8 @@ public sealed class ExamProfiles
 				}
 				break;
 		}
-		var headline = Passed(profile, percentage);
-		return new ScoreView(apiHeadline, PassText(profile, headline), headline);
+		var didPass = Passed(profile, percentage);
+		return new ScoreView(apiHeadline, PassText(profile, didPass), didPass);
 	}
 
 	/// <summary>A score the learner predicted themselves, on the right scale.</summary>

@@ -175,11 +175,11 @@ public sealed class ReminderSettings
 
         var (_, time) = await GetAsync();
         // This uses the user's short time format, so 19:00 shows as "7:00 PM" under en-US.
-        var default_ = DateTime.Today.Add(time).ToString("t", CultureInfo.CurrentCulture);
+        var timeText = DateTime.Today.Add(time).ToString("t", CultureInfo.CurrentCulture);
 
         var yes = await dialogs.ConfirmAsync(
             T("Want a reminder tomorrow?"),
-            F("We'll remind you on this phone at {0}, only on days you haven't studied yet. You can change or turn it off in Me.", default_),
+            F("We'll remind you on this phone at {0}, only on days you haven't studied yet. You can change or turn it off in Me.", timeText),
             T("Yes, remind me"),
             T("No thanks"));
 

@@ -63,8 +63,7 @@ public sealed class SessionService
         var b2cToken = await SafeAsync(_b2c.SignInSilentAsync);
         if (string.IsNullOrEmpty(b2cToken)) return false;
 
-        var result = await ExchangeB2CTokenAsync(b2cToken);
-        return result.Succeeded;
+        return (await ExchangeB2CTokenAsync(b2cToken)).Succeeded;
     }
 
     /// <summary>
@@ -75,8 +74,8 @@ public sealed class SessionService
     {
         // A thrown silent sign-in arrives here as null, so it reads the same as having no B2C
         // session.
-        var b2c = await SafeAsync(_b2c.SignInSilentAsync);
-        return !string.IsNullOrEmpty(b2c) && (await ExchangeB2CTokenAsync(b2c)).Succeeded;
+        var b2cToken = await SafeAsync(_b2c.SignInSilentAsync);
+        return !string.IsNullOrEmpty(b2cToken) && (await ExchangeB2CTokenAsync(b2cToken)).Succeeded;
     }
 
     /// <summary>Signs in through Azure AD B2C - silently if possible, otherwise

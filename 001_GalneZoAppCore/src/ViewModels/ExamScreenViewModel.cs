@@ -4,6 +4,7 @@ using GalneZo.AppCore.Abstractions;
 using GalneZo.AppCore.Exam;
 using GalneZo.AppCore.Localization;
 using GalneZo.AppCore.Services;
+using GalneZo.Domain.Models.DatabaseModels.DrillModels;
 using GalneZo.Domain.Models.DatabaseModels.QuestionReportModels;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
@@ -254,9 +255,8 @@ public sealed partial class ExamScreenViewModel : ViewModelBase, IDisposable
             }
             else if (_isReview)
             {
-                // The review attempt is looked up under id -1.
-                IsResumed = _engine.Load(-1) is not null;
-                _attempt = _engine.Load(-1);
+                IsResumed = _engine.Load(ExamEngine.ReviewAttemptId) is not null;
+                _attempt = _engine.Load(ExamEngine.ReviewAttemptId);
                 // Without a review service and with nothing kept, this falls through to the
                 // nothing-to-review message.
                 if (_attempt is null && _reviewApi is not null)
@@ -303,7 +303,7 @@ public sealed partial class ExamScreenViewModel : ViewModelBase, IDisposable
             {
                 // A drill picked up from the phone has no reply to say how long it runs,
                 // so about 45 seconds a question stands in.
-                DrillMinutes = Math.Max(1, (int)Math.Round(_attempt.AnswerableCount * 45.0 / 60.0));
+                DrillMinutes = Math.Max(1, (int)Math.Round(_attempt.AnswerableCount * DrillRules.SecondsPerQuestion / 60.0));
             }
             PaperName = _attempt.PaperName;
             IsPractice = _attempt.IsPractice;
@@ -1261,9 +1261,8 @@ public sealed partial class ExamScreenViewModel : ViewModelBase, IDisposable
         // A recording is played when presentation is Recording, when a spoken question has audio,
         // or when no presentation is set on an answerable question. An audio URL is needed in
         // every case.
-        var recordingQuestion = (present is QuestionPresentation.Recording || audioQuestion
+        IsRecordingQuestion = (present is QuestionPresentation.Recording || audioQuestion
             || (present == default && question.IsAnswerable)) && question.AudioUrl is not null;
-        IsRecordingQuestion = recordingQuestion;
         IsVideoQuestion = present == QuestionPresentation.Video && question.VideoUrl is not null;
         // A video takes the media slot ahead of a recording.
         MediaUrl = IsVideoQuestion ? question.VideoUrl : IsRecordingQuestion ? question.AudioUrl : null;

@@ -475,7 +475,7 @@ public sealed partial class HomeViewModel : ViewModelBase
                     ? Loc.F("{0} of {1} done", drill.Answered, drill.Total)
                     : Loc.F("{0} quick questions · about {1} min",
                         drill.Total,
-                        Math.Max(1, (int)Math.Round(drill.Total * 45 / 60.0)));
+                        Math.Max(1, (int)Math.Round(drill.Total * DrillRules.SecondsPerQuestion / 60.0)));
             DrillButtonText = drill.Answered > 0 ? Loc.T("Carry on") : "Start";
         }
 

@@ -121,7 +121,7 @@ public sealed partial class MeViewModel : ViewModelBase
         _loadingLanguage = true;   // so restoring the saved language does not ask to reopen the app
         try
         {
-            var saved = await _settings!.Get<string?>("app.language", string.Empty);
+            var saved = await _settings!.Get<string?>(LanguageChoice.Key, string.Empty);
             var picked = saved ?? string.Empty;
             // A saved code that no longer matches any item falls back to index 0, the phone's
             // language. An empty or null code matches index 0 directly.
@@ -144,7 +144,7 @@ public sealed partial class MeViewModel : ViewModelBase
 
     private async Task SaveLanguageAsync(LanguageItem value)
     {
-        await _settings!.Save("app.language", value.Code);
+        await _settings!.Save(LanguageChoice.Key, value.Code);
         await _dialogs.AlertAsync(Loc.T("Language"), Loc.T("Close and reopen the app to see it in the new language."), "OK");
     }
 

@@ -41,12 +41,12 @@ public static class ReadinessText
     public static string Summary(ReadinessModel r, ExamProfileModel profile)
     {
         if (r.Predicted is not { } score) return Loc.T("Take a full mock paper to see how ready you are");
-        var score2 = ExamProfiles.Predicted(profile, score);
+        var view = ExamProfiles.Predicted(profile, score);
         // Only grade scales add a bracketed part, the text before the first " · " in Detail: "B"
         // with "x · y" gives "B (x)". A null or empty Detail keeps the bare headline.
-        var headline = score2.Detail is { Length: > 0 } detail && profile.ScoreScale == "Grade"
-            ? Loc.F("{0} ({1})", score2.Headline, detail.Split(" · ")[0])
-            : score2.Headline;
+        var headline = view.Detail is { Length: > 0 } detail && profile.ScoreScale == "Grade"
+            ? Loc.F("{0} ({1})", view.Headline, detail.Split(" · ")[0])
+            : view.Headline;
         // Confidence is lowercased before lookup, so "High" is looked up as "high".
         return Loc.F("Predicted {0} · {1} confidence", headline, Loc.T(r.Confidence.ToLowerInvariant()));
     }

@@ -14,8 +14,8 @@ using CommunityToolkit.Mvvm.Input;
 namespace GalneZo.AppCore.ViewModels;
 
 /// <summary>The "are you exam-ready?" destination.
-/// The HOME prediction counts only the EXAM's own topics (<c>likelihood > 0</c>,
-/// F-11 keystone), so a mastered-but-off-exam topic never inflates it. Per DP27
+/// The HOME prediction counts only the EXAM's own topics (<c>likelihood > 0</c>),
+/// so a mastered-but-off-exam topic never inflates it. The
 /// prediction MUST show its band/confidence, never a bare number — when the
 /// profile isn't locked the API answers CANONICAL and we show the generic 0–200
 /// band ("Lock your exam for a sharper number"), never hard-coded UPSC pipes.
@@ -42,11 +42,11 @@ public sealed partial class ReadinessViewModel : ViewModelBase
 
     [ObservableProperty] bool isLoaded;
 
-    // Prediction — three mutually-exclusive states (the DP27 keystone):
+    // Prediction — three mutually-exclusive states:
     //   HasPrediction  ⇒ show the band as THE hero + a "why this number" one-liner.
     //   HasNoPrediction ⇒ a LOCKED profile whose evidence is too thin to estimate;
     //       we show one encouraging line (the backend's NoPrediction string) and
-    //       deliberately NO band at all — never a misleading 0–200 (DP27).
+    //       deliberately NO band at all — never a misleading 0–200.
     //   neither        ⇒ no profile here yet; we ask the learner to lock one.
     [ObservableProperty] bool hasPrediction;
     [ObservableProperty] bool hasNoPrediction;
@@ -71,7 +71,7 @@ public sealed partial class ReadinessViewModel : ViewModelBase
     [ObservableProperty] bool hasCoverage;
 
     // A resolve/load failure locks the action buttons (never a dead but tappable
-    // control) — False is the safe default so the off-state needs no thread-affine write (DP20).
+    // control) — False is the safe default so the off-state needs no thread-affine write.
     [ObservableProperty] bool isDisabled = false;
 
     public override void ApplyParameters(IReadOnlyDictionary<string, object?> parameters)
@@ -87,7 +87,7 @@ public sealed partial class ReadinessViewModel : ViewModelBase
     {
         var resp = await _api.Get(_bodyId);
         // Content-empty headline must surface as a local load error (never a benign
-        // snackbar with IsLoaded=false) — the pre-refactor contract.
+        // snackbar with IsLoaded=false).
         if (resp?.ResponseCode != "00" || resp.Response is null)
             throw new CatalogUnavailableException();
         var r = resp.Response;

@@ -42,7 +42,7 @@ public sealed class StartupViewModel : ViewModelBase
         if (signedIn)
             await _catalog.SyncPreparingForAsync();
 
-        var welcomeSeen = await _settings.Get<bool>("welcome.seen", false);
+        var welcomeSeen = await _settings.Get<bool>(WelcomeViewModel.SeenKey, false);
 
         // A pending deep link skips the welcome screen, so the link opens over the home tab.
         if (signedIn || welcomeSeen || _links.HasPending)
