@@ -24,7 +24,7 @@ public class App : Application
         // Apply the saved UI culture before any view is constructed.
         GalneZo.AppCore.Localization.Loc.OnDesktop = true;
         GalneZo.AppCore.Localization.Loc.Use(
-            GalneZo.AppCore.Localization.LanguageChoice.Resolve(settings.GetString("app.language"),
+            GalneZo.AppCore.Localization.LanguageChoice.Resolve(settings.GetString(GalneZo.AppCore.Localization.LanguageChoice.Key),
                 System.Globalization.CultureInfo.CurrentUICulture.Name));
 
         // When ServicesOverride is set, ConfigureServices is skipped and that provider must
@@ -49,7 +49,7 @@ public class App : Application
             // Deep link from the OS launch runs after the shell exists.
             if (LaunchLink is { } launch)
                 Services.GetRequiredService<GalneZo.AppCore.Services.DeepLinkRouter>().OpenAsync(launch);
-            nav.ResetToAsync("startup");
+            nav.ResetToAsync(ScreenRegistry.Startup);
         }
         base.OnFrameworkInitializationCompleted();
     }

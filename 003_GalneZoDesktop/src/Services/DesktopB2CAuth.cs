@@ -20,15 +20,15 @@ public sealed class DesktopB2CAuth : IB2CAuth
     public const string RedirectUri = "http://localhost";
     private const string CacheKey = "msal.cache";
 
-    private readonly ClientAppsAppsetting _s;
+    private readonly ClientAppsAppsetting _appSettings;
     private readonly IPublicClientApplication _pca;
     private readonly IPlatformInfo _platform;
 
     public DesktopB2CAuth(IAppSettingGeneratorService settings, ISecureStorageService store, IPlatformInfo platform)
     {
-        _s = settings.GenerateAppSetting();
+        _appSettings = settings.GenerateAppSetting();
         _platform = platform;
-        _pca = PublicClientApplicationBuilder.Create(_s.ADB2CClientId).WithB2CAuthority(_s.ADB2CAuthority)
+        _pca = PublicClientApplicationBuilder.Create(_appSettings.ADB2CClientId).WithB2CAuthority(_appSettings.ADB2CAuthority)
             .WithRedirectUri(RedirectUri).Build();
 
         // Bridge MSAL's in-memory cache to SecureStorage so a restart doesn't mean a full
@@ -54,10 +54,10 @@ public sealed class DesktopB2CAuth : IB2CAuth
     {
         // Only the first cached account for the policy is used. Null tells the caller that
         // interactive sign-in is needed. Failures from the silent call are not caught here.
-        var account = (await _pca.GetAccountsAsync(_s.ADB2CPolicy).ConfigureAwait(false)).FirstOrDefault();
+        var account = (await _pca.GetAccountsAsync(_appSettings.ADB2CPolicy).ConfigureAwait(false)).FirstOrDefault();
         if (account is null) return null;
-        var result = await _pca.AcquireTokenSilent(_s.ADB2CApiScopesArray, account)
-            .WithB2CAuthority(_s.ADB2CAuthority).ExecuteAsync().ConfigureAwait(false);
+        var result = await _pca.AcquireTokenSilent(_appSettings.ADB2CApiScopesArray, account)
+            .WithB2CAuthority(_appSettings.ADB2CAuthority).ExecuteAsync().ConfigureAwait(false);
         return result.AccessToken;
     }
 
@@ -65,7 +65,7 @@ public sealed class DesktopB2CAuth : IB2CAuth
     {
         try
         {
-            return (await Interactive(_s.ADB2CAuthority, cancellationToken)).AccessToken;
+            return (await Interactive(_appSettings.ADB2CAuthority, cancellationToken)).AccessToken;
         }
         catch (MsalServiceException ex) when (ex.Message.Contains("AADB2C90118", StringComparison.OrdinalIgnoreCase))
         {
@@ -83,7 +83,7 @@ public sealed class DesktopB2CAuth : IB2CAuth
     {
         try
         {
-            return (await Interactive(_s.ADB2CResetPasswordAuthority, cancellationToken)).AccessToken;
+            return (await Interactive(_appSettings.ADB2CResetPasswordAuthority, cancellationToken)).AccessToken;
         }
         catch (MsalClientException ex) when (ex.ErrorCode == "authentication_canceled") { return null; }
     }
@@ -92,7 +92,7 @@ public sealed class DesktopB2CAuth : IB2CAuth
     {
         try
         {
-            return (await Interactive(_s.ADB2CEditProfileAuthority, cancellationToken)).AccessToken;
+            return (await Interactive(_appSettings.ADB2CEditProfileAuthority, cancellationToken)).AccessToken;
         }
         catch (MsalClientException ex) when (ex.ErrorCode == "authentication_canceled") { return null; }
     }
@@ -118,8 +118,8 @@ public sealed class DesktopB2CAuth : IB2CAuth
         };
         // A null authority falls back to the sign-in authority. SelectAccount makes the user pick
         // an account rather than reusing the browser session unasked.
-        return _pca.AcquireTokenInteractive(_s.ADB2CApiScopesArray)
-            .WithB2CAuthority(authority ?? _s.ADB2CAuthority)
+        return _pca.AcquireTokenInteractive(_appSettings.ADB2CApiScopesArray)
+            .WithB2CAuthority(authority ?? _appSettings.ADB2CAuthority)
             .WithUseEmbeddedWebView(false)
             .WithSystemWebViewOptions(opts)
             .WithPrompt(Prompt.SelectAccount)

@@ -128,7 +128,7 @@ public partial class ExamScreenView : UserControl
             {
                 Interval = TimeSpan.FromSeconds(1),
             };
-            _editorPoll.Tick += OnAnswerChanged;
+            _editorPoll.Tick += OnEditorPollTick;
             _editorPoll.Start();
         }
         catch (Exception)

@@ -80,7 +80,7 @@ public partial class ExamScreenView : UserControl
         return card;
     });
 
-    private void OnAnswerChanged(object? s, EventArgs e)
+    private void OnEditorPollTick(object? sender, EventArgs e)
     {
         // Script failures are caught inside, so the discarded task raises nothing here.
         _ = PullEditorState();
