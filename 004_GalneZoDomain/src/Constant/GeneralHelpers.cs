@@ -17,9 +17,7 @@ namespace GalneZo.Domain.Constant
             // "Req" plus nine digits. Ids are random, so repeats are possible.
             int number = randomObj.Next(100000000, 999999999);
 
-            string requestId = $"Req{number}";
-
-            return requestId;
+            return $"Req{number}";
         }
         public static string DateTimeToString(DateTime input)
         {
@@ -95,8 +93,7 @@ namespace GalneZo.Domain.Constant
         }
         public static string byteArrayToString(byte[] inputByte)
         {
-            var output = System.Text.Encoding.ASCII.GetString(inputByte);
-            return output;
+            return System.Text.Encoding.ASCII.GetString(inputByte);
         }
         public static DateTime ServerLocalToUtc(DateTime serverLocal)
         {

@@ -16,7 +16,7 @@ namespace GalneZo.Domain.Models.DatabaseModels.DrillModels
         /// <summary>
         /// The questions of a paper a drill may use on their own: every objective question that does not
         /// follow a stimulus card (passage, recording, audio, video) within its section. A demarcator starts
-        /// a new section (research/drill-source.md §5.1).
+        /// a new section.
         /// </summary>
         public static List<long> Standalone(IEnumerable<(long Id, long Type)> paperInOrder)
         {
@@ -48,7 +48,7 @@ namespace GalneZo.Domain.Models.DatabaseModels.DrillModels
         /// <summary>
         /// Up to eight, in order: reviews that are due (at most three), then questions on this learner's
         /// weakest topics (about half of what is left), then unseen questions across the body, then anything
-        /// left. Weak questions are ordered unseen first (research/readiness.md §4.6, research/drill-source.md §5.1).
+        /// left. Weak questions are ordered unseen first.
         /// </summary>
         public static List<long> Pick(
             int seed,

@@ -22,7 +22,7 @@ namespace GalneZo.Domain.Models.DatabaseModels.EngagementModels
         public string Status { get; set; } = EngagementEmailStatus.Sent;
 
         /// <summary>Null while the row only records the decision to send (<see cref="EngagementEmailStatus.Queued"/>)
-        /// — queued is not sent (research/engagement.md §1).</summary>
+        /// — queued is not sent.</summary>
         public DateTime? SentOn { get; set; }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace GalneZo.Domain.Models.DatabaseModels.EngagementModels
         public const string Failed = "Failed";
 
         /// <summary>A queued row younger than this is an attempt in flight, so the next run leaves the learner alone
-        /// rather than queueing a second mail (research/engagement.md §1).</summary>
+        /// rather than queueing a second mail.</summary>
         public static readonly TimeSpan InFlightWindow = TimeSpan.FromHours(2);
     }
 }

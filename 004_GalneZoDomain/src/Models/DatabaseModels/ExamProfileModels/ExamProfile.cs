@@ -11,8 +11,7 @@ namespace GalneZo.Domain.Models.DatabaseModels.ExamProfileModels
         public long ExaminationBodyId { get; set; }
 
         /// <summary>How the exam reports results: one of <see cref="ExamScoreScales"/>. Percent is the
-        /// default scale and suits any exam that gives none; the rest need a real one
-        /// (research/exam-profiles.md §3).</summary>
+        /// default scale and suits any exam that gives none; the rest need a real one.</summary>
         [MaxLength(10)]
         public string ScoreScale { get; set; } = ExamScoreScales.Percent;
 
@@ -68,7 +67,7 @@ namespace GalneZo.Domain.Models.DatabaseModels.ExamProfileModels
     }
 
     /// <summary>A letter grade and the lowest percentage that earns it, as a body's own
-    /// <c>GradesJson</c> rows (research/exam-profiles.md §1).</summary>
+    /// <c>GradesJson</c> rows.</summary>
     public sealed class ExamGrade
     {
         public string Grade { get; set; } = string.Empty;
@@ -127,7 +126,7 @@ namespace GalneZo.Domain.Models.DatabaseModels.ExamProfileModels
             };
         }
 
-        /// <summary>What a save refuses: a confused policy never becomes a row (research/operator-settings.md §4).</summary>
+        /// <summary>What a save refuses: a confused policy never becomes a row.</summary>
         public List<string> Validate()
         {
             List<string> problems = new List<string>();

@@ -13,7 +13,7 @@ namespace GalneZo.Domain.Models.DatabaseModels.FeatureModels
         public bool IsOn { get; set; } = true;
     }
 
-    /// <summary>Every switch a build may read — one spelling, here (research/multi-user-saas.md §16).</summary>
+    /// <summary>Every switch a build may read — one spelling, here.</summary>
     public static class Features
     {
         /// <summary>

@@ -4,7 +4,7 @@ using System.Text.Json.Serialization;
 
 namespace GalneZo.Domain.Models.DatabaseModels.LeaderboardModels
 {
-    /// <summary>A user's own row, and the bucket answers (research/multi-user-saas.md §5.1).</summary>
+    /// <summary>A user's own row, and the bucket answers.</summary>
     public sealed class LeaderboardModel
     {
         public long ExaminationBodyId { get; set; }
@@ -70,7 +70,7 @@ namespace GalneZo.Domain.Models.DatabaseModels.LeaderboardModels
         }
 
         /// <summary>Ranks descending: a tie shares a place, and the next place skips what was taken —
-        /// 1, 2, 2, 4, never 1, 2, 2, 3 (research/multi-user-saas.md §5.7).</summary>
+        /// 1, 2, 2, 4, never 1, 2, 2, 3.</summary>
         public static List<int> Places(IReadOnlyList<int> pointsDescending)
         {
             List<int> places = new List<int>();

@@ -49,10 +49,10 @@ public static class ReadinessRules
     /// <summary>High needs several recent mocks; medium is a start.</summary>
     public static string Confidence(int mocks, int daysSinceLast) => mocks switch
     {
-        0 => "None",
-        1 => "Low",
-        >= 4 when daysSinceLast <= 30 => "High",
-        _ => "Medium"
+        0 => ReadinessConfidence.None,
+        1 => ReadinessConfidence.Low,
+        >= 4 when daysSinceLast <= 30 => ReadinessConfidence.High,
+        _ => ReadinessConfidence.Medium
     };
 }
 
@@ -67,7 +67,7 @@ public sealed class ReadinessModel
     /// <summary>
     /// Matches what Confidence returns for zero mocks.
     /// </summary>
-    public string Confidence { get; set; } = "None";
+    public string Confidence { get; set; } = ReadinessConfidence.None;
     public decimal? PassPercent { get; set; }
     public int? PointsFromPass { get; set; }
     public int MockCount { get; set; }
