@@ -22,7 +22,7 @@ public class TranslationTests
         var root = new DirectoryInfo(AppContext.BaseDirectory);
         while (!File.Exists(Path.Combine(root.FullName, "GalneZo.sln"))) root = root.Parent!;
         var found = new HashSet<string>(StringComparer.Ordinal);
-        foreach (var part in new[] { "001_GalneZoAppCore", "003_GalneZoDesktop" })
+        foreach (var part in new[] { "GalneZo.AppCore", "GalneZo.Desktop" })
         foreach (var file in Directory.EnumerateFiles(Path.Combine(root.FullName, part), "*.cs", SearchOption.AllDirectories)
                      .Where(f => !f.Contains($"{Path.DirectorySeparatorChar}bin{Path.DirectorySeparatorChar}") && !f.Contains($"{Path.DirectorySeparatorChar}obj{Path.DirectorySeparatorChar}")))
         {
