@@ -255,8 +255,8 @@ public sealed partial class ExamScreenViewModel : ViewModelBase, IDisposable
             }
             else if (_isReview)
             {
-                IsResumed = _engine.Load(ExamEngine.ReviewAttemptId) is not null;
                 _attempt = _engine.Load(ExamEngine.ReviewAttemptId);
+                IsResumed = _attempt is not null;
                 // Without a review service and with nothing kept, this falls through to the
                 // nothing-to-review message.
                 if (_attempt is null && _reviewApi is not null)
